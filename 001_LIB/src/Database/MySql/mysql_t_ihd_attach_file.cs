@@ -1,0 +1,19 @@
+using System;
+
+namespace LIB.Database.MySql
+{
+    /// <summary>
+    /// Same fields as mysql_t_ihd_attach_file_buy, plus C_SWITCH_STATUS.
+    /// </summary>
+    public class mysql_t_ihd_attach_file
+    {
+        public string PK_ATTACH_FILE { get; set; }
+        public string FK_ACCOUNT { get; set; }
+        public string FK_INVOICE { get; set; }
+        public string C_PATH { get; set; }
+        public string C_FILE_CONTENT { get; set; }
+        public Nullable<int> C_ORDER { get; set; }
+        public string C_VALUE { get; set; }
+        public string C_SWITCH_STATUS { get; set; }
+    }
+}

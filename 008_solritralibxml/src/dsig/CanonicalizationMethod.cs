@@ -1,0 +1,11 @@
+namespace solritra.lib.xml.dsig
+{
+    /// <summary>
+    /// Class CanonicalizationMethod
+    /// </summary>
+
+    public class CanonicalizationMethod : DefautElement
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace solritra.lib.xml.dsig
+{
+    /// <summary>
+    /// Class SignatureMethod
+    /// </summary>
+
+    public class SignatureMethod : DefautElement
+    {
+
+    }
+}

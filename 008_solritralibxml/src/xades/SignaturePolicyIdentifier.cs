@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace solritra.lib.xml.xades
+{
+    public class SignaturePolicyIdentifier
+    {
+        public string SignaturePolicyImplied { get; set; } = "";
+    }
+}
