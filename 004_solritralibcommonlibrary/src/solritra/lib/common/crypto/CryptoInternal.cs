@@ -7,7 +7,8 @@ namespace solritra.lib.common.crypto
 {
     class CryptoInternal
     {
-        private static string keyAES = "REPLACE_WITH_AES_KEY_HEX";
+        // The AES key (hex) comes from the setting SOLRITRA_AES_KEY_HEX of the host's environment.
+        private static string keyAES { get { return Environment.GetEnvironmentVariable("SOLRITRA_AES_KEY_HEX") ?? ""; } }
         internal static string EncryptString(string plainText)
         {
             byte[] iv = new byte[16];

@@ -1,0 +1,42 @@
+using System;
+
+namespace solritra.lib.common.library
+{
+    /// <summary>
+    /// ENG: Signature level of a document form: family (XAdES, PAdES, CAdES), name and what the
+    /// level adds (timestamp, revocation data, archive timestamp).
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class FormAttribute : Attribute
+    {
+        public FormAttribute(string family, string name, bool tsa, bool revocation, bool lta)
+        {
+            this.family = family;
+            this.name = name;
+            this.tsa = tsa;
+            this.revocation = revocation;
+            this.lta = lta;
+        }
+
+        public string family;
+        public string name;
+        public bool tsa;
+        public bool revocation;
+        public bool lta;
+
+        public static FormAttribute Load(OfficeForm form)
+        {
+            return (FormAttribute)GetCustomAttribute(typeof(OfficeForm).GetField(Enum.GetName(typeof(OfficeForm), form)), typeof(FormAttribute));
+        }
+
+        public static FormAttribute Load(XmlForm form)
+        {
+            return (FormAttribute)GetCustomAttribute(typeof(XmlForm).GetField(Enum.GetName(typeof(XmlForm), form)), typeof(FormAttribute));
+        }
+
+        public override string ToString()
+        {
+            return name;
+        }
+    }
+}

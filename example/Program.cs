@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using solritra.lib.common.library;
+
+namespace Example
+{
+    /// <summary>
+    /// The start of the libraries: one typed command per job group, e.g.
+    /// mono example/bin/Example.exe password 16
+    /// </summary>
+    public static partial class Program
+    {
+        static readonly Dictionary<string, Action<string[]>> Commands = new Dictionary<string, Action<string[]>>
+        {
+            // 004 solritra.lib.common
+            { "password", a => Console.WriteLine(new PasswordGenerator().GeneratePassword(a.Length > 0 ? int.Parse(a[0]) : 24)) },
+            { "config", a => { foreach (objConfig c in new objSettingApi()._xmlReadConfig(a.FirstOrDefault() ?? "")) Console.WriteLine(c.id + " " + c.tsa_link_api); } },
+        };
+
+        public static int Main(string[] args)
+        {
+            if (args.Length == 0 || !Commands.ContainsKey(args[0]))
+            {
+                Console.WriteLine("commands: " + string.Join(", ", Commands.Keys));
+                return 1;
+            }
+            Commands[args[0]](args.Skip(1).ToArray());
+            return 0;
+        }
+    }
+}
