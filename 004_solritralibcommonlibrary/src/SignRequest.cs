@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using solritra.lib.common.library.input;
 
 namespace solritra.lib.common.library
 {
@@ -17,5 +18,16 @@ namespace solritra.lib.common.library
         public List<objFile> listFile { get; set; }
         public string user_name_tsa { get; set; }
         public string access_token_tsa { get; set; }
+
+        public SignRequest() { }
+
+        /// <summary>
+        /// A request for the TSA user of a decrypted SignTsaRequest (SignTsaRequestHelper).
+        /// </summary>
+        public SignRequest(SignTsaRequest signTsaRequest)
+        {
+            user_name_tsa = signTsaRequest.user_name;
+            access_token_tsa = signTsaRequest.access_token;
+        }
     }
 }

@@ -64,7 +64,7 @@ namespace Servers
             response.OutputStream.Close();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             _listener.Stop();
             _listener.Close();
