@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using System.Xml.XPath;
+using Transform = System.Security.Cryptography.Xml.Transform;
 
 namespace solritra.lib.xml
 {

@@ -15,6 +15,7 @@ using solritra.lib.xml;
 using solritra.lib.xml.dsig;
 using solritra.lib.xml.exsig;
 using solritra.lib.xml.xades;
+using Transform = System.Security.Cryptography.Xml.Transform;
 
 
 namespace solritra.lib.xml
@@ -72,39 +73,39 @@ namespace solritra.lib.xml
 
         public XmlProfile(Algorithm algorithm, InforSignature _objInformation) : base(algorithm)
         {
-            XmlForm xmlForm = XmlForm.GENERAL;
+            XmlForm xmlForm = XmlForm.DSIG;
             if (_objInformation.option_xml_form == OptionXmlForm.HoaDon)
             {
-                xmlForm = XmlForm.HOA_DON;
+                xmlForm = XmlForm.H_D;
             }
             else if (_objInformation.option_xml_form == OptionXmlForm.BaoHiem)
             {
-                xmlForm = XmlForm.BAO_HIEM;
+                xmlForm = XmlForm.B_H;
             }
             else if (_objInformation.option_xml_form == OptionXmlForm.BaoHiemGiamDinh)
             {
-                xmlForm = XmlForm.BAO_HIEM_GIAM_DINH;
+                xmlForm = XmlForm.B_H_G_D;
             }
             else if (_objInformation.option_xml_form == OptionXmlForm.NganHang)
             {
-                xmlForm = XmlForm.NGAN_HANG;
+                xmlForm = XmlForm.N_H;
             }
 
             switch (xmlForm)
             {
-                case XmlForm.GENERAL:
+                case XmlForm.DSIG:
                     CANONICALIZATION_METHOD = "http://www.w3.org/2001/10/xml-exc-c14n#";
                     break;
-                case XmlForm.HOA_DON:
+                case XmlForm.H_D:
                     CANONICALIZATION_METHOD = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
                     break;
-                case XmlForm.BAO_HIEM:
+                case XmlForm.B_H:
                     CANONICALIZATION_METHOD = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
                     break;
-                case XmlForm.BAO_HIEM_GIAM_DINH:
+                case XmlForm.B_H_G_D:
                     CANONICALIZATION_METHOD = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
                     break;
-                case XmlForm.NGAN_HANG:
+                case XmlForm.N_H:
                     CANONICALIZATION_METHOD = "http://www.w3.org/2001/10/xml-exc-c14n#";
                     break;
                 default:
@@ -119,24 +120,25 @@ namespace solritra.lib.xml
             objInformation = _objInformation;
         }
 
+        [JsonConstructor]
         public XmlProfile(Algorithm algorithm, objInformation _objInformation) : base(algorithm)
         {
-            XmlForm xmlForm = XmlForm.GENERAL;
+            XmlForm xmlForm = XmlForm.DSIG;
             switch (xmlForm)
             {
-                case XmlForm.GENERAL:
+                case XmlForm.DSIG:
                     CANONICALIZATION_METHOD = "http://www.w3.org/2001/10/xml-exc-c14n#";
                     break;
-                case XmlForm.HOA_DON:
+                case XmlForm.H_D:
                     CANONICALIZATION_METHOD = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
                     break;
-                case XmlForm.BAO_HIEM:
+                case XmlForm.B_H:
                     CANONICALIZATION_METHOD = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
                     break;
-                case XmlForm.BAO_HIEM_GIAM_DINH:
+                case XmlForm.B_H_G_D:
                     CANONICALIZATION_METHOD = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
                     break;
-                case XmlForm.NGAN_HANG:
+                case XmlForm.N_H:
                     CANONICALIZATION_METHOD = "http://www.w3.org/2001/10/xml-exc-c14n#";
                     break;
                 default:
@@ -437,7 +439,7 @@ namespace solritra.lib.xml
                 }
                 else if (name == OptionXmlForm.NganHang)
                 {
-                    Transform XSLTtransform2 = new XmlDsigC14NTransform();
+                    Transform XSLTtransform2 = new XmlDsigExcC14NTransform();
                     SignDsigForm_NganHang(refUri, signingCerts, signingNode, XSLTtransform2);
                 }
                 else if (name.Equals("DSIG"))
@@ -515,6 +517,7 @@ namespace solritra.lib.xml
             xadesSignature.SignedInfo.SignatureMethod.Algorithm = algorithmAttr.xmlSignatureMethod;
 
             XmlDsigEnvelopedSignatureTransform envelopedTransform = new XmlDsigEnvelopedSignatureTransform(true);
+            xadesSignature.SignedInfo.Reference.Add(XmlUtils.GetReference(refUri, algorithmAttr.xmlDigestMethod, signingNode.OwnerDocument, new Transform[] { envelopedTransform }));
             xadesSignature.SetId(xadesId);
 
             HashAlgorithm mdCSP = HashAlgorithm.Create(algorithmAttr.value);
@@ -805,7 +808,7 @@ namespace solritra.lib.xml
 
                     if (verified)
                     {
-                        form = ("" + FormAttribute.Load(XmlForm.GENERAL).name);
+                        form = ("" + FormAttribute.Load(XmlForm.DSIG).name);
                         if (signingCert == null)
                         {
                             results.Add(new VerifyResult(id, form, signingCert, digestAlgo, signTime, verified));
@@ -843,7 +846,7 @@ namespace solritra.lib.xml
                             throw new Exception("BES target not found");
                         }
                         signTime = v1Object.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
-                        form = "" + FormAttribute.Load(XmlForm.BASELINE_B);
+                        form = "" + FormAttribute.Load(XmlForm.BES);
 
                         if (v1Object.QualifyingProperties.UnsignedProperties != null)
                         {
@@ -853,7 +856,7 @@ namespace solritra.lib.xml
                             DateTime timeT = VerifyT(signatureElement, transform, tsToken);
 
                             signTime = timeT.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                            form = "" + FormAttribute.Load(XmlForm.BASELINE_T);
+                            form = "" + FormAttribute.Load(XmlForm.T);
                             string tsTokenXL = v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
                             DateTime timeXL = VerifyXL(signatureElement, transform, tsTokenXL);
                             List<byte[]> lstCert = new List<byte[]>();
@@ -871,7 +874,7 @@ namespace solritra.lib.xml
                             if (Utils.CheckCertificateRevocation(signingCert.RawData, timeXL, lstCert, lstCrl))
                             {
                                 signTime = timeXL.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                                form = "" + FormAttribute.Load(XmlForm.BASELINE_LT);
+                                form = "" + FormAttribute.Load(XmlForm.X_L);
                             }
 
                         }
@@ -880,7 +883,7 @@ namespace solritra.lib.xml
 
 
 
-                    if (revocation && !form.Equals(("" + FormAttribute.Load(XmlForm.BASELINE_LT))))
+                    if (revocation && !form.Equals(("" + FormAttribute.Load(XmlForm.X_L))))
                     {
                         verified = false;
                         List<byte[]> lst = Utils.CheckCertificateRevocation(signingCert.RawData);

@@ -1,0 +1,9 @@
+using solritra.lib.xml.dsig;
+
+namespace solritra.lib.xml.xades
+{
+    public class XObject : ObjectElement
+    {
+        public SignatureProperties SignatureProperties { get; set; } = new SignatureProperties();
+    }
+}
