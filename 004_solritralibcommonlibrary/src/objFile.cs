@@ -12,5 +12,6 @@ namespace solritra.lib.common.library
         public string option_xml_form { get; set; }
         public string file_content { get; set; }
         public string status { get; set; }
+        public string signature { get; set; }
     }
 }

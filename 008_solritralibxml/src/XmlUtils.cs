@@ -46,7 +46,7 @@ namespace solritra.lib.xml
                 foreach (var item1 in signature.SignedInfo.Reference)
                 {
                     SignedXmlImp signedXml = null;
-                    if (item1.URI == "")
+                    if (item1.URI == "" || (item1.Transforms != null && item1.Transforms.Any(t => t.Algorithm == "http://www.w3.org/2000/09/xmldsig#enveloped-signature")))
                     {
                         XmlDocument xmlDocument = new XmlDocument();
                         xmlDocument.LoadXml(sigElement.OwnerDocument.OuterXml);

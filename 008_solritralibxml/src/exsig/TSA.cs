@@ -129,10 +129,11 @@ namespace solritra.lib.xml.exsig
             {
                 requestStream.Write(tsaRequest, 0, tsaRequest.Length);
             }
-            // The response body is parsed as a timestamp response.
-            var respStream = new BufferedStream(((HttpWebResponse)webRequest.GetResponse()).GetResponseStream());
-            var tsaResponse = new TimeStampResponse(respStream);
-            return tsaResponse;
+            // The response body is parsed as a timestamp response; the response is closed after.
+            using (var response = (HttpWebResponse)webRequest.GetResponse())
+            {
+                return new TimeStampResponse(new BufferedStream(response.GetResponseStream()));
+            }
         }
 
     }

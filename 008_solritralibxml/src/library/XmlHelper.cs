@@ -174,11 +174,13 @@ namespace solritra.lib.xml.library
                         // output for that id.
                         if (File.Exists(file) && new FileInfo(file).Length > 0)
                         {
+                            // The signature the caller made for the file's hash joins its saved data.
+                            if (Publib._getValueToString(objFile.signature) != "") Helper.UpdateJsonFile(pathFileHash, file_id_convert, new Dictionary<string, string>() { { "signature", objFile.signature } });
                             JObject objData = JObject.Parse(Publib.readTextFile(file));
                             string extension = Publib._getValueToString(objData["extension"]);
-                            // This comparison is case-sensitive. Stored entries with any other
-                            // extension are skipped without an error entry.
-                            if (extension == "xml")
+                            // Any letter case, as in generateHashXml_SOLRITRA. Stored entries with
+                            // any other extension are skipped without an error entry.
+                            if (extension.Equals("xml", StringComparison.OrdinalIgnoreCase))
                             {
                                 string msgSign = Publib._getValueToString(objData["signature"]);
                                 string contenttemp = Publib._getValueToString(objData["content_file_temp"]);
