@@ -4,12 +4,16 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
 using System.Text;
+using System.Xml;
 using Newtonsoft.Json;
 using Org.BouncyCastle.Tsp;
 using Servers;
 using solritra.lib.common.library;
+using solritra.lib.common;
 using solritra.lib.common.library.output;
+using solritra.lib.xml;
 using Xunit;
 
 namespace Tests.Remote
@@ -62,6 +66,25 @@ namespace Tests.Remote
                 // The service refuses a token it didn't issue: the signing fails with its answer.
                 var refused = new KeyStoreSigner(user.P12, "pw", Algorithm.SHA256, user.Store(service, "a.b.c"));
                 Assert.Contains("Invalid or missing token", Assert.Throws<Exception>(() => refused.Sign(new List<string> { Convert.ToBase64String(hashes[0]) })).Message);
+            }
+        }
+
+        [Fact]
+        public void XmlProfileSignsThroughKeyStoreSigner()
+        {
+            using (var service = new SigningService())
+            {
+                var user = new RemoteUser(service, "user3");
+                var signer = new KeyStoreSigner(user.P12, "pw", Algorithm.SHA256, user.Store(service));
+                byte[] xml = Encoding.UTF8.GetBytes("<Invoice Id=\"inv\"><Item>1</Item></Invoice>");
+                byte[] signed = new XmlProfile(Algorithm.SHA256, new InforSignature()).Sign(signer, new List<byte[]> { xml })[0];
+
+                var doc = new XmlDocument { PreserveWhitespace = true };
+                doc.LoadXml(Encoding.UTF8.GetString(signed));
+                var signedXml = new SignedXml(doc);
+                signedXml.LoadXml((XmlElement)doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0]);
+                Assert.True(signedXml.CheckSignature(TestPki.ToX509(user.Cert), true));
+                Assert.True(XmlProfile.Verify(signed, false).Single().valid);
             }
         }
 
