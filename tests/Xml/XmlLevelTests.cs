@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Servers;
+using solritra.lib.common;
+using solritra.lib.common.library;
+using solritra.lib.xml;
+using Xunit;
+
+namespace Tests.Xml
+{
+    /// <summary>
+    /// The synchronous and saved-state routes, and the timestamped (T) and long-term (X-L)
+    /// levels against the local TSA and CA servers.
+    /// </summary>
+    public class XmlLevelTests
+    {
+        static readonly byte[] Invoice = Encoding.UTF8.GetBytes("<HDon><DLHDon Id=\"data\"><SHDon>7</SHDon></DLHDon><DSCKS><NBan/></DSCKS></HDon>");
+
+        static InforSignature HoaDon()
+        {
+            return new InforSignature { option_xml_form = "H_D", tag_signature = "/HDon/DSCKS/NBan", tag_id = "data" };
+        }
+
+        [Fact]
+        public void SignsSynchronouslyAndFromSavedState()
+        {
+            var signer = new XmlSigner(new TestPki());
+            byte[] signed = new XmlProfile(Algorithm.SHA256, HoaDon()).Sign(signer, new List<byte[]> { Invoice })[0];
+            Assert.True(XmlProfileTests.CheckSignature(signed, signer));
+
+            byte[] temp = new XmlProfile(Algorithm.SHA256, HoaDon()).CreateTemporalFile(signer, new List<byte[]> { Invoice });
+            signed = Profile.Sign<XmlProfile>(signer, temp)[0];
+            Assert.True(XmlProfileTests.CheckSignature(signed, signer));
+            Assert.True(XmlProfile.Verify(signed, false).Single().valid);
+        }
+
+        static XmlProfile Level(XmlForm level, string tsaUrl, string user = null, string password = null)
+        {
+            var profile = new XmlProfile(Algorithm.SHA256, new InforSignature());
+            FormAttribute form = FormAttribute.Load(level);
+            profile.name = form.name;
+            profile.tsa = form.tsa;
+            profile.revocation = form.revocation;
+            profile.SetTsaHttpData(tsaUrl, user, password);
+            return profile;
+        }
+
+        [Fact]
+        public void TimestampedAndLongTermLevels()
+        {
+            using (var tsa = new TsaServer("tsa", "secret"))
+            using (var ca = new FileServer())
+            {
+                var pki = new TestPki(ca.Url);
+                ca.Files["ca.cer"] = pki.CaCert.GetEncoded();
+                ca.Files["ca.crl"] = pki.Crl().GetEncoded();
+                var signer = new XmlSigner(pki);
+                byte[] doc = Encoding.UTF8.GetBytes("<Invoice><Item>1</Item></Invoice>");
+
+                byte[] t = Level(XmlForm.T, tsa.Url, "tsa", "secret").Sign(signer, new List<byte[]> { doc })[0];
+                VerifyResult rt = XmlProfile.Verify(t, false).Single();
+                Assert.True(rt.valid);
+                Assert.Equal("T", rt.form);
+                Assert.NotNull(rt.signTime);
+
+                // Three documents: three timestamps each, on one connection limit of two.
+                List<byte[]> xl = Level(XmlForm.X_L, tsa.Url, "tsa", "secret").Sign(signer, new List<byte[]> { doc, doc, doc });
+                foreach (byte[] signed in xl)
+                {
+                    VerifyResult r = XmlProfile.Verify(signed, false).Single();
+                    Assert.True(r.valid);
+                    Assert.Equal("X-L", r.form);
+                }
+
+                var wrong = Level(XmlForm.T, tsa.Url, "tsa", "wrong");
+                Assert.ThrowsAny<Exception>(() => wrong.Sign(signer, new List<byte[]> { doc }));
+            }
+        }
+
+        [Fact]
+        public void VerifiesOnlineRevocation()
+        {
+            using (var ca = new FileServer())
+            {
+                var pki = new TestPki(ca.Url);
+                ca.Files["ca.cer"] = pki.CaCert.GetEncoded();
+                ca.Files["ca.crl"] = pki.Crl(202).GetEncoded();
+                var good = new XmlSigner(pki);
+                var revoked = new XmlSigner(pki, "CN=Revoked", 202);
+                byte[] doc = Encoding.UTF8.GetBytes("<Invoice><Item>1</Item></Invoice>");
+                byte[] signedGood = new XmlProfile(Algorithm.SHA256, new InforSignature()).Sign(good, new List<byte[]> { doc })[0];
+                byte[] signedRevoked = new XmlProfile(Algorithm.SHA256, new InforSignature()).Sign(revoked, new List<byte[]> { doc })[0];
+
+                Assert.True(XmlProfile.Verify(signedGood, true).Single().valid);
+                Assert.True(XmlProfile.Verify(signedRevoked, false).Single().valid);
+                Assert.False(XmlProfile.Verify(signedRevoked, true).Single().valid);
+            }
+        }
+    }
+}
