@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography.Xml;
 using System.Text;
+using System.Xml;
 using Servers;
 using solritra.lib.common;
 using solritra.lib.common.library;
@@ -65,7 +67,8 @@ namespace Tests.Xml
                 Assert.Equal("T", rt.form);
                 Assert.NotNull(rt.signTime);
 
-                // Three documents: three timestamps each, on one connection limit of two.
+                // Three documents take six timestamps, more than the two connections a host gets:
+                // each TSA response must be closed.
                 List<byte[]> xl = Level(XmlForm.X_L, tsa.Url, "tsa", "secret").Sign(signer, new List<byte[]> { doc, doc, doc });
                 foreach (byte[] signed in xl)
                 {
@@ -73,10 +76,22 @@ namespace Tests.Xml
                     Assert.True(r.valid);
                     Assert.Equal("X-L", r.form);
                 }
+                // The T token of one signature does not match another signature's value.
+                XmlElement sig = Signature(t);
+                string token = Signature(xl[0]).GetElementsByTagName("EncapsulatedTimeStamp", "http://uri.etsi.org/01903/v1.3.2#")[0].InnerText;
+                Assert.Equal("Time Token invalid", Assert.ThrowsAny<Exception>(() => XmlProfile.VerifyT(sig, new XmlDsigC14NTransform(), token)).Message);
+                Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(xl[0]).Replace(">1<", ">2<")), false).Single().valid);
 
                 var wrong = Level(XmlForm.T, tsa.Url, "tsa", "wrong");
                 Assert.ThrowsAny<Exception>(() => wrong.Sign(signer, new List<byte[]> { doc }));
             }
+        }
+
+        static XmlElement Signature(byte[] signed)
+        {
+            var doc = new XmlDocument { PreserveWhitespace = true };
+            doc.LoadXml(Encoding.UTF8.GetString(signed));
+            return (XmlElement)doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0];
         }
 
         [Fact]
