@@ -34,6 +34,11 @@ namespace solritra.lib.common.library
             return (FormAttribute)GetCustomAttribute(typeof(XmlForm).GetField(Enum.GetName(typeof(XmlForm), form)), typeof(FormAttribute));
         }
 
+        public static FormAttribute Load(PdfForm form)
+        {
+            return (FormAttribute)GetCustomAttribute(typeof(PdfForm).GetField(Enum.GetName(typeof(PdfForm), form)), typeof(FormAttribute));
+        }
+
         public override string ToString()
         {
             return name;

@@ -38,7 +38,7 @@ namespace iTextSharp.text.pdf
 				return (PdfStamperImp)typeof(PdfSignatureAppearance).GetField("writer", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField).GetValue(this);
 			}
 			set {
-				typeof(int).GetField("writer", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField).SetValue(this, value);
+				typeof(PdfSignatureAppearance).GetField("writer", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField).SetValue(this, value);
 			}
 		}
 
@@ -175,14 +175,14 @@ namespace iTextSharp.text.pdf
 
 		void AddAnnotation(PdfStamperImp writer, PdfFormField field, int page)
 		{
-			var methods = writer.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			methods[42].Invoke(writer, new object[] { field, page });
+			var method = writer.GetType().GetMethod("AddAnnotation", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(PdfAnnotation), typeof(int) }, null);
+			method.Invoke(writer, new object[] { field, page });
 		}
 
 		PdfVersionImp GetPdfVersion(PdfStamperImp writer)
 		{
-			var methods = writer.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreReturn);
-			var pdfversion = methods[119].Invoke(writer, null);
+			var method = writer.GetType().GetMethod("GetPdfVersion", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			var pdfversion = method.Invoke(writer, null);
 			return pdfversion as PdfVersionImp;
 		}
 
