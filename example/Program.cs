@@ -16,6 +16,8 @@ namespace Example
             // 004 solritra.lib.common
             { "password", a => Console.WriteLine(new PasswordGenerator().GeneratePassword(a.Length > 0 ? int.Parse(a[0]) : 24)) },
             { "config", a => { foreach (objConfig c in new objSettingApi()._xmlReadConfig(a.FirstOrDefault() ?? "")) Console.WriteLine(c.id + " " + c.tsa_link_api); } },
+            // 006 solritra.lib.pdf
+            { "pdf-sign", a => PdfSign(a[0], a[1]) },
         };
 
         public static int Main(string[] args)
