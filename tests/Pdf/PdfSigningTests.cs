@@ -16,7 +16,7 @@ namespace Tests.Pdf
         static readonly X509Certificate Cert = new TestPki().Issue(Key, "CN=Nguyễn Văn An, E=an@example.vn, C=VN", 7);
         static readonly byte[] TwoPages = TestPdf.Make(new[] { "72 700 Contract", "72 200 Signer:" }, new[] { "72 700 Page two" });
 
-        static byte[] Sign(PdfProfile profile, byte[] pdf)
+        internal static byte[] Sign(PdfProfile profile, byte[] pdf)
         {
             profile.InitCerts(new List<string> { Convert.ToBase64String(Cert.GetEncoded()) });
             List<string> hashes = profile.CreateHashFile(new List<byte[]> { pdf });
