@@ -1,8 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using Org.BouncyCastle.Asn1.Pkcs;
+using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Tsp;
+using Org.BouncyCastle.Utilities.Encoders;
 using Org.BouncyCastle.X509;
+using Servers;
 using solritra.lib.common;
 using solritra.lib.common.library;
 using solritra.lib.pdf.library;
@@ -23,6 +29,27 @@ namespace Tests.Pdf
             return profile.AssignSignautre(hashes.Select(h => TestPdf.SignHash(Key, h)).ToList())[0];
         }
 
+        /// <summary>A signing method as the caller has it: its certificate, RSA over the hashes.</summary>
+        class Signer : SigningMethodSnyc, SigningMethodAsync
+        {
+            readonly X509Certificate cert;
+            List<string> hashes;
+            public Signer(X509Certificate cert) { this.cert = cert; }
+            public List<string> GetCert() => new List<string> { Convert.ToBase64String(cert.GetEncoded()) };
+            public List<string> Sign(List<string> hashList) => hashList.Select(h => TestPdf.SignHash(Key, h)).ToList();
+            public void GenerateTempFile(List<string> hashList) { hashes = hashList.ToList(); }
+            public List<string> Pack() => Sign(hashes);
+        }
+
+        /// <summary>The CMS written into the last signature's Contents.</summary>
+        static CmsSignedData Cms(byte[] pdf)
+        {
+            string text = System.Text.Encoding.ASCII.GetString(pdf);
+            int at = text.IndexOf('[', text.LastIndexOf("/ByteRange", StringComparison.Ordinal));
+            int[] range = text.Substring(at + 1, text.IndexOf(']', at) - at - 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            return new CmsSignedData(Hex.Decode(text.Substring(range[1] + 1, range[2] - range[1] - 2)));
+        }
+
         [Fact]
         public void SignByHash_VisibleAtCoordinate_PdfsigValid()
         {
@@ -36,6 +63,43 @@ namespace Tests.Pdf
             Assert.Contains("ETSI.CAdES.detached", sig);
             Assert.True(TestPdf.Ink(signed, 1, 300, 100, 500, 165) > 0.02);
             Assert.True(TestPdf.Ink(signed, 1, 300, 300, 500, 365) == 0);
+        }
+    
+        [Fact]
+        public void Sign_LongTerm_TimestampFromTsaDataAndCrls()
+        {
+            using (var files = new FileServer())
+            using (var tsa = new TsaServer())
+            {
+                var pki = new TestPki(files.Url);
+                files.Files["ca.cer"] = pki.CaCert.GetEncoded();
+                files.Files["ca.crl"] = pki.Crl().GetEncoded();
+                var profile = new PdfProfileCMS(PdfForm.LT, Algorithm.SHA256);
+                profile.SetTsaHttpData(tsa.Url);
+                byte[] signed = profile.Sign(new Signer(pki.Issue(Key, "CN=An", 9)), new List<byte[]> { TwoPages })[0];
+
+                Assert.Contains("Signature is Valid", TestPdf.PdfSig(signed));
+                CmsSignedData cms = Cms(signed);
+                SignerInformation si = cms.GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+                var token = new TimeStampToken(new CmsSignedData(si.UnsignedAttributes[PkcsObjectIdentifiers.IdAASignatureTimeStampToken].AttrValues[0].GetEncoded()));
+                token.Validate(tsa.Certificate);
+                Assert.Equal(SHA256.Create().ComputeHash(si.GetSignature()), token.TimeStampInfo.GetMessageImprintDigest());
+                Assert.Equal(2, cms.GetCertificates("Collection").GetMatches(null).Count);
+                Assert.Equal(1, cms.GetCrls("Collection").GetMatches(null).Count);
+            }
+        }
+
+        [Fact]
+        public void SignLater_ThroughTheTemporalFile()
+        {
+            var profile = new PdfProfileCMS(PdfForm.B, Algorithm.SHA256);
+            PdfSignatureProperties.setDisplaySignatureSOLRITRA(profile, new InforSignature(true) { pageNo = "2", coorDinate = "300,100,500,165" });
+            var signer = new Signer(Cert);
+            byte[] temp = profile.CreateTemporalFile(signer, new List<byte[]> { TwoPages });
+            byte[] signed = Profile.Sign<PdfProfileCMS>(signer, temp)[0];
+
+            Assert.Contains("Signature is Valid", TestPdf.PdfSig(signed));
+            Assert.True(TestPdf.Ink(signed, 2, 300, 100, 500, 165) > 0.02);
         }
     }
 }
