@@ -18,6 +18,9 @@ namespace Example
             { "config", a => { foreach (objConfig c in new objSettingApi()._xmlReadConfig(a.FirstOrDefault() ?? "")) Console.WriteLine(c.id + " " + c.tsa_link_api); } },
             // 006 solritra.lib.pdf
             { "pdf-sign", a => PdfSign(a[0], a[1]) },
+            { "sign-xml", SignXml },   // sign-xml in.xml out.xml: through KeyStoreSigner and the local signing service
+            // 007 solritra.lib.tsa
+            { "tsa", Tsa },            // tsa in.pdf out.pdf: a document timestamp from the local signing service
         };
 
         public static int Main(string[] args)

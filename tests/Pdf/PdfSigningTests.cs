@@ -18,9 +18,9 @@ namespace Tests.Pdf
 {
     public class PdfSigningTests
     {
-        static readonly AsymmetricCipherKeyPair Key = TestPki.NewKey();
-        static readonly X509Certificate Cert = new TestPki().Issue(Key, "CN=Nguyễn Văn An, E=an@example.vn, C=VN", 7);
-        static readonly byte[] TwoPages = TestPdf.Make(new[] { "72 700 Contract", "72 200 Signer:" }, new[] { "72 700 Page two" });
+        internal static readonly AsymmetricCipherKeyPair Key = TestPki.NewKey();
+        internal static readonly X509Certificate Cert = new TestPki().Issue(Key, "CN=Nguyễn Văn An, E=an@example.vn, C=VN", 7);
+        internal static readonly byte[] TwoPages = TestPdf.Make(new[] { "72 700 Contract", "72 200 Signer:" }, new[] { "72 700 Page two" });
 
         internal static byte[] Sign(PdfProfile profile, byte[] pdf)
         {
@@ -30,7 +30,7 @@ namespace Tests.Pdf
         }
 
         /// <summary>A signing method as the caller has it: its certificate, RSA over the hashes.</summary>
-        class Signer : SigningMethodSnyc, SigningMethodAsync
+        internal class Signer : SigningMethodSnyc, SigningMethodAsync
         {
             readonly X509Certificate cert;
             List<string> hashes;
@@ -42,7 +42,7 @@ namespace Tests.Pdf
         }
 
         /// <summary>The CMS written into the last signature's Contents.</summary>
-        static CmsSignedData Cms(byte[] pdf)
+        internal static CmsSignedData Cms(byte[] pdf)
         {
             string text = System.Text.Encoding.ASCII.GetString(pdf);
             int at = text.IndexOf('[', text.LastIndexOf("/ByteRange", StringComparison.Ordinal));
