@@ -10,7 +10,6 @@ namespace iTextSharp.text.pdf
         public const string IDENTITY_H = "Identity-H";
         public const bool EMBEDDED = true;
         public const int ASCENT = 1;
-        public const int DESCENT = 3;
 
         internal readonly L.BaseFont f;
 
