@@ -17,6 +17,8 @@ namespace Example
             { "password", a => Console.WriteLine(new PasswordGenerator().GeneratePassword(a.Length > 0 ? int.Parse(a[0]) : 24)) },
             { "config", a => { foreach (objConfig c in new objSettingApi()._xmlReadConfig(a.FirstOrDefault() ?? "")) Console.WriteLine(c.id + " " + c.tsa_link_api); } },
             { "xml-sign-remote", SignXml },   // xml-sign-remote in.xml out.xml: through KeyStoreSigner and the local signing service
+            // 006 solritra.lib.pdf
+            { "pdf-sign", a => PdfSign(a[0], a[1]) },
             // 007 solritra.lib.tsa
             { "tsa", Tsa },            // tsa in.pdf out.pdf: a document timestamp from the local signing service
             // 008 solritra.lib.xml
