@@ -1,0 +1,2 @@
+// Replaces DevExpress (not served): placeholder until the grid types land.
+namespace DevExpress.Utils { }
