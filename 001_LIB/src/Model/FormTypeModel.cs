@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace LIB.Model
 {
-    public class FormTypeModel: mysql_t_ihd_form_type,ICloneable
+    public partial class FormTypeModel: mysql_t_ihd_form_type,ICloneable
     {
         /// <summary>
         /// Returns the templates for the unit, or an empty list when the response is empty or

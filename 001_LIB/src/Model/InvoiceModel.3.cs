@@ -1,5 +1,4 @@
 using LIB.Library;
-using LIB.SignTelteRex;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -21,7 +21,7 @@ namespace LIB.Model
             string namespaceCTS = "http://laphoadon.gdt.gov.vn/2014/09/invoicexml/v1";
             try
             {
-                XmlDocument docXml = _createInvoiceXml(_objSettings, _lstHoaDon, _objHDGoc, _lstSanpham, _objUnitModel, _oFormTypeModel);//Tạo chuỗi xml, trả  về chuỗi xml được tạo
+                XmlDocument docXml = _createInvoiceXml1(_objSettings, _lstHoaDon, _objHDGoc, _lstSanpham, _objUnitModel, _oFormTypeModel);//Tạo chuỗi xml, trả  về chuỗi xml được tạo
                 // When signing is deferred, or for form type 08HSPT, the unsigned XML is encoded
                 // and returned as is.
                 if (!_isSignAfter && _oFormTypeModel.C_INVOICE_TYPE != "08HSPT")

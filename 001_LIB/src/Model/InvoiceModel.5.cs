@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Data;
+using System.Linq.Expressions;
 using LIB.Library;
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
@@ -92,6 +93,98 @@ namespace LIB.Model
 
         }
 
+        /// <summary>
+        /// The first invoice matching the condition (one per engine), or null; an unknown
+        /// connection type gives null.
+        /// </summary>
+        private static InvoiceModel _getFirst(LIB.Library.objSettings _objSettings, Expression<Func<mysql_t_ihd_invoice, bool>> _whereMysql, Expression<Func<mssql_t_ihd_invoice, bool>> _whereMssql)
+        {
+            switch (_objSettings._oConnectionType.ConnectionType)
+            {
+                case "MySqlServer":
+                    mysql_t_ihd_invoice _row_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType).mysql_t_ihd_invoice.Where(_whereMysql).FirstOrDefault();
+                    return _row_mysql == null ? null : CloneObject._copyPropertiesTo(_row_mysql, new InvoiceModel());
+                case "SqlServer":
+                    mssql_t_ihd_invoice _row_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType).mssql_t_ihd_invoice.Where(_whereMssql).FirstOrDefault();
+                    return _row_mssql == null ? null : new InvoiceModel(_row_mssql);
+            }
+            return null;
+        }
+
+        public static InvoiceModel _getInvoiceById(LIB.Library.objSettings _objSettings, string _id)
+        {
+            return _getFirst(_objSettings, p => p.PK_INVOICE == _id, p => p.PK_INVOICE == _id);
+        }
+
+        public static bool _checkExistInvoice(LIB.Library.objSettings _objSettings, InvoiceModel _obj)
+        {
+            return _getInvoiceById(_objSettings, _obj.PK_INVOICE) != null;
+        }
+
+        /// <summary>
+        /// The invoice imported from this CRM id that has no number yet (not issued), or null.
+        /// </summary>
+        public static InvoiceModel _getInvoiceByIdGocCrmEMCHUAXUAT(LIB.Library.objSettings _objSettings, string _idCrm)
+        {
+            return _getFirst(_objSettings, p => p.C_INVOICE_ID_CRM == _idCrm && (p.C_INVOICE_NUMBER == null || p.C_INVOICE_NUMBER == 0),
+                p => p.C_INVOICE_ID_CRM == _idCrm && (p.C_INVOICE_NUMBER == null || p.C_INVOICE_NUMBER == 0));
+        }
+
+        /// <summary>
+        /// The invoice imported from this CRM id that has a number (issued), or null.
+        /// </summary>
+        public static InvoiceModel _getInvoiceByIdGocCrmEMDAXUAT(LIB.Library.objSettings _objSettings, string _idCrm)
+        {
+            return _getFirst(_objSettings, p => p.C_INVOICE_ID_CRM == _idCrm && p.C_INVOICE_NUMBER > 0, p => p.C_INVOICE_ID_CRM == _idCrm && p.C_INVOICE_NUMBER > 0);
+        }
+
+        public static bool _checkExistInvoiceCrmEMCHUAXUAT(LIB.Library.objSettings _objSettings, InvoiceModel _obj)
+        {
+            return _getInvoiceByIdGocCrmEMCHUAXUAT(_objSettings, _obj.C_INVOICE_ID_CRM) != null;
+        }
+
+        public static bool _checkExistInvoiceCrmEMDAXUAT(LIB.Library.objSettings _objSettings, InvoiceModel _obj)
+        {
+            return _getInvoiceByIdGocCrmEMDAXUAT(_objSettings, _obj.C_INVOICE_ID_CRM) != null;
+        }
+
+        /// <summary>
+        /// True when an invoice imported from the same CRM id has been deleted (HD_XOA).
+        /// </summary>
+        public static bool _checkIsDeleteInvoice(LIB.Library.objSettings _objSettings, InvoiceModel _obj)
+        {
+            string _idCrm = _obj.C_INVOICE_ID_CRM;
+            return _getFirst(_objSettings, p => p.C_INVOICE_ID_CRM == _idCrm && p.C_PROCESS_INVOICE_STATUS == "HD_XOA",
+                p => p.C_INVOICE_ID_CRM == _idCrm && p.C_PROCESS_INVOICE_STATUS == "HD_XOA") != null;
+        }
+
         #endregion
+
+        /// <summary>
+        /// The invoice number as shown: 7 digits ("0028352"), or "" while it has none.
+        /// </summary>
+        public static string _replaceSoHoaDon(int? _soHoaDon)
+        {
+            return NumberUtils._attemptConvertInt(_soHoaDon) > 0 ? FormReleaseModel._formatNumberInvoice(_soHoaDon.ToString()) : "";
+        }
+
+        /// <summary>
+        /// Asks the invoice service for the issued invoice with this form, symbol and number (its
+        /// links). Null when the reply is empty or not a success.
+        /// </summary>
+        public static vAPI.OutputData.dataOutSuccess _getInvoiceByInvoiceNumber(LIB.Library.objSettings _objSettings, FormTypeModel _oFormTypeModel, int _invoiceNumber)
+        {
+            string _body = Newtonsoft.Json.JsonConvert.SerializeObject(new
+            {
+                number_form = vString._getValueToString(_oFormTypeModel.C_NUMBER_FORM),
+                symbol = vString._getValueToString(_oFormTypeModel.C_SYMBOL),
+                invoice_number = _replaceSoHoaDon(_invoiceNumber)
+            });
+            string _data = vAPI._putData(_objSettings, "POST", "layThongTinHoaDon", _body, true);
+            if (vString._getValueToString(_data) == "") return null;
+            vAPI.OutputData.dataOut _status = Newtonsoft.Json.JsonConvert.DeserializeObject<vAPI.OutputData.dataOut>(_data);
+            if (_status == null || _status.status != "success") return null;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<vAPI.OutputData.dataOutSuccess>(_data);
+        }
     }
 }

@@ -7,6 +7,27 @@ namespace LIB.Model
     public partial class InvoiceModel: mysql_t_ihd_invoice, ICloneable
     {
         /// <summary>
+        /// The form number, symbol and type of the invoice's form and its place in a list. They
+        /// are set by the caller and not stored with the invoice.
+        /// </summary>
+        public string C_NUMBER_FORM { get; set; }
+        public string C_SYMBOL { get; set; }
+        public string C_INVOICE_TYPE { get; set; }
+        public int C_ORDER { get; set; }
+
+        /// <summary>
+        /// Texts for display and for the XML (QRCode, adjustment_type), set by the caller.
+        /// </summary>
+        public string CustomerNameDisplay { get; set; }
+        public string ProcessInvoiceStatusName { get; set; }
+        public string QRCode { get; set; }
+        public string adjustment_type { get; set; }
+
+        public InvoiceModel()
+        {
+        }
+
+        /// <summary>
         /// Builds the shared model from a record read through the SQL Server entity type. Every
         /// value is copied field by field and nothing is computed, so a total or tax figure arrives
         /// exactly as it is stored in the source row. This constructor and _modelToEntities list

@@ -393,6 +393,12 @@ namespace LIB.Model
             return false;
         }
 
+        public static bool _checkIsPrimeGroup(string _taxcode)
+        {
+            // No tax code of this group is known to this library, so every code is outside it.
+            return false;
+        }
+
         public static bool _update(objSettings _objSettings, UnitModel _obj, bool _isUpdate)
         {
             try

@@ -1,0 +1,10 @@
+using System;
+
+namespace LIB.Database.SqlServer
+{
+    public class mssql_t_ihd_gridview
+    {
+        public string PK_GRIDVIEW { get; set; }
+        public string C_STATUS { get; set; }
+    }
+}

@@ -1,0 +1,100 @@
+using LIB.Database.MySql;
+using LIB.Database.SqlServer;
+using LIB.Library;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LIB.Model
+{
+    /// <summary>
+    /// One entry of a catalogue (FK_LISTTYPE names its CategorysTypeModel).
+    /// </summary>
+    public class CategorysListModel : mysql_t_telterex_list, ICloneable
+    {
+        public object Clone()
+        {
+            // Shallow copy, like the other models.
+            return this.MemberwiseClone();
+        }
+
+        /// <summary>
+        /// A null list gives an empty list.
+        /// </summary>
+        public static List<CategorysListModel> _cloneList(List<CategorysListModel> lst)
+        {
+            List<CategorysListModel> _result = new List<CategorysListModel>();
+            if (lst != null)
+                foreach (var item in lst) _result.Add((CategorysListModel)item.Clone());
+            return _result;
+        }
+
+        /// <summary>
+        /// The next order within the catalogue _type: its highest C_ORDER plus one, or 1 when it
+        /// has no entry with an order. An unknown connection type gives 0.
+        /// </summary>
+        public static int _getOrder(objSettings _objSettings, CategorysTypeModel _type)
+        {
+            string _fk = _type.PK_LISTTYPE;
+            int? _max = null;
+            switch (_objSettings._oConnectionType.ConnectionType)
+            {
+                case "MySqlServer":
+                    _max = new mysql_ihoadonEntities(_objSettings._oConnectionType).mysql_t_telterex_list.Where(p => p.FK_LISTTYPE == _fk).OrderByDescending(p => p.C_ORDER).Select(p => p.C_ORDER).FirstOrDefault();
+                    break;
+                case "SqlServer":
+                    _max = new mssql_ihoadonEntities(_objSettings._oConnectionType).mssql_t_telterex_list.Where(p => p.FK_LISTTYPE == _fk).OrderByDescending(p => p.C_ORDER).Select(p => p.C_ORDER).FirstOrDefault();
+                    break;
+                default:
+                    return 0;
+            }
+            return (_max ?? 0) + 1;
+        }
+
+        /// <summary>
+        /// _isUpdate false inserts a copy of _obj; true copies _obj onto the row with the same
+        /// PK_LISTTYPE, and writes nothing when there is none. Any save that does not throw gives true;
+        /// an unknown connection type gives false.
+        /// </summary>
+        public static bool _update(objSettings _objSettings, CategorysListModel _obj, bool _isUpdate)
+        {
+            bool _result = false;
+            switch (_objSettings._oConnectionType.ConnectionType)
+            {
+                case "MySqlServer":
+                    mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
+                    if (!_isUpdate)
+                        _context_mysql.mysql_t_telterex_list.Add(CloneObject._copyPropertiesTo(_obj, new mysql_t_telterex_list()));
+                    else
+                    {
+                        mysql_t_telterex_list _row_mysql = _context_mysql.mysql_t_telterex_list.Where(p => p.PK_LISTTYPE == _obj.PK_LISTTYPE).FirstOrDefault();
+                        if (_row_mysql != null) CloneObject._copyPropertiesTo(_obj, _row_mysql);
+                    }
+                    _result = _context_mysql.SaveChanges() >= 0;
+                    break;
+                case "SqlServer":
+                    mssql_ihoadonEntities _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
+                    if (!_isUpdate)
+                        _context_mssql.mssql_t_telterex_list.Add(CloneObject._copyPropertiesTo(_obj, new mssql_t_telterex_list()));
+                    else
+                    {
+                        mssql_t_telterex_list _row_mssql = _context_mssql.mssql_t_telterex_list.Where(p => p.PK_LISTTYPE == _obj.PK_LISTTYPE).FirstOrDefault();
+                        if (_row_mssql != null) CloneObject._copyPropertiesTo(_obj, _row_mssql);
+                    }
+                    _result = _context_mssql.SaveChanges() >= 0;
+                    break;
+            }
+            return _result;
+        }
+
+        public static List<CategorysListModel> ConvertIEnumerate(List<mysql_t_telterex_list> source)
+        {
+            return source.Select(p => CloneObject._copyPropertiesTo(p, new CategorysListModel())).ToList();
+        }
+
+        public static List<CategorysListModel> ConvertIEnumerate(List<mssql_t_telterex_list> source)
+        {
+            return source.Select(p => CloneObject._copyPropertiesTo(p, new CategorysListModel())).ToList();
+        }
+    }
+}
