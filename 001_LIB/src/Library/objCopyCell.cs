@@ -1,5 +1,4 @@
 using LIB.Library;
-using LIBScan;
 using System;
 using System.Collections.Generic;
 using System.Linq;

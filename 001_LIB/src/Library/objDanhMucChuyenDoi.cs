@@ -1,4 +1,3 @@
-using LIBScan;
 using Newtonsoft.Json;
 using DevExpress.Data.Filtering;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using vAPI.OutputData;
+using static LIB.Library.vAPI.OutputData;
 using LIB.ConfigPara;
 using LIB.Library;
 using LIB.Model;

@@ -6,7 +6,6 @@ using LIB.Library;
 using LIB.Admin;
 using System.Windows.Forms;
 using Aspose.Cells;
-using LIB.Admin.Helper;
 using LIB.API;
 using System.Security.Cryptography.X509Certificates;
 

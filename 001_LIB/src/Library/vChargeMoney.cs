@@ -1,5 +1,4 @@
 using System;
-using LIB.Config;
 
 namespace LIB.Library
 {

@@ -22,7 +22,7 @@ namespace LIB.Library
         /// Set once when the class is first used, so changing Publib.BackgroundColorError
         /// afterwards does not change this color.
         /// </summary>
-        private static Color _oColorValid = LIB.Publib.BackgroundColorError;
+        private static Color _oColorValid = Publib.BackgroundColorError;
         /// <summary>
         /// The empty check runs before the special-character check, so a blank cell gets the
         /// "empty" message and never both messages.

@@ -1,4 +1,3 @@
-using LIB.API.Input;
 using LIB.API.Output;
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
