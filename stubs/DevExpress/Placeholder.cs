@@ -1,2 +1,0 @@
-// Replaces DevExpress (not served): placeholder until the grid types land.
-namespace DevExpress.Utils { }
