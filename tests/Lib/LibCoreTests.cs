@@ -194,7 +194,7 @@ namespace Tests.Lib
             Assert.Equal(0, vChargeMoney._lamTronTien);
             Assert.Equal("1.235", ConvertObject._convertDecimalToStringN("vi-VN", 1234.5m, vChargeMoney._lamTronTien));
             Assert.Equal("1,234.50", ConvertObject._convertDecimalToStringN("", 1234.5m, 2));
-            Assert.Equal("2.5", ConvertObject._convertDecimalDisplayInvoice("", 2.500m, 3));
+            Assert.Equal("2.500", ConvertObject._convertDecimalDisplayInvoice("", 2.5m, 3));
             Assert.Equal("A : Tên", new objGennerateSelectBox { C_CODE = " A", C_NAME = "Tên " }.C_NAME_DISPLAY);
         }
     }

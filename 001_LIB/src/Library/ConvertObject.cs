@@ -21,13 +21,12 @@ namespace LIB.Library
         }
 
         /// <summary>
-        /// As _convertDecimalToStringN, but the decimal places are a maximum: trailing zeros are
-        /// left out as on a printed invoice (2.500 with 3 gives "2.5").
+        /// The amount as written on the invoice: the same fixed decimal places and separators as
+        /// _convertDecimalToStringN, so the invoice XML reads alike in every culture.
         /// </summary>
         public static string _convertDecimalDisplayInvoice(string _specificCulture, object value, object decimals)
         {
-            int d = System.Math.Max(0, NumberUtils._attemptConvertInt(decimals));
-            return NumberUtils.Round(value, d).ToString("#,##0." + new string('#', d), _culture(_specificCulture)).TrimEnd('.');
+            return _convertDecimalToStringN(_specificCulture, value, decimals);
         }
     }
 }

@@ -467,7 +467,7 @@ namespace LIB.Library
                     var sh1 = wb.Worksheets[sheet];
                     // The header row is the row that contains _columNameStart, with no offset
                     // added, and its cell texts become the column names.
-                    dta = sh1.Cells.ExportDataTableAsString(iRowStarts, sheet, sh1.Cells.MaxRow - (iRowStarts - 1), sh1.Cells.MaxColumn + 4, true);
+                    dta = sh1.Cells.ExportDataTableAsString(iRowStarts, 0, sh1.Cells.MaxRow - (iRowStarts - 1), sh1.Cells.MaxColumn + 4, true);
                     try
                     {
                         // Header texts are trimmed first so that _columnWhere still matches a
@@ -573,7 +573,7 @@ namespace LIB.Library
                     int iRowStarts = vExcell._getIndexRowByText(sPath, sheet, _columNameStart);
                     var wb = new Workbook(fs);
                     var sh1 = wb.Worksheets[sheet];
-                    dta = sh1.Cells.ExportDataTable(iRowStarts, sheet, sh1.Cells.MaxRow - (iRowStarts - 1), sh1.Cells.MaxColumn + 4, false);
+                    dta = sh1.Cells.ExportDataTable(iRowStarts, 0, sh1.Cells.MaxRow - (iRowStarts - 1), sh1.Cells.MaxColumn + 4, false);
                     try
                     {
                         // Column names are not exported, so the first exported row is the one
@@ -672,7 +672,7 @@ namespace LIB.Library
                     int iRowStarts = vExcell._getIndexRowByText(sPath, sheet, _columNameStart);
                     var wb = new Workbook(fs);
                     var sh1 = wb.Worksheets[sheet];
-                    dta = sh1.Cells.ExportDataTable(iRowStarts, sheet, sh1.Cells.MaxRow - (iRowStarts - 1), sh1.Cells.MaxColumn + 4, false);
+                    dta = sh1.Cells.ExportDataTable(iRowStarts, 0, sh1.Cells.MaxRow - (iRowStarts - 1), sh1.Cells.MaxColumn + 4, false);
                     try
                     {
                         dta.Rows[0].Delete();
