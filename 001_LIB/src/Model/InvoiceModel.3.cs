@@ -815,10 +815,10 @@ namespace LIB.Model
                         xvatTaxableAmount.Prefix = prefix;
                         if (_currentCulture.Name == "vi-VN")
                             xvatTaxableAmount.InnerText = ConvertObject._convertDecimalToStringN("", NumberUtils._attemptConvertDecimal(_lstsanpham.Where(p => p.C_VAT == itemSP.C_VAT)
-                            .Sum(p => p.C_PRICE)), _C_STRUCTURE_DECIMAL_DON_GIA).Replace(",", "");
+                            .Sum(p => p.C_MONEY)), _C_STRUCTURE_DECIMAL_THANH_TIEN).Replace(",", "");
                         else
                             xvatTaxableAmount.InnerText = ConvertObject._convertDecimalDisplayInvoice("", NumberUtils._attemptConvertDecimal(_lstsanpham.Where(p => p.C_VAT == itemSP.C_VAT)
-                            .Sum(p => p.C_PRICE)), _C_STRUCTURE_DECIMAL_DON_GIA).Replace(",", "");
+                            .Sum(p => p.C_MONEY)), _C_STRUCTURE_DECIMAL_THANH_TIEN).Replace(",", "");
                         if (vString._getValueToString(xvatTaxableAmount.InnerText).Length > 0)
                             xinvoiceTaxBreakdown.AppendChild(xvatTaxableAmount);
 

@@ -3,15 +3,15 @@ using LIB.Library;
 namespace LIB.Model
 {
     /// <summary>
-    /// Body of the layThongBao request: the search conditions under "params".
+    /// Body of the layThongBao request: the search conditions under "param", as paramBody sends them.
     /// </summary>
     public class searchNotifyRequestModel
     {
-        public searchNotifyRequest @params { get; set; }
+        public searchNotifyRequest param { get; set; }
 
         public searchNotifyRequestModel(searchNotifyRequest _params)
         {
-            @params = _params;
+            param = _params;
         }
     }
 }
