@@ -16,6 +16,9 @@ namespace Example
             // 004 solritra.lib.common
             { "password", a => Console.WriteLine(new PasswordGenerator().GeneratePassword(a.Length > 0 ? int.Parse(a[0]) : 24)) },
             { "config", a => { foreach (objConfig c in new objSettingApi()._xmlReadConfig(a.FirstOrDefault() ?? "")) Console.WriteLine(c.id + " " + c.tsa_link_api); } },
+            // 001 LIB
+            { "invoice-xml", InvoiceXml },
+            { "excel", Excel },
         };
 
         public static int Main(string[] args)

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using LIB.ConfigPara;
+using LIB.Library;
+using LIB.Model;
+
+namespace Example
+{
+    /// <summary>
+    /// 001 LIB: one invoice's XML, and one workbook read into rows.
+    /// </summary>
+    public static partial class Program
+    {
+        /// <summary>invoice-xml [customer] [quantity] [unit price]: the unsigned TT32 invoice XML.</summary>
+        static void InvoiceXml(string[] a)
+        {
+            decimal qty = a.Length > 1 ? decimal.Parse(a[1]) : 2, price = a.Length > 2 ? decimal.Parse(a[2]) : 150000;
+            decimal money = qty * price, vat = money / 10;
+            var settings = new objSettings { _oSystemPara = new objSystemPara() };
+            var unit = new UnitModel { C_NAME = "Công ty Bán", C_TAX_CODE = "0102519043", C_TRANSITION_ADRESS = "Số 1 Hà Nội" };
+            var form = new FormTypeModel { C_INVOICE_TYPE = "01GTKT", C_NUMBER_FORM = "01GTKT0/001", C_SYMBOL = "AA/23E", InvoiceTypeName = "Hóa đơn giá trị gia tăng" };
+            var inv = new InvoiceModel
+            {
+                PK_INVOICE = Guid.NewGuid().ToString(), C_MONEY_TYPE = "VND", C_EXCHANG_RATE = "0", C_PAY_TYPE = "TM/CK", C_PROCESS_INVOICE_STATUS = "HD_GOC",
+                C_CUSTOMER_NAME = a.Length > 0 ? a[0] : "Công ty Mua", C_TAX_CODE = "0100109106", C_INVOICE_DATE = DateTime.Today,
+                C_TOTAL = money, C_TOTAL_VAT = vat, C_TOTAL_PAYMENT = money + vat, C_TOTAL_PAYMENT_WORD = Publib._docTienBangChu(money + vat, settings)
+            };
+            var lines = new List<GoodsRelateInvoiceModel>
+            {
+                new GoodsRelateInvoiceModel { C_ORDER = 1, C_GOODS_CODE = "HH01", C_GOODS_NAME = "Hàng hóa", C_CAL_UNIT = "Cái", C_NUMBER = qty, C_PRICE = price, C_MONEY = money, C_VAT = 10, C_TOTAL_VAT = vat }
+            };
+            var doc = InvoiceModel._createInvoiceXml1(settings, new List<InvoiceModel> { inv }, null, lines, unit, form);
+            Console.OutputEncoding = new UTF8Encoding(false);
+            Console.WriteLine(doc.OuterXml);
+        }
+
+        /// <summary>excel path [sheet] [header text] [filter column]: the sheet's rows, tab-separated.</summary>
+        static void Excel(string[] a)
+        {
+            DataTable dt = vDataTable._createDataTableToFileExCell(a[0], a.Length > 1 ? int.Parse(a[1]) : 0, a.Length > 2 ? a[2] : "STT", a.Length > 3 ? a[3] : "");
+            if (dt == null) { Console.WriteLine("the workbook or sheet can't be read"); return; }
+            Console.OutputEncoding = new UTF8Encoding(false);
+            Console.WriteLine(string.Join("\t", dt.Columns.Cast<DataColumn>().Select(c => c.ColumnName)));
+            foreach (DataRow r in dt.Rows) Console.WriteLine(string.Join("\t", r.ItemArray));
+        }
+    }
+}
