@@ -4,6 +4,7 @@ using System.Linq;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using LIB.ConfigPara;
 using LIB.Library;
@@ -57,11 +58,14 @@ namespace Tests.LibUi
         public void Purchase_grid_shows_the_layout_bands_rows_and_footer_totals()
         {
             BandedGridView view = PurchaseGrid();
+            view.OptionsView.ShowAutoFilterRow = true;
             // What the screen shows, read after the library's own handlers.
             var footer = new Dictionary<string, string>();
             var colour = new Dictionary<string, Color>();
             var text = new Dictionary<string, string>();
             var strike = new Dictionary<int, bool>();
+            Color filterText = Color.Empty;
+            view.RowCellStyle += (s, e) => { if (e.RowHandle == GridControl.AutoFilterRowHandle) filterText = e.Appearance.ForeColor; };
             view.CustomDrawFooterCell += (s, e) => footer[e.Column.FieldName] = e.Info.DisplayText;
             view.CustomDrawCell += (s, e) => colour[e.RowHandle + e.Column.FieldName] = e.Appearance.ForeColor;
             view.CustomColumnDisplayText += (s, e) => text[e.ListSourceRowIndex + e.Column.FieldName] = e.DisplayText;
@@ -87,6 +91,8 @@ namespace Tests.LibUi
             Assert.Equal(Color.FromArgb(222, 169, 96), colour["0C_TOTAL"]);
             Assert.Equal(Color.DarkCyan, colour["1C_STATUS"]);
             Assert.Equal(Color.Red, colour["2C_CURRENCY_CODE"]);
+            Assert.Equal("Tìm kiếm...", text[int.MinValue + "C_STATUS"]);
+            Assert.Equal(Color.Silver, filterText);
             Assert.Equal(new[] { false, true, false }, strike.OrderBy(p => p.Key).Select(p => p.Value));
 
             // Visible columns 1..3 show the row count; the payment total leaves out the deleted invoice.
