@@ -23,6 +23,9 @@ namespace Example
             { "tsa", Tsa },            // tsa in.pdf out.pdf: a document timestamp from the local signing service
             // 008 solritra.lib.xml
             { "xml-sign", XmlSign },
+            // 001 LIB
+            { "invoice-xml", InvoiceXml },
+            { "excel", Excel },
         };
 
         public static int Main(string[] args)
