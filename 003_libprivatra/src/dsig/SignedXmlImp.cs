@@ -232,7 +232,7 @@ namespace lib.privatra.dsig
         /// namespaces, copies the element into a new document, sets those namespaces on the copy's
         /// root and then runs the transform.
         /// </summary>
-        public static byte[] GetCanonicalizedOctetStream(XmlElement element, string baseUri, Transform transform)
+        public static byte[] GetCanonicalizedOctetStream(XmlElement element, string baseUri, System.Security.Cryptography.Xml.Transform transform)
         {
             XmlSecureResolver secureResolver = new XmlSecureResolver(new XmlUrlResolver(), baseUri);
             // Namespaces must be read from the parent before copying, because the copy has no
@@ -274,7 +274,7 @@ namespace lib.privatra.dsig
             ms.Close();
             return canonicalPKCS7Obj;  
         }
-        public static byte[] GetCanonicalizedOctetStream(XmlElement element, Transform transform)
+        public static byte[] GetCanonicalizedOctetStream(XmlElement element, System.Security.Cryptography.Xml.Transform transform)
         {
             // Same as the three-argument overload with an empty base URI.
             return GetCanonicalizedOctetStream(element,"", transform);
@@ -286,10 +286,7 @@ namespace lib.privatra.dsig
         /// </summary>
         internal void BuildDigestedReferences()
         {
-            MethodInfo[] methodInfo = ((Type)this.GetType().BaseType).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance|BindingFlags.Public);
-            // The method is picked by its position in the array, not by name, so the choice
-            // depends on the order GetMethods returns for the running framework.
-            MethodInfo method = methodInfo[44];
+            MethodInfo method = typeof(SignedXml).GetMethod("BuildDigestedReferences", BindingFlags.NonPublic | BindingFlags.Instance);
             
             try
             {

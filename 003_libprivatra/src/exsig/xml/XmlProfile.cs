@@ -13,6 +13,7 @@ using lib.privatra.xades;
 using lib.privatra.dsig;
 using lib.privatra.xml.lib.privatra.exsig;
 using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
+using Transform = System.Security.Cryptography.Xml.Transform;
 
 namespace lib.privatra.exsig.xml
 {
@@ -68,7 +69,7 @@ namespace lib.privatra.exsig.xml
         public XmlProfile(XmlForm form, Algorithm algorithm)
                 : base(algorithm)
         {
-            CANONICALIZATION_METHOD = (form == XmlForm.Dsig) ? "http://www.w3.org/2001/10/xml-exc-c14n#" : "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
+            CANONICALIZATION_METHOD = (form == XmlForm.DSIG) ? "http://www.w3.org/2001/10/xml-exc-c14n#" : "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
             FormAttribute attribute = FormAttribute.Load(form);
             this.name = attribute.name;
             this.tsa = attribute.tsa;
@@ -438,7 +439,7 @@ namespace lib.privatra.exsig.xml
                 throw new ArgumentException("document");
             var xmlDoc = new XmlDocument { PreserveWhitespace = true, XmlResolver = null };
             xmlDoc.LoadXml(Encoding.UTF8.GetString(src));
-            XmlNodeList nodeList = xmlDoc.GetElementsByTagName("Signature", SignedXml.XmlSignatureNamespaceUrl);
+            XmlNodeList nodeList = xmlDoc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl);
             for (int i = 0; i < nodeList.Count; i++)
             {
                 string id = null;
@@ -451,10 +452,7 @@ namespace lib.privatra.exsig.xml
                 XmlElement sigElement = nodeList.Item(i) as XmlElement;
                 XadesSignature signature = Serializer.Deserialize<XadesSignature>(sigElement.OuterXml);
 
-                if (sigElement.HasAttribute("id"))
-                {
-                    DefautElement.idType = "id";
-                }
+                DefautElement.idType = sigElement.HasAttribute("id") ? "id" : "Id";
 
                 try
                 {
@@ -485,7 +483,7 @@ namespace lib.privatra.exsig.xml
 
                     if (valid)
                     {
-                        level = FormAttribute.Load(XmlForm.Dsig).name;
+                        level = FormAttribute.Load(XmlForm.DSIG).name;
                         if (signingCertificate == null)
                         {
                             result.Add(new VerifyResult(id, level, signingCertificate, hashMethod, signingTime, valid));
@@ -528,7 +526,7 @@ namespace lib.privatra.exsig.xml
 
                         signingTime = xadesObject.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
 
-                        level = FormAttribute.Load(XmlForm.EXsig).ToString();
+                        level = FormAttribute.Load(XmlForm.BES).ToString();
 
                         //  if have unsigned properties
                         if (xadesObject.QualifyingProperties.UnsignedProperties != null)
@@ -541,7 +539,7 @@ namespace lib.privatra.exsig.xml
                             DateTime timestamp = XmlProfile.VerifyT(sigElement, transform, t);
 
                             signingTime = timestamp.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                            level = FormAttribute.Load(XmlForm.Examine).ToString();
+                            level = FormAttribute.Load(XmlForm.T).ToString();
 
                             // verify xl
                             string tt = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
@@ -561,13 +559,13 @@ namespace lib.privatra.exsig.xml
                             if (Utils.CheckCertificateRevocation(signingCertificate.RawData, timestampX, certValues, crlValues))
                             {
                                 signingTime = timestampX.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                                level = FormAttribute.Load(XmlForm.Verification).ToString();
+                                level = FormAttribute.Load(XmlForm.X_L).ToString();
                             }
                         }
                     }
 
                     //  revocation
-                    if (revocation && !level.Equals(FormAttribute.Load(XmlForm.Verification).ToString()))
+                    if (revocation && !level.Equals(FormAttribute.Load(XmlForm.X_L).ToString()))
                     {
                         valid = false;
                         //  check revocation online

@@ -50,7 +50,7 @@ namespace lib.privatra.exsig.xml
                 foreach (var reference in signature.SignedInfo.Reference)
                 {
                     SignedXml signedXml;
-                    if (reference.URI == "")
+                    if (reference.URI == "" || reference.Transforms != null && reference.Transforms.Any(t => t.Algorithm == "http://www.w3.org/2000/09/xmldsig#enveloped-signature"))
                     {
                         var doc = new XmlDocument();
                         doc.XmlResolver = null;

@@ -138,11 +138,12 @@ namespace lib.privatra.xml.lib.privatra.exsig
                 requestStream.Write(tsaRequest, 0, tsaRequest.Length);
             }
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            {
+                Stream responseStream = new BufferedStream(response.GetResponseStream());
 
-            Stream responseStream = new BufferedStream(response.GetResponseStream());
-
-            return new TimeStampResponse(responseStream);
+                return new TimeStampResponse(responseStream);
+            }
 
         }
     }
