@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Org.BouncyCastle.X509;
 using System;
 using System.Collections.Generic;
@@ -20,12 +21,15 @@ namespace lib.privatra.exsig.xml
 
     public class XmlProfile : Profile
     {
+        [JsonProperty]
         protected List<string> idType = new List<string>();
 
+        [JsonProperty]
         private readonly String CANONICALIZATION_METHOD;
         protected bool disableSigningTime = false;
         protected string direct = null;
         protected string elementId;
+        [JsonProperty]
         protected string xadesId;
         protected bool addPublicKey = false;
 

@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography.Xml;
+using System.Text;
+using System.Xml;
+using lib.privatra.exsig.xml;
+using solritra.lib.common.library;
+using Xunit;
+
+namespace Tests.Privatra
+{
+    public class XmlProfileTests : IClassFixture<PrivatraPki>
+    {
+        const string Invoice = "<HDon><DLHDon Id=\"data\"><TTChung><SHDon>12</SHDon></TTChung><NDHDon><Ten>Cong ty A</Ten></NDHDon></DLHDon><DSCKS><NBan/></DSCKS></HDon>";
+        readonly PrivatraPki _fx;
+
+        public XmlProfileTests(PrivatraPki fx)
+        {
+            _fx = fx;
+        }
+
+        static XmlElement SignatureOf(XmlDocument doc)
+        {
+            return (XmlElement)doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0];
+        }
+
+        static XmlDocument Load(byte[] xml)
+        {
+            var doc = new XmlDocument { PreserveWhitespace = true };
+            doc.LoadXml(Encoding.UTF8.GetString(xml));
+            return doc;
+        }
+
+        byte[] Sign(XmlProfile p, string xml)
+        {
+            return p.Sign(_fx.Signer, new List<byte[]> { Encoding.UTF8.GetBytes(xml) })[0];
+        }
+
+        [Theory]
+        [InlineData(XmlForm.DSIG, "DSIG")]
+        [InlineData(XmlForm.BES, "BES")]
+        [InlineData(XmlForm.T, "T")]
+        [InlineData(XmlForm.X_L, "X-L")]
+        public void SignsByHashInEachFormAndVerifies(XmlForm form, string level)
+        {
+            var p = new XmlProfile(form, Algorithm.SHA256);
+            p.InitCerts(_fx.Certs);
+            p.SetTsaHttpData(_fx.Tsa.Url);
+            p.GenerateHash(new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) });
+            byte[] signed = p.AppendSignautre(_fx.Signer.Sign(p.hashList))[0];
+
+            VerifyResult r = XmlProfile.Verify(signed, false).Single();
+            Assert.True(r.valid);
+            Assert.Equal(level, r.form);
+            Assert.Equal(_fx.Cert.GetEncoded(), r.certificate.RawData);
+            Assert.Equal("http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", r.signatureMethod);
+            Assert.Equal(form != XmlForm.DSIG, r.signTime != null);
+            Assert.StartsWith(level.ToLower() + "-", r.id);
+
+            XmlDocument doc = Load(signed);
+            Assert.Equal("HDon", SignatureOf(doc).ParentNode.Name);
+            // In the signature's own context, so that its namespaces count in SignedInfo (C14N).
+            var sx = new SignedXml(SignatureOf(doc));
+            sx.LoadXml(SignatureOf(doc));
+            Assert.True(sx.CheckSignature(TestPki.ToX509(_fx.Cert), true));
+        }
+    
+        [Fact]
+        public void OptionsPlaceAndNameTheSignature()
+        {
+            var p = new XmlProfile(XmlForm.BES, Algorithm.SHA256);
+            p.SetSigningElementId("data");
+            p.SetSignatureId("seller");
+            p.RedirectSignature("DSCKS/NBan");
+            p.AddPublicKey(true);
+            p.DisableSignedProperties();
+            byte[] signed = Sign(p, Invoice);
+
+            XmlDocument doc = Load(signed);
+            XmlElement sig = SignatureOf(doc);
+            Assert.Equal("NBan", sig.ParentNode.Name);
+            Assert.StartsWith("seller-", sig.GetAttribute("Id"));
+            Assert.Equal("#data", sig.GetElementsByTagName("Reference", SignedXml.XmlDsigNamespaceUrl)[0].Attributes["URI"].Value);
+            Assert.Single(sig.GetElementsByTagName("RSAKeyValue", SignedXml.XmlDsigNamespaceUrl));
+            VerifyResult r = XmlProfile.Verify(signed, false).Single();
+            Assert.True(r.valid);
+            Assert.Equal("BES", r.form);
+            var sx = new SignedXml(sig);
+            sx.LoadXml(sig);
+            Assert.True(sx.CheckSignature(TestPki.ToX509(_fx.Cert), true));
+
+            // Without a redirect, a signed inner element gets the signature beside it.
+            p = new XmlProfile(XmlForm.DSIG, Algorithm.SHA256);
+            p.SetSigningElementId("data");
+            Assert.Equal("HDon", SignatureOf(Load(Sign(p, Invoice))).ParentNode.Name);
+        }
+
+        [Fact]
+        public void SignedRootIdsOfEitherCaseVerifyInTurn()
+        {
+            byte[] lower = Sign(new XmlProfile(XmlForm.BES, Algorithm.SHA256), "<HDon id=\"r1\"><A>1</A></HDon>");
+            byte[] upper = Sign(new XmlProfile(XmlForm.BES, Algorithm.SHA256), "<HDon Id=\"r2\"><A>2</A></HDon>");
+            Assert.Equal("#r1", SignatureOf(Load(lower)).GetElementsByTagName("Reference", SignedXml.XmlDsigNamespaceUrl)[0].Attributes["URI"].Value);
+            foreach (byte[] signed in new[] { lower, upper, lower })
+            {
+                VerifyResult r = XmlProfile.Verify(signed, false).Single();
+                Assert.True(r.valid);
+                Assert.Equal("BES", r.form);
+                Assert.NotNull(r.id);
+            }
+        }
+
+        [Fact]
+        public void TamperedDocumentIsInvalid()
+        {
+            byte[] signed = Sign(new XmlProfile(XmlForm.BES, Algorithm.SHA256), Invoice);
+            string xml = Encoding.UTF8.GetString(signed);
+            Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(xml.Replace("Cong ty A", "Cong ty B")), false).Single().valid);
+            Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(xml.Replace("<xades:SigningTime>2", "<xades:SigningTime>1")), false).Single().valid);
+            Assert.Throws<ArgumentException>(() => XmlProfile.Verify(null, false));
+        }
+
+        [Fact]
+        public void RevocationDecidesValidityAndTheXLLevel()
+        {
+            byte[] good = Sign(new XmlProfile(XmlForm.BES, Algorithm.SHA256), Invoice);
+            Assert.True(XmlProfile.Verify(good, true).Single().valid);
+
+            var p = new XmlProfile(XmlForm.BES, Algorithm.SHA256);
+            byte[] revoked = p.Sign(_fx.Revoked, new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) })[0];
+            Assert.True(XmlProfile.Verify(revoked, false).Single().valid);
+            Assert.False(XmlProfile.Verify(revoked, true).Single().valid);
+
+            // The CRLs kept in an X-L signature don't clear a revoked signer: it stays at T.
+            p = new XmlProfile(XmlForm.X_L, Algorithm.SHA256);
+            p.SetTsaHttpData(_fx.Tsa.Url);
+            revoked = p.Sign(_fx.Revoked, new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) })[0];
+            VerifyResult r = XmlProfile.Verify(revoked, false).Single();
+            Assert.True(r.valid);
+            Assert.Equal("T", r.form);
+        }
+
+        [Fact]
+        public void TimestampedFormsNeedTsaAndSigningTime()
+        {
+            var docs = new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) };
+            var p = new XmlProfile(XmlForm.T, Algorithm.SHA256);
+            p.InitCerts(_fx.Certs);
+            Assert.Equal("TSA data can't be null", Assert.Throws<Exception>(() => p.GenerateHash(docs)).Message);
+            p.SetTsaHttpData(_fx.Tsa.Url);
+            p.DisableSignedProperties();
+            Assert.Contains("not support disable SigningTime", Assert.Throws<Exception>(() => p.GenerateHash(docs)).Message);
+
+            p = new XmlProfile(XmlForm.BES, Algorithm.SHA256);
+            p.InitCerts(_fx.Certs);
+            p.SetSigningElementId("none");
+            Assert.Equal("Can't found id: none", Assert.Throws<Exception>(() => p.GenerateHash(docs)).Message);
+        }
+
+        [Fact]
+        public void SavedProfileFinishesTheSignatureLater()
+        {
+            var p = new XmlProfile(XmlForm.T, Algorithm.SHA256);
+            p.SetTsaHttpData(_fx.Tsa.Url);
+            p.SetSigningElementId("data");
+            byte[] temp = p.CreateTemporalFile(_fx.Signer, new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) });
+
+            byte[] signed = Profile.Sign<XmlProfile>(_fx.Signer, temp)[0];
+            VerifyResult r = XmlProfile.Verify(signed, false).Single();
+            Assert.True(r.valid);
+            Assert.Equal("T", r.form);
+        }
+    }
+}
