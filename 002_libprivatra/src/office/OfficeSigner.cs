@@ -16,6 +16,7 @@ using lib.privatra.exsig.xml;
 using lib.privatra.office.Properties;
 using lib.privatra.xades;
 using lib.privatra.xml.lib.privatra.exsig;
+using Transform = System.Security.Cryptography.Xml.Transform;
 
 namespace lib.privatra.office
 {
@@ -363,7 +364,8 @@ namespace lib.privatra.office
 		        }
                 PackageRelationship originRelationship = package.CreateRelationship(originUri, TargetMode.Internal, originRelationshipType);
                 originPart.CreateRelationship(sigUri, TargetMode.Internal, signatureRelationshipType);
-                package.Flush();
+                // Closed, not only flushed: System.IO.Packaging writes the zip into ms on close.
+                package.Close();
             }
 	        catch (Exception e)
 	        {
@@ -501,9 +503,9 @@ namespace lib.privatra.office
 
         internal class OfficeVerifier
         {
-            public List<lib.privatra.exsig.VerifyResult> Verify(Stream input, bool revocation)
+            public List<solritra.lib.common.library.VerifyResult> Verify(Stream input, bool revocation)
             {
-                List<lib.privatra.exsig.VerifyResult> results = new List<lib.privatra.exsig.VerifyResult>();
+                List<solritra.lib.common.library.VerifyResult> results = new List<solritra.lib.common.library.VerifyResult>();
 
                 using (Package package = Package.Open(input, FileMode.Open, FileAccess.ReadWrite))
                 {
@@ -553,7 +555,7 @@ namespace lib.privatra.office
                                 // The form starts at the lowest level and is raised step by step:
                                 // O, then B when XAdES properties exist, T after a verified
                                 // timestamp, and A when revocation data checks out.
-                                formName = FormAttribute.Load(XmlForm.O).ToString();
+                                formName = FormAttribute.Load(XmlForm.DSIG).ToString();
                                 timestamp = xades.OfficeObject.SignatureProperties.SignatureProperty.SignatureTime.Value;
                                 if (xades.XadesObject != null)
                                 {
@@ -584,7 +586,7 @@ namespace lib.privatra.office
                                         throw new Exception("BES target not found");
                                     }
                                     timestamp = two.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
-                                    formName = FormAttribute.Load(XmlForm.B).ToString();
+                                    formName = FormAttribute.Load(XmlForm.BES).ToString();
                                     if (two.QualifyingProperties.UnsignedProperties != null)
                                     {
                                         String canonName = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.CanonicalizationMethod.Algorithm;
@@ -596,25 +598,29 @@ namespace lib.privatra.office
 
                                         timestamp = verifyT.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                         formName = FormAttribute.Load(XmlForm.T).ToString();
-                                        String x1 = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
-                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, x1);
-                                        List<byte[]> certs = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                                        // A T signature has no SigAndRefsTimeStamp: it stays at T.
+                                        if (two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
                                         {
-                                            certs.Add(Utils.ParseBase64String(p));
-                                        }
-                                        List<byte[]> crl = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
-                                        {
-                                            crl.Add(Utils.ParseBase64String(p));
-                                        }
+                                            String x1 = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
+                                            DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, x1);
+                                            List<byte[]> certs = new List<byte[]>();
+                                            foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                                            {
+                                                certs.Add(Utils.ParseBase64String(p));
+                                            }
+                                            List<byte[]> crl = new List<byte[]>();
+                                            foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
+                                            {
+                                                crl.Add(Utils.ParseBase64String(p));
+                                            }
 
-                                        // signerCert stays null when parsing fails. In that case
-                                        // this throws, and the signature is reported as invalid.
-                                        if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
-                                        {
-                                            timestamp = verifyXl.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                                            formName = FormAttribute.Load(XmlForm.A).ToString();
+                                            // signerCert stays null when parsing fails. In that case
+                                            // this throws, and the signature is reported as invalid.
+                                            if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
+                                            {
+                                                timestamp = verifyXl.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                                formName = FormAttribute.Load(XmlForm.X_L).ToString();
+                                            }
                                         }
                                     }
                                 }
@@ -626,7 +632,7 @@ namespace lib.privatra.office
                             // When a revocation check is requested, a signature below form A is
                             // valid only if the online revocation check returns at least one
                             // entry.
-                            if (revocation && !formName.Equals(FormAttribute.Load(XmlForm.A).ToString()))
+                            if (revocation && !formName.Equals(FormAttribute.Load(XmlForm.X_L).ToString()))
                             {
                                 valid = false;
                                 //check only if signature is not same at T and below
@@ -643,7 +649,7 @@ namespace lib.privatra.office
                             valid = false;
                         }
 
-                        results.Add(new lib.privatra.exsig.VerifyResult(id, formName, signerCert, signatureMethod, timestamp, valid));
+                        results.Add(new solritra.lib.common.library.VerifyResult(id, formName, signerCert, signatureMethod, timestamp, valid));
                     }
 
                 }

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using lib.privatra.exsig.office;
+using solritra.lib.common.library;
+using Xunit;
+
+namespace Tests.Privatra
+{
+    public class OfficeProfileTests : IClassFixture<PrivatraPki>
+    {
+        readonly PrivatraPki _fx;
+
+        public OfficeProfileTests(PrivatraPki fx)
+        {
+            _fx = fx;
+        }
+
+        /// <summary>The smallest Word document: content types, the package relationship, one part.</summary>
+        static byte[] Docx(string text)
+        {
+            var files = new Dictionary<string, string>
+            {
+                { "[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/word/document.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml\"/></Types>" },
+                { "_rels/.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>" },
+                { "word/document.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p><w:r><w:t>" + text + "</w:t></w:r></w:p></w:body></w:document>" },
+            };
+            using (var ms = new MemoryStream())
+            {
+                using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+                    foreach (var f in files)
+                        using (var w = new StreamWriter(zip.CreateEntry(f.Key).Open(), new UTF8Encoding(false)))
+                            w.Write(f.Value);
+                return ms.ToArray();
+            }
+        }
+
+        [Theory]
+        [InlineData(OfficeForm.DSIG, "DSIG")]
+        [InlineData(OfficeForm.EPES, "BES")]
+        [InlineData(OfficeForm.T, "T")]
+        [InlineData(OfficeForm.X_L, "X-L")]
+        public void SignsByHashInEachFormAndVerifies(OfficeForm form, string level)
+        {
+            var p = new OfficeProfile(form, Algorithm.SHA256);
+            p.InitCerts(_fx.Certs);
+            p.SetTsaHttpData(_fx.Tsa.Url);
+            p.GenerateHash(new List<byte[]> { Docx("Hop dong") });
+            byte[] signed = p.AppendSignautre(_fx.Signer.Sign(p.hashList))[0];
+
+            VerifyResult r = OfficeProfile.Verify(signed, false).Single();
+            Assert.True(r.valid);
+            Assert.Equal(level, r.form);
+            Assert.Equal(_fx.Cert.GetEncoded(), r.certificate.RawData);
+            Assert.StartsWith("/_xmlsignatures/sig-", r.id);
+        }
+    
+        [Fact]
+        public void SavedProfileSignsAndATamperedPartIsInvalid()
+        {
+            var docs = new List<byte[]> { Docx("Hop dong") };
+            var p = new OfficeProfile(OfficeForm.EPES, Algorithm.SHA256);
+            byte[] temp = p.CreateTemporalFile(_fx.Signer, docs);
+            byte[] signed = Profile.Sign<OfficeProfile>(_fx.Signer, temp)[0];
+            Assert.True(OfficeProfile.Verify(signed, false).Single().valid);
+
+            var ms = new MemoryStream();
+            ms.Write(signed, 0, signed.Length);
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Update, true))
+            {
+                using (Stream part = zip.GetEntry("word/document.xml").Open())
+                {
+                    byte[] text = Encoding.UTF8.GetBytes(new StreamReader(part).ReadToEnd().Replace("Hop dong", "Hop dong moi"));
+                    part.SetLength(0);
+                    part.Write(text, 0, text.Length);
+                }
+            }
+            VerifyResult r = OfficeProfile.Verify(ms.ToArray(), false).Single();
+            Assert.False(r.valid);
+            Assert.Null(r.form);
+
+            Assert.Equal("Encryted MS-Office document not support yet", Assert.Throws<Exception>(() => p.Sign(docs, new List<string> { "pw" })).Message);
+            Assert.Throws<ArgumentException>(() => OfficeProfile.Verify(null, false));
+        }
+    }
+}
