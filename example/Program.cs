@@ -16,6 +16,8 @@ namespace Example
             // 004 solritra.lib.common
             { "password", a => Console.WriteLine(new PasswordGenerator().GeneratePassword(a.Length > 0 ? int.Parse(a[0]) : 24)) },
             { "config", a => { foreach (objConfig c in new objSettingApi()._xmlReadConfig(a.FirstOrDefault() ?? "")) Console.WriteLine(c.id + " " + c.tsa_link_api); } },
+            // 003 lib.privatra.xml
+            { "privatra-sign", PrivatraSign },   // privatra-sign file.xml [DSIG|BES]: sign by hash with a key made here, verify
         };
 
         public static int Main(string[] args)
