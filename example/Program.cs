@@ -26,6 +26,8 @@ namespace Example
             // 001 LIB
             { "invoice-xml", InvoiceXml },
             { "excel", Excel },
+            // 003 lib.privatra.xml
+            { "privatra-sign", PrivatraSign },   // privatra-sign file.xml [DSIG|BES]: sign by hash with a key made here, verify
         };
 
         public static int Main(string[] args)
