@@ -18,6 +18,8 @@ namespace Example
             { "config", a => { foreach (objConfig c in new objSettingApi()._xmlReadConfig(a.FirstOrDefault() ?? "")) Console.WriteLine(c.id + " " + c.tsa_link_api); } },
             // 008 solritra.lib.xml
             { "xml-sign", XmlSign },
+            // 005 solritra.lib.office
+            { "office-sign", OfficeSign },
         };
 
         public static int Main(string[] args)

@@ -144,18 +144,16 @@ namespace System.IO.Packaging
             Uri partUri = PackUriHelper.CreatePartUri(new Uri(Uri.UnescapeDataString(uri[0]), UriKind.Relative));
             if (!package.PartExists(partUri) || (uri.Length > 1 && uri[1] != "ContentType=" + package.GetPart(partUri).ContentType))
                 return null;
-            using (Stream part = package.GetPart(partUri).GetStream(FileMode.Open, FileAccess.Read))
+            // The relationship transform comes first and reads the relationships, not the part.
+            XmlNodeList transforms = reference.SelectNodes("ds:Transforms/ds:Transform", _namespaces);
+            bool relationships = transforms.Count > 0 && ((XmlElement)transforms[0]).GetAttribute("Algorithm") == relationshipTransform;
+            using (Stream part = relationships ? _relationships(package, partUri, (XmlElement)transforms[0])
+                : package.GetPart(partUri).GetStream(FileMode.Open, FileAccess.Read))
             {
                 Stream data = part;
-                foreach (XmlElement transform in reference.SelectNodes("ds:Transforms/ds:Transform", _namespaces))
+                foreach (XmlElement transform in transforms.OfType<XmlElement>().Skip(relationships ? 1 : 0))
                 {
-                    string algorithm = transform.GetAttribute("Algorithm");
-                    if (algorithm == relationshipTransform)
-                    {
-                        data = _relationships(package, partUri, transform);
-                        continue;
-                    }
-                    Transform c14n = (Transform)CryptoConfig.CreateFromName(algorithm);
+                    Transform c14n = (Transform)CryptoConfig.CreateFromName(transform.GetAttribute("Algorithm"));
                     c14n.LoadInput(data);
                     data = (Stream)c14n.GetOutput(typeof(Stream));
                 }
