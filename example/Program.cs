@@ -28,6 +28,8 @@ namespace Example
             { "excel", Excel },
             // 003 lib.privatra.xml
             { "privatra-sign", PrivatraSign },   // privatra-sign file.xml [DSIG|BES]: sign by hash with a key made here, verify
+            // 005 solritra.lib.office
+            { "office-sign", OfficeSign },
         };
 
         public static int Main(string[] args)
