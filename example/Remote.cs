@@ -5,13 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using Servers;
 using solritra.lib.common;
@@ -28,27 +22,6 @@ namespace Example
     /// </summary>
     public static partial class Program
     {
-        /// <summary>A PKCS#12 keystore (password "pw") with a new key and a self-signed certificate.</summary>
-        static byte[] Keystore(string subject)
-        {
-            var kpg = new RsaKeyPairGenerator();
-            kpg.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            AsymmetricCipherKeyPair key = kpg.GenerateKeyPair();
-            var gen = new X509V3CertificateGenerator();
-            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
-            gen.SetIssuerDN(new X509Name(subject));
-            gen.SetSubjectDN(new X509Name(subject));
-            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            gen.SetNotAfter(DateTime.UtcNow.AddYears(1));
-            gen.SetPublicKey(key.Public);
-            X509Certificate cert = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", key.Private));
-            var store = new Pkcs12StoreBuilder().Build();
-            store.SetKeyEntry("user", new AsymmetricKeyEntry(key.Private), new[] { new X509CertificateEntry(cert) });
-            var ms = new MemoryStream();
-            store.Save(ms, "pw".ToCharArray(), new SecureRandom());
-            return Pkcs12Utilities.ConvertToDefiniteLength(ms.ToArray(), "pw".ToCharArray());
-        }
-
         /// <summary>sign-xml in.xml out.xml: signs through KeyStoreSigner and the service.</summary>
         static void SignXml(string[] a)
         {
