@@ -297,7 +297,7 @@ namespace solritra.lib.office
                 }
                 // Every package-level origin relationship is removed before one is added back, so
                 // the package keeps exactly one, pointing at origin.sigs.
-                foreach (PackageRelationship relationship in package.GetRelationshipsByType(originRelationshipType))
+                foreach (PackageRelationship relationship in System.Linq.Enumerable.ToList(package.GetRelationshipsByType(originRelationshipType)))
                 {
                     package.DeleteRelationship(relationship.Id);
                 }

@@ -146,6 +146,14 @@ namespace Tests.Office
         }
 
         [Fact]
+        public void SignsAnAlreadySignedDocument()
+        {
+            byte[] once = NewProfile(OfficeForm.DSIG).Sign(_f.User, new List<byte[]> { Docx() }).Single();
+            byte[] twice = NewProfile(OfficeForm.EPES).Sign(_f.User, new List<byte[]> { once }).Single();
+            Assert.Equal(new[] { "BES", "DSIG" }, OfficeProfile.Verify(twice, false).Where(r => r.valid).Select(r => r.form).OrderBy(f => f));
+        }
+
+        [Fact]
         public void ChangedPackageIsInvalid()
         {
             byte[] signed = NewProfile(OfficeForm.EPES).Sign(_f.User, new List<byte[]> { Docx() }).Single();

@@ -357,7 +357,7 @@ namespace lib.privatra.office
                 // Existing origin relationships from the package root are removed so that only one
                 // points to the origin part.
                 PackageRelationshipCollection oldRels = package.GetRelationshipsByType(originRelationshipType);
-		        foreach (PackageRelationship rel in oldRels)
+		        foreach (PackageRelationship rel in System.Linq.Enumerable.ToList(oldRels))
 		        {
                    
 			        package.DeleteRelationship(rel.Id);
