@@ -1,14 +1,13 @@
-using System.Data.Entity;
 using System.Data.Entity.SqlServer;
 
 namespace LIB.Database
 {
     /// <summary>
     /// EF6's settings for both contexts, found by EF in their assembly: the providers of
-    /// MySql.Data.MySqlClient and System.Data.SqlClient. The contexts are database-first, so they
-    /// create no database.
+    /// MySql.Data.MySqlClient (from MySqlEFConfiguration) and System.Data.SqlClient. The contexts
+    /// are database-first, so they create no database.
     /// </summary>
-    public class ihoadonConfiguration : DbConfiguration
+    public class ihoadonConfiguration : global::MySql.Data.EntityFramework.MySqlEFConfiguration
     {
         public ihoadonConfiguration()
         {
