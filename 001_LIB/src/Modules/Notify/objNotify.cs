@@ -38,7 +38,7 @@ namespace LIB.Modules.Notify
             try
             {
                 List<objNotify> _lstNotify = new List<objNotify>();
-                string Sql = "select * from T_NoTIFY WHERE C_USER_NAME = @UserName Order By C_NOTIFY_DATE DESC";
+                string Sql = "select * from T_NOTIFY WHERE C_USER_NAME = @UserName Order By C_NOTIFY_DATE DESC";
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case SystemData.ServerType._MySQL:
