@@ -32,5 +32,37 @@ namespace Tests.LibDb
             Assert.True(s._oConfigBackUp.IsAutoBackUp);
             Assert.Equal("/tmp/bk", s._oConfigBackUp.PathBackUp);
         }
+
+        [Fact]
+        public void J2_SettingsXmlRowIsWrittenOnceAndReadBack()
+        {
+            objSettings s = LibDb.Settings(_db, "j2");
+            Assert.Same(s, objSettings._getSettings(s));
+            s.MST = "0102519043";
+            s.IsShowError = true;
+            Assert.True(objSettings._updateConfigConnect(s));
+            s.MST = "0102519044";
+            Assert.True(objSettings._updateConfigConnect(s));
+            Assert.Single(ConfigModel._loadDataByName(s, "CONFIGURATION_CONNECTIONS"));
+            objSettings got = objSettings._getSettings(s);
+            Assert.NotSame(s, got);
+            Assert.Equal("0102519044", got.MST);
+            Assert.True(got.IsShowError);
+        }
+
+        [Fact]
+        public void J3_BackupSettingsRow()
+        {
+            objSettings s = LibDb.Settings(_db, "j3");
+            Assert.False(objConfigBackUp._getConfigBackUp(s).IsAutoBackUp);
+            Assert.False(objConfigBackUp._update(s, null));
+            var b = new objConfigBackUp { IsAutoBackUp = true, AutoBackUpAfterHours = 6, PathBackUp = "/var/bk" };
+            Assert.True(objConfigBackUp._update(s, b));
+            b.LoopAutoBackUpAfterDay = 3;
+            Assert.True(objConfigBackUp._update(s, b));
+            Assert.Single(ConfigModel._loadDataByName(s, "CONFIG_BACKUP"));
+            objConfigBackUp got = objConfigBackUp._getConfigBackUp(s);
+            Assert.Equal(new object[] { true, 6, 3, "/var/bk" }, new object[] { got.IsAutoBackUp, got.AutoBackUpAfterHours, got.LoopAutoBackUpAfterDay, got.PathBackUp });
+        }
     }
 }

@@ -42,6 +42,7 @@ namespace LIB.Model
             _in.C_CONTACT_EMAIL = _item.C_CONTACT_EMAIL._getValueToString();
             _in.C_CONTACT_ADRESS = _item.C_CONTACT_ADRESS._getValueToString();
             _in.C_PLACES_EXPORT_INV_CODE = _item.C_PLACES_EXPORT_INV_CODE._getValueToString();
+            _in.C_PLACES_EXPORT_INV_NAME = _item.C_PLACES_EXPORT_INV_NAME._getValueToString();
             _in.C_ACCOUNT_NUMBER = _item.C_ACCOUNT_NUMBER._getValueToString();
             _in.C_BANK_NUMBER = _item.C_BANK_NUMBER._getValueToString();
             _in.C_CLOCK_CODE = _item.C_CLOCK_CODE._getValueToString();
