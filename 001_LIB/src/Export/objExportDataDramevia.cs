@@ -381,7 +381,7 @@ namespace LIB.Export
                                             }).ToList();
                         // Lấy kho mặc định
                         (from itemUpdate in lstExportDataCDK
-                         join goods in context.mysql_t_ihd_goods on itemUpdate.MaHang equals goods.C_STORE_CODE
+                         join goods in context.mysql_t_ihd_goods on itemUpdate.MaHang equals goods.C_GOODS_CODE
                          select itemUpdate.MaKho = goods != null ? vString._getValueToString(goods.C_STORE_CODE) : "").ToList();
                     }
                     break;
@@ -440,7 +440,7 @@ namespace LIB.Export
                                                 GhiChuHoaDon=invoice.C_NOTE_ON_INVOICE
                                             }).ToList();
                         (from itemUpdate in lstExportDataCDK
-                         join goods in context.mssql_t_ihd_goods on itemUpdate.MaHang equals goods.C_STORE_CODE
+                         join goods in context.mssql_t_ihd_goods on itemUpdate.MaHang equals goods.C_GOODS_CODE
                          select itemUpdate.MaKho = goods != null ? vString._getValueToString(goods.C_STORE_CODE) : "").ToList();
                     }
                     break;
@@ -559,8 +559,6 @@ namespace LIB.Export
                                     // other lines of that invoice are left out of the result. An
                                     // invoice with lines at two VAT rates yields one row per rate.
                                     var objTempSoHD = lstTempSoHD.FirstOrDefault();
-                                    if (itemSoHD.SoHoaDon == "0028352")
-                                        objTempSoHD.STT =(++STT).ToString();
                                     objTempSoHD.STT = (++STT).ToString();
                                     // The net amount per invoice adds non-discount lines and
                                     // subtracts lines whose C_IS_DISCOUNT reads "true" in any

@@ -854,7 +854,7 @@ namespace LIB.Library
                 public const String mssql_t_ihd_warehouse = "mssql_t_ihd_warehouse";
                 public const String mssql_t_ihd_attach_file = "mssql_t_ihd_attach_file";
                 public const String mssql_t_telterex_list = "mssql_t_telterex_list";
-                public const String mssql_t_telterex_listtype = "mssql_t_telterex_list";
+                public const String mssql_t_telterex_listtype = "mssql_t_telterex_listtype";
                 public const String mssql_t_ihd_group_goods = "mssql_t_ihd_group_goods";
                 public const String mssql_t_ihd_goods_relate_invoice_buy = "mssql_t_ihd_goods_relate_invoice_buy";
                 public const String mssql_t_ihd_attach_file_buy = "mssql_t_ihd_attach_file_buy";
