@@ -20,6 +20,8 @@ namespace Example
             // 001 LIB
             { "invoice-xml", InvoiceXml },
             { "excel", Excel },
+            { "units", Units },
+            { "unit-save", UnitSave },
             // 007 solritra.lib.tsa
             { "tsa", Tsa },            // tsa in.pdf out.pdf: a document timestamp from the local signing service
         };

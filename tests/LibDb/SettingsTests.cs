@@ -65,4 +65,29 @@ namespace Tests.LibDb
             Assert.Equal(new object[] { true, 6, 3, "/var/bk" }, new object[] { got.IsAutoBackUp, got.AutoBackUpAfterHours, got.LoopAutoBackUpAfterDay, got.PathBackUp });
         }
     }
+
+    public class UnknownConnectionTypeTests
+    {
+        [Fact]
+        public void AnyOtherConnectionTypeLoadsNothingAndSavesNothing()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "<root><data_list><row><ConnectionType>DBOnline</ConnectionType></row></data_list></root>");
+            objSettings s = objSettings._getAllSettings(new objSettings { FileConfigName = file });
+            System.IO.File.Delete(file);
+            Assert.Equal("DBOnline", s._oConnectionType.ConnectionType);
+            Assert.False(s._oConnectionType.IsConnectionSuccess);
+            Assert.Null(s._oServerConfigHoaDon.UserName);
+            Assert.Empty(UnitModel._loadData(s));
+            Assert.False(UnitModel._update(s, new UnitModel { PK_UNIT = "U1" }, false));
+            Assert.Null(ActiveModel._loadData(s).PK_ACTIVE);
+            Assert.False(objConfigBackUp._update(s, new objConfigBackUp()));
+            Assert.False(InvoiceModel._update(s, new InvoiceModel { PK_INVOICE = "I1" }, false));
+            Assert.False(LogsModel._addLogs(s, new LogsModel()));
+            Assert.Equal(0, FormTypeEmailModel._getOrder(s));
+            Assert.True(FormTypeEmailModel._deletes(s, "E1"));
+            Assert.Empty(LIB.Modules.Notify.objNotify._getAllNotify(s, "lan"));
+            Assert.Empty(LIB.Export.objBCTheoMucThueSuat._loadData(s, new System.Collections.Generic.List<InvoiceModel> { new InvoiceModel { PK_INVOICE = "I1" } }));
+        }
+    }
 }
