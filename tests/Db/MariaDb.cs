@@ -34,7 +34,7 @@ namespace Tests.Db
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            _server = Start(File.Exists("/usr/sbin/mariadbd") ? "/usr/sbin/mariadbd" : "mysqld", "--no-defaults --datadir=" + data + " --socket=" + Path.Combine(Dir, "s")
+            _server = Start("mysqld", "--no-defaults --datadir=" + data + " --socket=" + Path.Combine(Dir, "s")
                 + " --port=" + Port + " --bind-address=127.0.0.1 --user=root --log-error=" + Path.Combine(Dir, "err.log") + " --pid-file=" + Path.Combine(Dir, "pid")
                 + " --character-set-server=utf8mb4 --collation-server=utf8mb4_unicode_ci", false);
             for (var until = DateTime.Now.AddSeconds(60); ; Thread.Sleep(200))
