@@ -30,6 +30,8 @@ namespace Example
             { "privatra-sign", PrivatraSign },   // privatra-sign file.xml [DSIG|BES]: sign by hash with a key made here, verify
             // 005 solritra.lib.office
             { "office-sign", OfficeSign },
+            { "units", Units },
+            { "unit-save", UnitSave },
         };
 
         public static int Main(string[] args)
