@@ -8,6 +8,14 @@ namespace LIB.Library
     public class NotifyDataOut
     {
         public string status { get; set; }
-        public List<dynamic> data { get; set; }
+        public List<DataOut> data { get; set; }
+
+        public class DataOut
+        {
+            public string id { get; set; }
+            public string title { get; set; }
+            public string content { get; set; }
+            public string create_time { get; set; }
+        }
     }
 }

@@ -129,7 +129,7 @@ public static ApiDangNhapTaiKhoan _dangNhapTaiKhoan(objSettings _objSettings, bo
                             }
                         }
                     
-                        _objSettings = set;
+                        _objSettings.jwt_token = set.jwt_token;
                         ConfigModel._updateByName(set, oConfig);
 
                         var oConfigAccount = new ConfigModel()
@@ -186,7 +186,7 @@ public static ApiDangNhapTaiKhoan _dangNhapTaiKhoan(objSettings _objSettings, bo
                             pass.ShowDialog();
                             if (pass._isOK)
                             {
-                                set._oServerConfigVan.Pass = pass.txtPass.Text;
+                                set._oServerConfigVan.Pass = set._oServerConfigHoaDon.Pass = pass.txtPass.Text;
                                 continue;
                             }
                             else
