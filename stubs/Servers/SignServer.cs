@@ -3,10 +3,12 @@
 // Mini device attached to it) and "signXml" (the remote-signing service). Each takes base64 XML
 // and an xpath (prefix inv for namespaceCTS), signs the node it names with the server's own key
 // (enveloped XML-DSig, RSA-SHA256, certificate in KeyInfo) and answers {status, message: base64
-// of the signed XML}. Every call needs one of its Basic users.
+// of the signed XML}. Every call needs one of its Basic users. The WS_SIGNER SOAP service at the
+// root answers HelloWorld with the caller's User-Agent.
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Text;
@@ -52,6 +54,13 @@ namespace Servers
         protected override void Handle(HttpListenerRequest request, byte[] body, HttpListenerResponse response)
         {
             string route = request.Url.AbsolutePath.Trim('/');
+            if (route == "" && (request.Headers["SOAPAction"] ?? "").Trim('"') == "http://tempuri.org/HelloWorld")
+            {
+                string soap = "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><HelloWorldResponse xmlns=\"http://tempuri.org/\"><HelloWorldResult>"
+                    + SecurityElement.Escape("Hello " + request.UserAgent) + "</HelloWorldResult></HelloWorldResponse></s:Body></s:Envelope>";
+                Reply(response, 200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(soap));
+                return;
+            }
             string auth = request.Headers["Authorization"] ?? "";
             string[] user = auth.StartsWith("Basic ") ? Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(6))).Split(new[] { ':' }, 2) : new string[0];
             string password;
