@@ -13,7 +13,7 @@ namespace Tests.LibWeb
     /// because Admin.Config and the process-wide proxy are shared.
     /// </summary>
     [CollectionDefinition("LibWeb", DisableParallelization = true)]
-    public class WebCollection : ICollectionFixture<WebServers> { }
+    public class WebCollection : ICollectionFixture<WebServers>, ICollectionFixture<Tests.Db.MariaDb> { }
 
     public class WebServers : IDisposable
     {
