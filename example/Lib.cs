@@ -26,7 +26,7 @@ namespace Example
             {
                 PK_INVOICE = Guid.NewGuid().ToString(), C_MONEY_TYPE = "VND", C_EXCHANG_RATE = "0", C_PAY_TYPE = "TM/CK", C_PROCESS_INVOICE_STATUS = "HD_GOC",
                 C_CUSTOMER_NAME = a.Length > 0 ? a[0] : "Công ty Mua", C_TAX_CODE = "0100109106", C_INVOICE_DATE = DateTime.Today,
-                C_TOTAL = money, C_TOTAL_VAT = vat, C_TOTAL_PAYMENT = money + vat, C_TOTAL_PAYMENT_WORD = Publib._docTienBangChu(money + vat, settings)
+                C_TOTAL = money, C_TOTAL_VAT = vat, C_TOTAL_PAYMENT = money + vat, C_TOTAL_PAYMENT_WORD = Publib._docTienBangChu(money + vat, settings) + " đồng chẵn."
             };
             var lines = new List<GoodsRelateInvoiceModel>
             {

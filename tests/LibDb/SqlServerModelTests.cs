@@ -15,7 +15,7 @@ namespace Tests.LibDb
             var ct = new objConnectionType
             {
                 ConnectionType = "SqlServer",
-                ConnectionStringADO = "metadata=res://*/mssql_ihoadon.csdl|res://*/mssql_ihoadon.ssdl|res://*/mssql_ihoadon.msl;provider=System.Data.SqlClient;provider connection string=\"data source=127.0.0.1,1;initial catalog=ihoadon;user id=sa;password=x\""
+                ConnectionStringADO = "metadata=res://LIB/mssql_ihoadon.csdl|res://LIB/mssql_ihoadon.ssdl|res://LIB/mssql_ihoadon.msl;provider=System.Data.SqlClient;provider connection string=\"data source=127.0.0.1,1;initial catalog=ihoadon;user id=sa;password=x\""
             };
             using (var ctx = new mssql_ihoadonEntities(ct))
             {

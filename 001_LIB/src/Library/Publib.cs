@@ -96,12 +96,12 @@ namespace LIB.Library
 
         /// <summary>
         /// Reads an amount in Vietnamese words, e.g. 1250000 gives "Một triệu hai trăm năm mươi
-        /// nghìn đồng". The fraction is dropped.
+        /// nghìn"; the callers add the currency ("đồng chẵn."). The fraction is dropped.
         /// </summary>
         public static string _docTienBangChu(object value, objSettings _objSettings)
         {
             long so = (long)decimal.Truncate(Math.Abs(NumberUtils._attemptConvertDecimal(value)));
-            if (so == 0) return "Không đồng";
+            if (so == 0) return "Không";
             string kq = "";
             for (int i = 0; so > 0; i++, so /= 1000)
             {
@@ -109,7 +109,7 @@ namespace LIB.Library
                 if (nhom > 0)
                     kq = _docBaSo(nhom, so >= 1000) + _hang[i] + (kq == "" ? "" : " " + kq);
             }
-            kq = kq.Trim() + " đồng";
+            kq = kq.Trim();
             return char.ToUpper(kq[0]) + kq.Substring(1);
         }
 
