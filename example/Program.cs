@@ -20,6 +20,7 @@ namespace Example
             // 001 LIB
             { "invoice-xml", InvoiceXml },
             { "excel", Excel },
+            { "einvoice-templates", EInvoiceTemplates },   // einvoice-templates [user] [password]: log in to the local e-invoice service, list its templates
             // 007 solritra.lib.tsa
             { "tsa", Tsa },            // tsa in.pdf out.pdf: a document timestamp from the local signing service
         };
