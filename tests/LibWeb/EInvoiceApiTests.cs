@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
 using LIB.API.Output;
 using LIB.Library;
-using LIB.Message;
 using LIB.Model;
 using Servers;
 using Xunit;
@@ -41,64 +39,6 @@ namespace Tests.LibWeb
         }
 
         [Fact]
-        public void J5_locked_account_sets_the_lock_and_a_later_login_clears_it()
-        {
-            EInvoiceServer.Account a = _web.EInvoice.AddAccount("0100000017", "p17", "0100000017", "Khóa");
-            a.Locked = true;
-            objSettings s = _web.Settings("0100000017", "p17");
-            s._oConnectionType.IsConnectionSuccess = true;
-            Assert.Equal("VE017", vAPI._dangNhapTaiKhoan(s, true).code);
-            Assert.True(s._khoataikhoan);
-
-            a.Locked = false;
-            Assert.Equal("success", vAPI._dangNhapTaiKhoan(s, true).status);
-            Assert.False(s._khoataikhoan);
-            Assert.Equal(3, s.jwt_token.Split('.').Length);
-        }
-
-        [Fact]
-        public void J5_password_typed_again_is_the_one_resent()
-        {
-            objSettings s = _web.Settings(pass: "cũ");
-            s._oConnectionType.IsConnectionSuccess = true;
-            int shown = 0;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (o, e) =>
-            {
-                MessageConfirmPass f = Application.OpenForms.OfType<MessageConfirmPass>().FirstOrDefault();
-                if (f == null) return;
-                if (shown++ == 0) { f.txtPass.Text = WebServers.Pass; ((Button)f.AcceptButton).PerformClick(); }
-                else ((Button)f.CancelButton).PerformClick();
-            };
-            timer.Start();
-            ApiDangNhapTaiKhoan r = vAPI._dangNhapTaiKhoan(s, true);
-            timer.Dispose();
-            Assert.Equal(1, shown);
-            Assert.Equal("success", r.status);
-        }
-
-        private objSettings SellerSettings()
-        {
-            objSettings s = _web.Settings();
-            s._oSystemPara.IsLoginBySeller = true;
-            s._oConnectionType.IsConnectionSuccess = true;
-            return s;
-        }
-
-        [Fact]
-        public void J5_seller_mode_logs_in_by_tax_code_with_the_seller_key()
-        {
-            objSettings s = SellerSettings();
-            Assert.Equal("success", vAPI._dangNhapTaiKhoan(s, false).status);
-            Assert.Equal(3, s.jwt_token.Split('.').Length);
-
-            string key = LIB.Admin.Config.PASS_IVAN_NEW;
-            LIB.Admin.Config.PASS_IVAN_NEW = "sai";
-            try { Assert.Equal("VE401", vAPI._dangNhapTaiKhoan(SellerSettings(), false).code); }
-            finally { LIB.Admin.Config.PASS_IVAN_NEW = key; }
-        }
-
-        [Fact]
         public void J6_account_profile_merges_into_the_unit()
         {
             var unit = new UnitModel { PK_UNIT = "U1", C_WARDS_CODE = "00001", C_DISTRICTS_CODE = "001" };
@@ -119,7 +59,7 @@ namespace Tests.LibWeb
         }
 
         [Fact]
-        public void J10_templates_in_both_modes()
+        public void J10_templates_of_the_unit()
         {
             string message = "";
             var unit = new UnitModel { C_TAX_CODE = WebServers.User };
@@ -127,12 +67,6 @@ namespace Tests.LibWeb
             Assert.Equal(new[] { "1:C24TAA", "2:C24TBB" }, van.Select(f => f.number_form + ":" + f.symbol));
             Assert.True(van[0].is_multi_vat);
             Assert.Equal("<html/>", van[0].form_file);
-
-            objSettings seller = SellerSettings();
-            vAPI._dangNhapTaiKhoan(seller, false);
-            List<FormTypeOutput.formtype> sold = FormTypeModel._layDanhSachMauHoaDon(seller, unit, true, ref message);
-            Assert.Equal(new[] { "T1:1:C24TAA:1:<html/>", "T2:2:C24TBB::" }, sold.Select(f => f.id + ":" + f.number_form + ":" + f.symbol + ":" + f.sign_position + ":" + f.form_file));
-            Assert.True(sold[0].is_multi_vat);
 
             // Another unit's tax code: the server's message, no templates.
             Assert.Empty(FormTypeModel._layDanhSachMauHoaDon(LoggedIn(), new UnitModel { C_TAX_CODE = "0100109106" }, true, ref message));

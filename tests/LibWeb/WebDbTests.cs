@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using LIB.API.Output;
 using LIB.Library;
+using LIB.Message;
 using LIB.Model;
 using Servers;
 using Tests.Db;
@@ -49,13 +51,43 @@ namespace Tests.LibWeb
             finally { a.Locked = false; }
             Assert.Equal("false", Row(s, "LOCK_ACCOUNT"));
             Assert.True(s._khoataikhoan);
+            Assert.Equal("success", vAPI._dangNhapTaiKhoan(s, true).status);
+            Assert.Equal("true", Row(s, "LOCK_ACCOUNT"));
+            Assert.False(s._khoataikhoan);
         }
 
         [Fact]
-        public void J5_seller_login_creates_the_activation_and_unit_rows()
+        public void J5_password_typed_again_is_the_one_resent()
+        {
+            objSettings s = Settings("w5p");
+            s._oServerConfigHoaDon.Pass = s._oServerConfigVan.Pass = "cũ";
+            int shown = 0;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (o, e) =>
+            {
+                MessageConfirmPass f = Application.OpenForms.OfType<MessageConfirmPass>().FirstOrDefault();
+                if (f == null) return;
+                if (shown++ == 0) { f.txtPass.Text = WebServers.Pass; ((Button)f.AcceptButton).PerformClick(); }
+                else ((Button)f.CancelButton).PerformClick();
+            };
+            timer.Start();
+            ApiDangNhapTaiKhoan r = vAPI._dangNhapTaiKhoan(s, true);
+            timer.Dispose();
+            Assert.Equal(1, shown);
+            Assert.Equal("success", r.status);
+            Assert.Equal(Security._base64Encode(WebServers.User + ":" + WebServers.Pass), Row(s, "CONFIG_ACCOUNT_INFO"));
+        }
+
+        [Fact]
+        public void J5_J10_seller_login_creates_the_activation_and_unit_rows_and_lists_templates()
         {
             objSettings s = Settings("w5s");
             s._oSystemPara.IsLoginBySeller = true;
+            string key = LIB.Admin.Config.PASS_IVAN_NEW;
+            LIB.Admin.Config.PASS_IVAN_NEW = "sai";
+            try { Assert.Equal("VE401", vAPI._dangNhapTaiKhoan(s, false).code); }
+            finally { LIB.Admin.Config.PASS_IVAN_NEW = key; }
+            Assert.Null(ActiveModel._loadDataByUsername(s));
             Assert.Equal("success", vAPI._dangNhapTaiKhoan(s, false).status);
             Assert.StartsWith(s.jwt_token + ";", Row(s, "JWT_TOKEN"));
             ActiveModel active = ActiveModel._loadDataByUsername(s);
@@ -63,6 +95,12 @@ namespace Tests.LibWeb
             UnitModel unit = UnitModel._loadDataByUsername(s, WebServers.User);
             Assert.Equal("Công ty Bán", unit.C_NAME);
             Assert.Equal((string)_web.EInvoice.Accounts[WebServers.User].Profile["id"], unit.FK_ACCOUNT);
+
+            // The seller API's templates, renamed to the model's fields.
+            string message = "";
+            List<FormTypeOutput.formtype> sold = FormTypeModel._layDanhSachMauHoaDon(s, unit, true, ref message);
+            Assert.Equal(new[] { "T1:1:C24TAA:1:<html/>", "T2:2:C24TBB::" }, sold.Select(f => f.id + ":" + f.number_form + ":" + f.symbol + ":" + f.sign_position + ":" + f.form_file));
+            Assert.True(sold[0].is_multi_vat);
         }
 
         [Fact]
