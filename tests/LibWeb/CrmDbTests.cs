@@ -71,6 +71,22 @@ namespace Tests.LibWeb
         }
 
         [Fact]
+        public void J19_valsatra_units_ask_by_date_range_and_keep_the_crm_id_apart()
+        {
+            objSettings s = Settings("w19v");
+            lock (_web.Crm.Invoices)
+                _web.Crm.Invoices.Add(JObject.Parse("{invoice:{id:'V-1',time:'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',invoice_number:''},customer:{tax_number:'',unit_name:'Khách lẻ'},order:[]}"));
+            var unit = new UnitModel { C_TAX_CODE = "0700525789", C_USER_NAME = "0700525789" };
+            for (int run = 0; run < 2; run++)
+                InvoiceCrmModel._layDanhSachHoaDonChoXuat(s, new List<CustomerModel>(), null, unit, _user, DateTime.Now, DateTime.Today);
+            InvoiceModel inv = InvoiceModel._getInvoiceByIdGocCrmEMCHUAXUAT(s, "V-1");
+            Assert.NotEqual("V-1", inv.PK_INVOICE);
+            Assert.Equal(new[] { "XUAT_CHO_KY", "TM/CK", "Khách lẻ" }, new[] { inv.C_EXPORT_FORM, inv.C_PAY_TYPE, inv.C_CUSTOMER_NAME });
+            Assert.Null(InvoiceModel._getInvoiceById(s, "V-1"));
+            DataRowText(s._oConnectionType.ConnectionString, "select count(*) from mysql_t_ihd_invoice where C_INVOICE_ID_CRM = 'V-1'", "1");
+        }
+
+        [Fact]
         public void J19_J20_intermediate_database_import_and_update()
         {
             objSettings s = Settings("w19m");
