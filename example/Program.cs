@@ -21,6 +21,8 @@ namespace Example
             { "invoice-xml", InvoiceXml },
             { "excel", Excel },
             { "einvoice-templates", EInvoiceTemplates },   // einvoice-templates [user] [password]: log in to the local e-invoice service, list its templates
+            { "units", Units },
+            { "unit-save", UnitSave },
             // 007 solritra.lib.tsa
             { "tsa", Tsa },            // tsa in.pdf out.pdf: a document timestamp from the local signing service
         };
