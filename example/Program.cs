@@ -26,12 +26,13 @@ namespace Example
             // 001 LIB
             { "invoice-xml", InvoiceXml },
             { "excel", Excel },
+            { "units", Units },
+            { "unit-save", UnitSave },
+            { "einvoice-templates", EInvoiceTemplates },   // einvoice-templates [user] [password]: log in to the local e-invoice service, list its templates
             // 003 lib.privatra.xml
             { "privatra-sign", PrivatraSign },   // privatra-sign file.xml [DSIG|BES]: sign by hash with a key made here, verify
             // 005 solritra.lib.office
             { "office-sign", OfficeSign },
-            { "units", Units },
-            { "unit-save", UnitSave },
         };
 
         public static int Main(string[] args)
