@@ -2,6 +2,10 @@ using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
+// The libraries keep shared state in statics (XmlUtils' transform instances, DefautElement.idType),
+// so their tests run one collection at a time, as one caller would use them.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace System.Runtime.CompilerServices
 {
     [AttributeUsage(AttributeTargets.Method, Inherited = false)]

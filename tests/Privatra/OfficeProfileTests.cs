@@ -85,5 +85,14 @@ namespace Tests.Privatra
             Assert.Equal("Encryted MS-Office document not support yet", Assert.Throws<Exception>(() => p.Sign(docs, new List<string> { "pw" })).Message);
             Assert.Throws<ArgumentException>(() => OfficeProfile.Verify(null, false));
         }
+
+        [Fact]
+        public void SignsAfterAnXmlSignatureOfALowercaseId()
+        {
+            var xml = new lib.privatra.exsig.xml.XmlProfile(XmlForm.BES, Algorithm.SHA256);
+            xml.InitCerts(_fx.Certs);
+            xml.GenerateHash(new List<byte[]> { Encoding.UTF8.GetBytes("<HDon id=\"r1\"><A>1</A></HDon>") });
+            SignsByHashInEachFormAndVerifies(OfficeForm.EPES, "BES");
+        }
     }
 }

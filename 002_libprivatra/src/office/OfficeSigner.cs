@@ -78,6 +78,8 @@ namespace lib.privatra.office
          */
         internal String[] CreateXmlSignatureData(Stream os, X509Certificate2 certificate, lib.privatra.exsig.office.OfficeProfile profile)
         {
+            // Office signatures name their ids "Id", whatever an XML signing before left in the shared setting.
+            DefautElement.idType = "Id";
             // sigMgr.Sign needs a certificate with a private key to build a complete signature.
             // The real signer certificate and signature value replace its output later.
             X509Certificate2 certStore = new X509Certificate2(lib.privatra.exsig.Properties.Resources.certStore, "password", X509KeyStorageFlags.Exportable);
@@ -505,6 +507,7 @@ namespace lib.privatra.office
         {
             public List<solritra.lib.common.library.VerifyResult> Verify(Stream input, bool revocation)
             {
+                DefautElement.idType = "Id";
                 List<solritra.lib.common.library.VerifyResult> results = new List<solritra.lib.common.library.VerifyResult>();
 
                 using (Package package = Package.Open(input, FileMode.Open, FileAccess.ReadWrite))
