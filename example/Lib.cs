@@ -4,13 +4,14 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using LIB.ConfigPara;
+using LIB.Excell;
 using LIB.Library;
 using LIB.Model;
 
 namespace Example
 {
     /// <summary>
-    /// 001 LIB: one invoice's XML, and one workbook read into rows.
+    /// 001 LIB: one invoice's XML, and the invoices imported from one workbook.
     /// </summary>
     public static partial class Program
     {
@@ -37,14 +38,15 @@ namespace Example
             Console.WriteLine(doc.OuterXml);
         }
 
-        /// <summary>excel path [sheet] [header text] [filter column]: the sheet's rows, tab-separated.</summary>
+        /// <summary>excel path [sheet]: the invoices of an import sheet (a row of column codes from C_ID_EXCEL), each with its goods lines.</summary>
         static void Excel(string[] a)
         {
-            DataTable dt = vDataTable._createDataTableToFileExCell(a[0], a.Length > 1 ? int.Parse(a[1]) : 0, a.Length > 2 ? a[2] : "STT", a.Length > 3 ? a[3] : "");
-            if (dt == null) { Console.WriteLine("the workbook or sheet can't be read"); return; }
+            DataTable dt = vDataTable._createDataTableToFileExCell(a[0], a.Length > 1 ? int.Parse(a[1]) : 0, "C_ID_EXCEL", "C_ID_EXCEL");
+            List<ImportInvoice> rows = ImportInvoice._convertToList(dt);
+            if (rows == null) { Console.WriteLine("the workbook or sheet can't be imported"); return; }
             Console.OutputEncoding = new UTF8Encoding(false);
-            Console.WriteLine(string.Join("\t", dt.Columns.Cast<DataColumn>().Select(c => c.ColumnName)));
-            foreach (DataRow r in dt.Rows) Console.WriteLine(string.Join("\t", r.ItemArray));
+            foreach (IGrouping<string, ImportInvoice> inv in rows.GroupBy(r => r.C_ID_EXCEL))
+                Console.WriteLine(inv.Key + "\t" + inv.First().C_CUSTOMER_NAME + "\t" + inv.First().C_TAX_CODE + "\t" + string.Join("; ", inv.Select(r => r.C_GOODS_NAME)));
         }
     }
 }

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using LIB.Excell;
 using LIB.Library;
+using Tests.LibModel;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
@@ -140,6 +143,25 @@ namespace Tests.Lib
                 DataTable el = vDataTable._createDataTableExcelElectric(path, 1, "STT", "buyerName");
                 Assert.Equal(2, el.Rows.Count);
                 Assert.Equal("0100109106", el.Rows[0]["buyerPhone"]);   // the other template's order
+            }
+            finally { File.Delete(path); }
+        }
+
+        [Fact]
+        public void InvoicesAreImportedFromASheetWithTheirGoodsLines()
+        {
+            // The import template: a title, then the row of column codes; goods lines of one invoice share its C_ID_EXCEL.
+            object[] Line(string id, string goods) => ImportInvoiceTests.Columns.Select(c => c == "C_ID_EXCEL" ? id : c == "C_GOODS_NAME" ? goods
+                : c == "C_CUSTOMER_NAME" ? "Công ty " + id : c == "C_ACCOUNT_NUMBER" ? (object)123456789 : null).ToArray();
+            string path = Book(".xlsx", new[] { new object[] { "DANH SÁCH HÓA ĐƠN" }, ImportInvoiceTests.Columns, Line("HD1", "Bút bi"), Line("HD1", "Vở"), Line("HD2", "Máy in"), new object[] { null, "Tổng cộng" } });
+            try
+            {
+                List<ImportInvoice> rows = ImportInvoice._convertToList(vDataTable._createDataTableToFileExCell(path, 0, "C_ID_EXCEL", "C_ID_EXCEL"));
+                var invoices = rows.GroupBy(r => r.C_ID_EXCEL).ToList();
+                Assert.Equal(new[] { "HD1", "HD2" }, invoices.Select(g => g.Key));
+                Assert.Equal(new[] { "Bút bi", "Vở" }, invoices[0].Select(r => r.C_GOODS_NAME));
+                Assert.Equal("Công ty HD2", invoices[1].Single().C_CUSTOMER_NAME);
+                Assert.Equal("123456789", rows[0].C_ACCOUNT_NUMBER);   // a number cell comes as its text
             }
             finally { File.Delete(path); }
         }

@@ -175,7 +175,7 @@ namespace Tests.LibModel
 
     public class ImportInvoiceTests
     {
-        static readonly string[] Columns = { "C_ID_EXCEL", "C_RECEIPTS_NO", "C_CUSTOMER_OBJECT", "C_TAX_CODE", "C_CUSTOMER_NAME", "C_CONTACT_NAME", "C_CONTACT_ADRESS", "C_CONTACT_MOBILE", "C_CONTACT_EMAIL", "C_PAY_TYPE", "C_ACCOUNT_NUMBER", "C_BANK_NUMBER", "C_GOODS_NAME" };
+        internal static readonly string[] Columns = { "C_ID_EXCEL", "C_RECEIPTS_NO", "C_CUSTOMER_OBJECT", "C_TAX_CODE", "C_CUSTOMER_NAME", "C_CONTACT_NAME", "C_CONTACT_ADRESS", "C_CONTACT_MOBILE", "C_CONTACT_EMAIL", "C_PAY_TYPE", "C_ACCOUNT_NUMBER", "C_BANK_NUMBER", "C_GOODS_NAME" };
 
         [Fact]
         public void ImportedRowsBecomeInvoiceRows()

@@ -46,5 +46,13 @@ namespace Tests.LibUi
             OnMouseDown(e);
             OnMouseUp(e);
         }
+
+        /// <summary>Presses at one point, moves to another and lets go there.</summary>
+        public void Drag(Point from, Point to)
+        {
+            OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+            OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+            OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+        }
     }
 }

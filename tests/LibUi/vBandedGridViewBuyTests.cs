@@ -9,6 +9,7 @@ using DevExpress.XtraGrid.Views.BandedGrid;
 using LIB.ConfigPara;
 using LIB.Library;
 using LIB.Model;
+using Tests.Db;
 using Xunit;
 
 namespace Tests.LibUi
@@ -17,7 +18,7 @@ namespace Tests.LibUi
     public class vBandedGridViewBuyTests
     {
         /// <summary>The screen's designer bands gbStt1..n, hidden until a layout column fills them (as _loadBand leaves them).</summary>
-        private static BandedGridView Designer(int bands)
+        internal static BandedGridView Designer(int bands)
         {
             var view = new BandedGridView();
             view.OptionsView.ShowFooter = true;
@@ -149,6 +150,47 @@ namespace Tests.LibUi
                 host.Render("vBandedGridViewBuy_SP.png");
             Assert.Equal("Ấn chuột phải chọn 'Thêm' để thêm dòng hàng hóa", footer["C_STT"]);
             Assert.Equal("10", footer["C_NUMBER"]);
+        }
+    }
+
+    [Collection("MariaDb")]
+    public class vBandedGridViewBuyDbTests
+    {
+        readonly MariaDb _db;
+        public vBandedGridViewBuyDbTests(MariaDb db) { _db = db; }
+
+        [Fact]
+        public void Grid_layout_and_users_come_from_the_database_and_band_widths_are_saved_back()
+        {
+            objSettings s = LibDb.LibDb.Settings(_db, "j27");
+            var gv = new GridViewModel { PK_GRIDVIEW = "GV_BUY", C_STATUS = "HOAT_DONG" };
+            string[][] layout = { new[] { "C_STATUS", "Trạng thái", "View=true;Width=110;", "HOAT_DONG" }, new[] { "FK_USER", "Người lập", "Width=130;", "HOAT_DONG" },
+                                  new[] { "C_TOTAL", "Tiền hàng", "Width=120;", "HOAT_DONG" }, new[] { "C_TOTAL_PAYMENT", "Tổng", "Width=120;", "HOAT_DONG" }, new[] { "C_NOTE", "Ghi chú", "Width=90;", "KHONG_HOAT_DONG" } };
+            for (int i = 0; i < layout.Length; i++)
+                Assert.True(GridViewColumnModel._update(s, new GridViewColumnModel { PK_GRIDVIEW_COLUMN = "C" + i, FK_GRIDVIEW = "GV_BUY", C_ORDER = i + 1, C_CODE = layout[i][0], C_NAME = layout[i][1], C_PROPERTIES = layout[i][2], C_STATUS = layout[i][3] }, false));
+            using (var ctx = new LIB.Database.MySql.mysql_ihoadonEntities(s._oConnectionType))
+            {
+                ctx.mysql_t_ihd_user.Add(new LIB.Database.MySql.mysql_t_ihd_user { PK_USER = "U1", C_NAME = "Lan", C_ORDER = 1 });
+                ctx.SaveChanges();
+            }
+
+            BandedGridView view = vBandedGridViewBuyTests.Designer(layout.Length);
+            new vBandedGridViewBuy(view, s, new UnitModel(), gv);
+            Assert.Equal(new[] { "Trạng thái", "Người lập", "Tiền hàng", "Tổng" }, view.Bands.Where(b => b.Visible).Select(b => b.Caption));
+            Assert.Equal(110, view.Bands["gbStt1"].Width);
+            using (var host = new GridHost(view, new List<InvoiceBuyModel> { new InvoiceBuyModel { C_TOTAL = 100 } }))
+            {
+                Rectangle first = view.GetViewInfo().ColumnsInfo[0].Bounds;
+                host.Grid.Drag(new Point(first.Right, first.Y - 10), new Point(first.Right + 50, first.Y - 10));
+            }
+            Assert.Equal("View=true;Width=160;", GridViewColumnModel._loadData(s, gv).First().C_PROPERTIES);
+
+            // The next load (here with the sales invoice model, whose FK_USER shows the users) takes the saved width.
+            BandedGridView next = vBandedGridViewBuyTests.Designer(layout.Length);
+            vBandedGridViewBuy._loadBand(s, next, gv, new InvoiceModel());
+            Assert.Equal(160, next.Bands["gbStt1"].Width);
+            var users = Assert.IsType<RepositoryItemGridLookUpEdit>(next.Bands["gbStt2"].Columns[0].ColumnEdit);
+            Assert.Equal("Lan", Assert.Single((List<UserModel>)users.DataSource).C_NAME);
         }
     }
 }
