@@ -4,6 +4,13 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
 
 namespace Servers
 {
@@ -62,6 +69,25 @@ namespace Servers
             response.ContentLength64 = data.Length;
             response.OutputStream.Write(data, 0, data.Length);
             response.OutputStream.Close();
+        }
+
+        /// <summary>A new RSA 2048 key and its self-signed certificate for the name, valid from
+        /// yesterday for five years, with the extended key usage when one is given.</summary>
+        protected static X509Certificate _selfSigned(string name, KeyPurposeID usage, out AsymmetricCipherKeyPair key)
+        {
+            var kpg = new RsaKeyPairGenerator();
+            kpg.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
+            key = kpg.GenerateKeyPair();
+            var gen = new X509V3CertificateGenerator();
+            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
+            gen.SetIssuerDN(new X509Name(name));
+            gen.SetSubjectDN(new X509Name(name));
+            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            gen.SetNotAfter(DateTime.UtcNow.AddYears(5));
+            gen.SetPublicKey(key.Public);
+            if (usage != null)
+                gen.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(usage));
+            return gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", key.Private));
         }
 
         public virtual void Dispose()

@@ -14,14 +14,9 @@ using System.Security.Cryptography.Xml;
 using System.Text;
 using System.Xml;
 using Newtonsoft.Json.Linq;
-using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Crypto.Parameters;
-using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 
 namespace Servers
 {
@@ -36,18 +31,8 @@ namespace Servers
 
         public SignServer()
         {
-            var kpg = new RsaKeyPairGenerator();
-            kpg.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            AsymmetricCipherKeyPair key = kpg.GenerateKeyPair();
-            var gen = new X509V3CertificateGenerator();
-            var name = new X509Name("CN=Signing server, O=Servers, C=VN");
-            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
-            gen.SetIssuerDN(name);
-            gen.SetSubjectDN(name);
-            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            gen.SetNotAfter(DateTime.UtcNow.AddYears(2));
-            gen.SetPublicKey(key.Public);
-            Certificate = new X509Certificate2(gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", key.Private)).GetEncoded());
+            AsymmetricCipherKeyPair key;
+            Certificate = new X509Certificate2(_selfSigned("CN=Signing server, O=Servers, C=VN", null, out key).GetEncoded());
             _key = DotNetUtilities.ToRSA((RsaPrivateCrtKeyParameters)key.Private);
         }
 

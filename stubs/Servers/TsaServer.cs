@@ -5,13 +5,9 @@ using System;
 using System.Collections;
 using System.Net;
 using System.Text;
-using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.X509;
 using Org.BouncyCastle.X509.Store;
@@ -20,7 +16,7 @@ namespace Servers
 {
     public class TsaServer : LocalServer
     {
-        public readonly AsymmetricCipherKeyPair Key;
+        private readonly AsymmetricCipherKeyPair _key;
         public readonly X509Certificate Certificate;
         private readonly string _basicAuth;
         private long _serial;
@@ -29,26 +25,14 @@ namespace Servers
         {
             if (user != null)
                 _basicAuth = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
-            var kpg = new RsaKeyPairGenerator();
-            kpg.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            Key = kpg.GenerateKeyPair();
-            var gen = new X509V3CertificateGenerator();
-            var name = new X509Name("CN=Local TSA, O=Servers");
-            gen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
-            gen.SetIssuerDN(name);
-            gen.SetSubjectDN(name);
-            gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            gen.SetNotAfter(DateTime.UtcNow.AddYears(5));
-            gen.SetPublicKey(Key.Public);
-            gen.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(KeyPurposeID.IdKPTimeStamping));
-            Certificate = gen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", Key.Private));
+            Certificate = _selfSigned("CN=Local TSA, O=Servers", KeyPurposeID.IdKPTimeStamping, out _key);
         }
 
         /// <summary>The encoded TimeStampResp for an encoded TimeStampReq.</summary>
         public byte[] Respond(byte[] request)
         {
             var req = new TimeStampRequest(request);
-            var tokenGen = new TimeStampTokenGenerator(Key.Private, Certificate, TspAlgorithms.Sha256, "1.2.3.4.1");
+            var tokenGen = new TimeStampTokenGenerator(_key.Private, Certificate, TspAlgorithms.Sha256, "1.2.3.4.1");
             tokenGen.SetCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new ArrayList { Certificate })));
             var respGen = new TimeStampResponseGenerator(tokenGen, TspAlgorithms.Allowed);
             return respGen.Generate(req, BigInteger.ValueOf(System.Threading.Interlocked.Increment(ref _serial)), DateTime.UtcNow).GetEncoded();
