@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -40,9 +39,9 @@ namespace Servers
         public readonly List<Notice> Notices = new List<Notice>();
         /// <summary>The seller API's superadmin password (also its seller id).</summary>
         public string SellerKey = Guid.NewGuid().ToString("N");
-        public TimeSpan TokenLifetime = TimeSpan.FromHours(1);
+        private readonly TimeSpan TokenLifetime = TimeSpan.FromHours(1);
         public Func<DateTime> Clock = () => DateTime.Now;
-        private readonly byte[] _secret = new byte[32];
+        private readonly Jwt _jwt = new Jwt();
 
         // The seller API's template field names for the VAN API's.
         private static readonly Dictionary<string, string> SellerNames = new Dictionary<string, string>
@@ -50,11 +49,6 @@ namespace Servers
             { "number_form", "template_code" }, { "symbol", "invoice_series" }, { "sign_position", "seller_sign_position" },
             { "display_no_vat", "symbol_no_vat" }, { "create_date", "created_at" }, { "update_date", "updated_at" }, { "form_file", "raw_file" }
         };
-
-        public EInvoiceServer()
-        {
-            RandomNumberGenerator.Create().GetBytes(_secret);
-        }
 
         public Account AddAccount(string user, string password, string taxCode, string name)
         {
@@ -69,21 +63,14 @@ namespace Servers
 
         private string Token(string user)
         {
-            string head = B64(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"));
-            string body = B64(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { sub = user, exp = Seconds(Clock() + TokenLifetime) })));
-            return head + "." + body + "." + B64(new HMACSHA256(_secret).ComputeHash(Encoding.ASCII.GetBytes(head + "." + body)));
+            return _jwt.Issue(user, Clock() + TokenLifetime);
         }
 
-        /// <summary>The user of a valid, unexpired bearer token, or null.</summary>
+        /// <summary>The user of a valid, unexpired bearer token whose account is open, or null.</summary>
         private string User(string authorization)
         {
-            if (authorization == null || !authorization.StartsWith("Bearer ")) return null;
-            string[] p = authorization.Substring(7).Split('.');
-            if (p.Length != 3 || p[2] != B64(new HMACSHA256(_secret).ComputeHash(Encoding.ASCII.GetBytes(p[0] + "." + p[1])))) return null;
-            string b = p[1].Replace('-', '+').Replace('_', '/');
-            JObject claims = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(b.PadRight(b.Length + (4 - b.Length % 4) % 4, '='))));
-            string user = (string)claims["sub"];
-            return (long)claims["exp"] > Seconds(Clock()) && Accounts.ContainsKey(user) && !Accounts[user].Locked ? user : null;
+            string user = _jwt.User(authorization, Clock());
+            return user != null && Accounts.ContainsKey(user) && !Accounts[user].Locked ? user : null;
         }
 
         protected override void Handle(HttpListenerRequest request, byte[] body, HttpListenerResponse response)
@@ -184,7 +171,7 @@ namespace Servers
         }
 
         /// <summary>Base64 of the zlib stream (header, deflate, Adler-32) of the UTF-8 text.</summary>
-        public static string Zip(string text)
+        private static string Zip(string text)
         {
             var ms = new MemoryStream();
             using (var z = new ZOutputStream(ms, JZlib.Z_BEST_COMPRESSION))
@@ -198,7 +185,5 @@ namespace Servers
         private static JObject Success(JObject data) { return new JObject { ["status"] = "success", ["code"] = "", ["message"] = "", ["data"] = data }; }
         private static JObject Error(string code, string message) { return new JObject { ["status"] = "error", ["code"] = code, ["message"] = message }; }
         private static void Send(HttpListenerResponse r, int status, JObject o) { Reply(r, status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(o.ToString(Formatting.None))); }
-        private static long Seconds(DateTime t) { return (long)(t.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalSeconds; }
-        private static string B64(byte[] b) { return Convert.ToBase64String(b).TrimEnd('=').Replace('+', '-').Replace('/', '_'); }
     }
 }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -28,12 +27,7 @@ namespace Servers
     {
         public readonly TsaServer Tsa = new TsaServer();
         private readonly ConcurrentDictionary<string, AsymmetricKeyParameter> _keys = new ConcurrentDictionary<string, AsymmetricKeyParameter>();
-        private readonly byte[] _secret = new byte[32];
-
-        public SigningService()
-        {
-            RandomNumberGenerator.Create().GetBytes(_secret);
-        }
+        private readonly Jwt _jwt = new Jwt();
 
         /// <summary>Adds a user with the key of a PKCS#12 keystore and returns a JWT for the user.</summary>
         public string AddUser(string user, byte[] p12, string password)
@@ -47,23 +41,14 @@ namespace Servers
         /// <summary>A JWT for the user, valid until the given time.</summary>
         public string Token(string user, DateTime expires)
         {
-            string head = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"));
-            string body = Base64Url(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { sub = user, exp = (long)(expires - new DateTime(1970, 1, 1)).TotalSeconds })));
-            return head + "." + body + "." + Base64Url(new HMACSHA256(_secret).ComputeHash(Encoding.ASCII.GetBytes(head + "." + body)));
+            return _jwt.Issue(user, expires);
         }
 
         /// <summary>The user of a valid, unexpired bearer token, or null.</summary>
         private string User(string authorization)
         {
-            if (authorization == null || !authorization.StartsWith("Bearer ")) return null;
-            string[] parts = authorization.Substring(7).Split('.');
-            if (parts.Length != 3 || parts[2] != Base64Url(new HMACSHA256(_secret).ComputeHash(Encoding.ASCII.GetBytes(parts[0] + "." + parts[1]))))
-                return null;
-            string b64 = parts[1].Replace('-', '+').Replace('_', '/');
-            JObject claims = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(b64.PadRight(b64.Length + (4 - b64.Length % 4) % 4, '='))));
-            if ((long)claims["exp"] < (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds) return null;
-            string user = (string)claims["sub"];
-            return _keys.ContainsKey(user) ? user : null;
+            string user = _jwt.User(authorization, DateTime.UtcNow);
+            return user != null && _keys.ContainsKey(user) ? user : null;
         }
 
         protected override void Handle(HttpListenerRequest request, byte[] body, HttpListenerResponse response)
@@ -107,11 +92,6 @@ namespace Servers
         private static byte[] Json(int code, string message, string[] signatureValues)
         {
             return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { responseCode = code, responseMessage = message, signatureValues }));
-        }
-
-        private static string Base64Url(byte[] data)
-        {
-            return Convert.ToBase64String(data).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }
 
         public override void Dispose()
