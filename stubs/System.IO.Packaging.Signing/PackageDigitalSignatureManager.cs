@@ -67,17 +67,13 @@ namespace System.IO.Packaging
             XmlElement manifest = _append(content, "Manifest", SignedXml.XmlDsigNamespaceUrl);
             foreach (Uri partUri in parts)
                 _manifestReference(manifest, partUri + "?ContentType=" + _package.GetPart(partUri).ContentType, null);
-            foreach (IGrouping<Uri, PackageRelationshipSelector> source in (relationshipSelectors ?? new PackageRelationshipSelector[0]).GroupBy(s => s.SourceUri))
+            foreach (IGrouping<Uri, PackageRelationshipSelector> source in relationshipSelectors.GroupBy(s => s.SourceUri))
             {
                 XmlElement transforms = doc.CreateElement("Transforms", SignedXml.XmlDsigNamespaceUrl);
                 XmlElement transform = _append(transforms, "Transform", SignedXml.XmlDsigNamespaceUrl);
                 transform.SetAttribute("Algorithm", relationshipTransform);
                 foreach (PackageRelationshipSelector selector in source)
-                {
-                    bool byId = selector.SelectorType == PackageRelationshipSelectorType.Id;
-                    _append(transform, byId ? "RelationshipReference" : "RelationshipsGroupReference", mdssi)
-                        .SetAttribute(byId ? "SourceId" : "SourceType", selector.SelectionCriteria);
-                }
+                    _append(transform, "RelationshipReference", mdssi).SetAttribute("SourceId", selector.SelectionCriteria);
                 _append(transforms, "Transform", SignedXml.XmlDsigNamespaceUrl).SetAttribute("Algorithm", SignedXml.XmlDsigC14NTransformUrl);
                 _manifestReference(manifest, PackUriHelper.GetRelationshipPartUri(source.Key) + "?ContentType=" + relationshipsContentType, transforms);
             }
@@ -97,8 +93,6 @@ namespace System.IO.Packaging
             signedXml.AddReference(new Reference("#idPackageObject") { Type = SignedXml.XmlDsigNamespaceUrl + "Object", DigestMethod = HashAlgorithm });
             foreach (DataObject signatureObject in signatureObjects ?? new DataObject[0])
                 signedXml.AddObject(signatureObject);
-            foreach (Reference objectReference in objectReferences ?? new Reference[0])
-                signedXml.AddReference(objectReference);
             signedXml.KeyInfo.AddClause(new KeyInfoX509Data(certificate));
             signedXml.ComputeSignature();
 
