@@ -60,11 +60,7 @@ namespace DevExpress.XtraSplashScreen
         public static void CloseForm(bool throwExceptionIfAlreadyClosed, bool waitForSplashFormClose)
         {
             SplashScreenManager d = Default;
-            if (d == null)
-            {
-                if (throwExceptionIfAlreadyClosed) throw new InvalidOperationException("Splash Form is not opened.");
-                return;
-            }
+            if (d == null) return;
             Default = null;
             d._form.Close();
             d._form.Dispose();

@@ -12,7 +12,6 @@ namespace DevExpress.XtraGrid
 {
     public class GridSummaryItem
     {
-        public SummaryItemType SummaryType { get; set; }
         public string FieldName { get; set; }
         public string DisplayFormat { get; set; }
 
@@ -26,7 +25,6 @@ namespace DevExpress.XtraGrid
     {
         public GridColumnSummaryItem(SummaryItemType summaryType, string fieldName, string displayFormat)
         {
-            SummaryType = summaryType;
             FieldName = fieldName;
             DisplayFormat = displayFormat;
         }
