@@ -16,14 +16,11 @@ namespace LIB.Library
 
             public class dataOutError
             {
-                public string status { get; set; }
-                public string code { get; set; }
                 public string message { get; set; }
             }
 
             public class dataOutSuccess
             {
-                public string status { get; set; }
                 public DataOut data { get; set; }
 
                 public class DataOut

@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// One entry of a catalogue (FK_LISTTYPE names its CategorysTypeModel).
     /// </summary>
-    public class CategorysListModel : mysql_t_telterex_list, ICloneable
+    public class CategorysListModel : mysql_t_telterex_list
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<CategorysListModel> _cloneList(List<CategorysListModel> lst)
-        {
-            List<CategorysListModel> _result = new List<CategorysListModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((CategorysListModel)item.Clone());
-            return _result;
-        }
-
         /// <summary>
         /// The next order within the catalogue _type: its highest C_ORDER plus one, or 1 when it
         /// has no entry with an order. An unknown connection type gives 0.
@@ -85,16 +67,6 @@ namespace LIB.Model
                     break;
             }
             return _result;
-        }
-
-        public static List<CategorysListModel> ConvertIEnumerate(List<mysql_t_telterex_list> source)
-        {
-            return source.Select(p => CloneObject._copyPropertiesTo(p, new CategorysListModel())).ToList();
-        }
-
-        public static List<CategorysListModel> ConvertIEnumerate(List<mssql_t_telterex_list> source)
-        {
-            return source.Select(p => CloneObject._copyPropertiesTo(p, new CategorysListModel())).ToList();
         }
     }
 }

@@ -10,25 +10,8 @@ namespace LIB.Model
     /// <summary>
     /// One settings row (C_NAME / C_VALUE) of the config table, read from either store.
     /// </summary>
-    public class ConfigModel : mysql_t_telterex_config, ICloneable
+    public class ConfigModel : mysql_t_telterex_config
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<ConfigModel> _cloneList(List<ConfigModel> lst)
-        {
-            List<ConfigModel> _result = new List<ConfigModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((ConfigModel)item.Clone());
-            return _result;
-        }
-
         /// <summary>
         /// The rows whose C_NAME equals _name. An unknown connection type gives an empty list.
         /// </summary>

@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,7 +9,7 @@ namespace LIB.Model
     /// <summary>
     /// A customer (buyer) record, read from and saved to either store.
     /// </summary>
-    public class CustomerModel : mysql_t_ihd_customer, ICloneable
+    public class CustomerModel : mysql_t_ihd_customer
     {
         /// <summary>
         /// The last word of C_NAME: a Vietnamese full name ends with the given name, which lists
@@ -23,23 +22,6 @@ namespace LIB.Model
                 string[] _words = vString._getValueToString(C_NAME).Trim().Split(' ');
                 return _words[_words.Length - 1];
             }
-        }
-
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<CustomerModel> _cloneList(List<CustomerModel> lst)
-        {
-            List<CustomerModel> _result = new List<CustomerModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((CustomerModel)item.Clone());
-            return _result;
         }
 
         /// <summary>

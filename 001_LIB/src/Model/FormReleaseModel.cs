@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// A release (number range) of an invoice form type.
     /// </summary>
-    public class FormReleaseModel : mysql_t_ihd_form_release, ICloneable
+    public class FormReleaseModel : mysql_t_ihd_form_release
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<FormReleaseModel> _cloneList(List<FormReleaseModel> lst)
-        {
-            List<FormReleaseModel> _result = new List<FormReleaseModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((FormReleaseModel)item.Clone());
-            return _result;
-        }
-
         /// <summary>
         /// Invoice numbers are shown with 7 digits: "28352" gives "0028352".
         /// </summary>

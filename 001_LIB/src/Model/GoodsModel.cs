@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// A goods catalogue item (code, store, goods group).
     /// </summary>
-    public class GoodsModel : mysql_t_ihd_goods, ICloneable
+    public class GoodsModel : mysql_t_ihd_goods
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<GoodsModel> _cloneList(List<GoodsModel> lst)
-        {
-            List<GoodsModel> _result = new List<GoodsModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((GoodsModel)item.Clone());
-            return _result;
-        }
-
         public static List<GoodsModel> _loadData(objSettings _objSettings)
         {
             List<GoodsModel> _result = new List<GoodsModel>();

@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// One goods line of an invoice (FK_INVOICE).
     /// </summary>
-    public class GoodsRelateInvoiceModel : mysql_t_ihd_goods_relate_invoice, ICloneable
+    public class GoodsRelateInvoiceModel : mysql_t_ihd_goods_relate_invoice
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<GoodsRelateInvoiceModel> _cloneList(List<GoodsRelateInvoiceModel> lst)
-        {
-            List<GoodsRelateInvoiceModel> _result = new List<GoodsRelateInvoiceModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((GoodsRelateInvoiceModel)item.Clone());
-            return _result;
-        }
-
         /// <summary>
         /// The lines of one invoice, by C_ORDER.
         /// </summary>

@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// One column (band) of a saved grid layout: field code, caption, order and properties text.
     /// </summary>
-    public class GridViewColumnModel : mysql_t_ihd_gridview_column, ICloneable
+    public class GridViewColumnModel : mysql_t_ihd_gridview_column
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<GridViewColumnModel> _cloneList(List<GridViewColumnModel> lst)
-        {
-            List<GridViewColumnModel> _result = new List<GridViewColumnModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((GridViewColumnModel)item.Clone());
-            return _result;
-        }
-
         /// <summary>
         /// The columns of the layout, by C_ORDER.
         /// </summary>

@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// A goods group (code and name).
     /// </summary>
-    public class GroupGoodsModel : mysql_t_ihd_group_goods, ICloneable
+    public class GroupGoodsModel : mysql_t_ihd_group_goods
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<GroupGoodsModel> _cloneList(List<GroupGoodsModel> lst)
-        {
-            List<GroupGoodsModel> _result = new List<GroupGoodsModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((GroupGoodsModel)item.Clone());
-            return _result;
-        }
-
         public static List<GroupGoodsModel> _loadData(objSettings _objSettings)
         {
             List<GroupGoodsModel> _result = new List<GroupGoodsModel>();

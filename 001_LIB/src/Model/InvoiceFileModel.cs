@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// A file (content as text) kept with an invoice.
     /// </summary>
-    public class InvoiceFileModel : mysql_t_ihd_invoice_file, ICloneable
+    public class InvoiceFileModel : mysql_t_ihd_invoice_file
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<InvoiceFileModel> _cloneList(List<InvoiceFileModel> lst)
-        {
-            List<InvoiceFileModel> _result = new List<InvoiceFileModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((InvoiceFileModel)item.Clone());
-            return _result;
-        }
-
         public static IEnumerable<InvoiceFileModel> _loadData(objSettings _objSettings, InvoiceModel _invoice)
         {
             string _id = _invoice.PK_INVOICE;

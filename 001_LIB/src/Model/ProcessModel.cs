@@ -10,25 +10,8 @@ namespace LIB.Model
     /// <summary>
     /// One entry of an invoice's history: who did what, when.
     /// </summary>
-    public class ProcessModel : mysql_t_process, ICloneable
+    public class ProcessModel : mysql_t_process
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<ProcessModel> _cloneList(List<ProcessModel> lst)
-        {
-            List<ProcessModel> _result = new List<ProcessModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((ProcessModel)item.Clone());
-            return _result;
-        }
-
         /// <summary>
         /// Adds a history entry for the invoice by the user, dated _date or now when it is null.
         /// An unknown connection type saves nothing and gives false.

@@ -1,7 +1,6 @@
 using LIB.Database.MySql;
 using LIB.Database.SqlServer;
 using LIB.Library;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,25 +9,8 @@ namespace LIB.Model
     /// <summary>
     /// A user of the account.
     /// </summary>
-    public class UserModel : mysql_t_ihd_user, ICloneable
+    public class UserModel : mysql_t_ihd_user
     {
-        public object Clone()
-        {
-            // Shallow copy, like the other models.
-            return this.MemberwiseClone();
-        }
-
-        /// <summary>
-        /// A null list gives an empty list.
-        /// </summary>
-        public static List<UserModel> _cloneList(List<UserModel> lst)
-        {
-            List<UserModel> _result = new List<UserModel>();
-            if (lst != null)
-                foreach (var item in lst) _result.Add((UserModel)item.Clone());
-            return _result;
-        }
-
         /// <summary>
         /// Every user, by C_ORDER. _oUserModel is the asking user; the list is the same for all.
         /// </summary>
