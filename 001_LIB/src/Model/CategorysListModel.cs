@@ -34,9 +34,8 @@ namespace LIB.Model
         }
 
         /// <summary>
-        /// _isUpdate false inserts a copy of _obj; true copies _obj onto the row with the same
-        /// PK_LISTTYPE, and writes nothing when there is none. Any save that does not throw gives true;
-        /// an unknown connection type gives false.
+        /// Inserts a copy of _obj (its callers pass _isUpdate false only). Any save that does not throw
+        /// gives true; an unknown connection type gives false.
         /// </summary>
         public static bool _update(objSettings _objSettings, CategorysListModel _obj, bool _isUpdate)
         {
@@ -45,24 +44,12 @@ namespace LIB.Model
             {
                 case "MySqlServer":
                     mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                    if (!_isUpdate)
-                        _context_mysql.mysql_t_telterex_list.Add(CloneObject._copyPropertiesTo(_obj, new mysql_t_telterex_list()));
-                    else
-                    {
-                        mysql_t_telterex_list _row_mysql = _context_mysql.mysql_t_telterex_list.Where(p => p.PK_LISTTYPE == _obj.PK_LISTTYPE).FirstOrDefault();
-                        if (_row_mysql != null) CloneObject._copyPropertiesTo(_obj, _row_mysql);
-                    }
+                    _context_mysql.mysql_t_telterex_list.Add(CloneObject._copyPropertiesTo(_obj, new mysql_t_telterex_list()));
                     _result = _context_mysql.SaveChanges() >= 0;
                     break;
                 case "SqlServer":
                     mssql_ihoadonEntities _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                    if (!_isUpdate)
-                        _context_mssql.mssql_t_telterex_list.Add(CloneObject._copyPropertiesTo(_obj, new mssql_t_telterex_list()));
-                    else
-                    {
-                        mssql_t_telterex_list _row_mssql = _context_mssql.mssql_t_telterex_list.Where(p => p.PK_LISTTYPE == _obj.PK_LISTTYPE).FirstOrDefault();
-                        if (_row_mssql != null) CloneObject._copyPropertiesTo(_obj, _row_mssql);
-                    }
+                    _context_mssql.mssql_t_telterex_list.Add(CloneObject._copyPropertiesTo(_obj, new mssql_t_telterex_list()));
                     _result = _context_mssql.SaveChanges() >= 0;
                     break;
             }

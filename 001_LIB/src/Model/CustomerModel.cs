@@ -61,9 +61,8 @@ namespace LIB.Model
         }
 
         /// <summary>
-        /// _isUpdate false inserts a copy of _obj; true copies _obj onto the row with the same
-        /// PK_CUSTOMER, and writes nothing when there is none. Any save that does not throw gives true;
-        /// an unknown connection type gives false.
+        /// Inserts a copy of _obj (its callers pass _isUpdate false only). Any save that does not throw
+        /// gives true; an unknown connection type gives false.
         /// </summary>
         public static bool _update(objSettings _objSettings, CustomerModel _obj, bool _isUpdate)
         {
@@ -72,24 +71,12 @@ namespace LIB.Model
             {
                 case "MySqlServer":
                     mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                    if (!_isUpdate)
-                        _context_mysql.mysql_t_ihd_customer.Add(CloneObject._copyPropertiesTo(_obj, new mysql_t_ihd_customer()));
-                    else
-                    {
-                        mysql_t_ihd_customer _row_mysql = _context_mysql.mysql_t_ihd_customer.Where(p => p.PK_CUSTOMER == _obj.PK_CUSTOMER).FirstOrDefault();
-                        if (_row_mysql != null) CloneObject._copyPropertiesTo(_obj, _row_mysql);
-                    }
+                    _context_mysql.mysql_t_ihd_customer.Add(CloneObject._copyPropertiesTo(_obj, new mysql_t_ihd_customer()));
                     _result = _context_mysql.SaveChanges() >= 0;
                     break;
                 case "SqlServer":
                     mssql_ihoadonEntities _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                    if (!_isUpdate)
-                        _context_mssql.mssql_t_ihd_customer.Add(CloneObject._copyPropertiesTo(_obj, new mssql_t_ihd_customer()));
-                    else
-                    {
-                        mssql_t_ihd_customer _row_mssql = _context_mssql.mssql_t_ihd_customer.Where(p => p.PK_CUSTOMER == _obj.PK_CUSTOMER).FirstOrDefault();
-                        if (_row_mssql != null) CloneObject._copyPropertiesTo(_obj, _row_mssql);
-                    }
+                    _context_mssql.mssql_t_ihd_customer.Add(CloneObject._copyPropertiesTo(_obj, new mssql_t_ihd_customer()));
                     _result = _context_mssql.SaveChanges() >= 0;
                     break;
             }
