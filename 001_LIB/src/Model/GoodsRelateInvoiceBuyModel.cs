@@ -1,8 +1,4 @@
 using LIB.Database.MySql;
-using LIB.Database.SqlServer;
-using LIB.Library;
-using System.Collections.Generic;
-using System.Linq;
 
 namespace LIB.Model
 {
