@@ -27,9 +27,9 @@ namespace LIB.Message
             Label lblUser = new Label { Text = "Tài khoản: " + userName, Location = new Point(12, 12), Size = new Size(336, 20) };
             Label lblPass = new Label { Text = "Mật khẩu:", Location = new Point(12, 44), Size = new Size(72, 20) };
             this.txtPass = new TextBox { Location = new Point(90, 41), Size = new Size(220, 22), UseSystemPasswordChar = true };
-            Button btnShowPass = new Button { Text = "...", Location = new Point(316, 40), Size = new Size(32, 24) };
+            Button btnShowPass = new Button { Image = Properties.Resources.Showpass, Location = new Point(316, 40), Size = new Size(32, 24) };
             btnShowPass.Click += (s, e) => this.txtPass.UseSystemPasswordChar = !this.txtPass.UseSystemPasswordChar;
-            Button btnOK = new Button { Text = "Đồng ý", Location = new Point(172, 80), Size = new Size(85, 28) };
+            Button btnOK = new Button { Text = "Đồng ý", Image = Properties.Resources.DongY, ImageAlign = ContentAlignment.MiddleLeft, Location = new Point(172, 80), Size = new Size(85, 28) };
             btnOK.Click += (s, e) => { this._isOK = true; this.Close(); };
             Button btnCancel = new Button { Text = "Hủy", Location = new Point(263, 80), Size = new Size(85, 28), DialogResult = DialogResult.Cancel };
             this.Controls.AddRange(new Control[] { lblUser, lblPass, this.txtPass, btnShowPass, btnOK, btnCancel });

@@ -27,6 +27,7 @@ namespace LIB.Message
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.ControlBox = false;
             this.BackColor = Color.White;
+            this.BackgroundImage = Properties.Resources.backgroundWait;
             this.ClientSize = new Size(300, 90);
             this.lblCaption = new Label { Location = new Point(12, 10), Size = new Size(276, 20), Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Bold) };
             this.lblDescription = new Label { Location = new Point(12, 34), Size = new Size(276, 20) };
