@@ -1,15 +1,21 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.IO;
-using Org.BouncyCastle.Asn1;
+using System.Linq;
+using Org.BouncyCastle.Asn1.Nist;
+using Org.BouncyCastle.Asn1.Oiw;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Digests;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Signers;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
+using Servers;
+using solritra.lib.common.library;
 
 namespace Tests
 {
@@ -90,6 +96,63 @@ namespace Tests
         public static System.Security.Cryptography.X509Certificates.X509Certificate2 ToX509(X509Certificate cert)
         {
             return new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetEncoded());
+        }
+    }
+
+    /// <summary>
+    /// The caller's signing side: a key and the certificate the CA issued for it; PKCS#1 v1.5
+    /// signatures of base64 hashes (SHA-1 or SHA-256 by the length), at once or by the saved-state route.
+    /// </summary>
+    public class KeySigner : SigningMethodSnyc, SigningMethodAsync
+    {
+        public readonly AsymmetricCipherKeyPair Key = TestPki.NewKey();
+        public readonly X509Certificate Cert;
+        List<string> _hashes;
+
+        public KeySigner(TestPki pki, string subject = "CN=Nguoi Ky, O=Tests, C=VN", long serial = 101)
+        {
+            Cert = pki.Issue(Key, subject, serial);
+        }
+
+        public string SignHash(string base64Hash)
+        {
+            byte[] hash = Convert.FromBase64String(base64Hash);
+            var signer = new RsaDigestSigner(new NullDigest(), hash.Length == 20 ? OiwObjectIdentifiers.IdSha1 : NistObjectIdentifiers.IdSha256);
+            signer.Init(true, Key.Private);
+            signer.BlockUpdate(hash, 0, hash.Length);
+            return Convert.ToBase64String(signer.GenerateSignature());
+        }
+
+        public List<string> GetCert() { return new List<string> { Convert.ToBase64String(Cert.GetEncoded()) }; }
+        public List<string> Sign(List<string> hashList) { return hashList.Select(SignHash).ToList(); }
+        public void GenerateTempFile(List<string> hashList) { _hashes = new List<string>(hashList); }
+        public List<string> Pack() { return Sign(_hashes); }
+    }
+
+    /// <summary>
+    /// A CA whose certificate and CRL a local file server hands out, a TSA, and two signers: the
+    /// second one's serial is on the CRL.
+    /// </summary>
+    public class PkiServers : IDisposable
+    {
+        public readonly FileServer Ca = new FileServer();
+        public readonly TsaServer Tsa = new TsaServer();
+        public readonly TestPki Pki;
+        public readonly KeySigner Signer, Revoked;
+
+        public PkiServers()
+        {
+            Pki = new TestPki(Ca.Url);
+            Ca.Files["ca.cer"] = Pki.CaCert.GetEncoded();
+            Ca.Files["ca.crl"] = Pki.Crl(22).GetEncoded();
+            Signer = new KeySigner(Pki, "CN=Signer, C=VN", 21);
+            Revoked = new KeySigner(Pki, "CN=Revoked Signer, C=VN", 22);
+        }
+
+        public void Dispose()
+        {
+            Ca.Dispose();
+            Tsa.Dispose();
         }
     }
 }

@@ -3,63 +3,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using Servers;
 using solritra.lib.common.library;
 using solritra.lib.office;
 using Xunit;
 
 namespace Tests.Office
 {
-    /// <summary>A CA whose certificates and CRL a local file server hands out, a TSA, two users (the second revoked).</summary>
-    public class OfficeFixture : IDisposable
-    {
-        public readonly FileServer Files = new FileServer();
-        public readonly TsaServer Tsa = new TsaServer();
-        public readonly TestPki Pki;
-        public readonly Signer User, Revoked;
-
-        public OfficeFixture()
-        {
-            Pki = new TestPki(Files.Url);
-            Files.Files["ca.cer"] = Pki.CaCert.GetEncoded();
-            Files.Files["ca.crl"] = Pki.Crl(9).GetEncoded();
-            User = new Signer(Pki, 8);
-            Revoked = new Signer(Pki, 9);
-        }
-
-        public void Dispose()
-        {
-            Files.Dispose();
-            Tsa.Dispose();
-        }
-    }
-
-    /// <summary>The caller's signing side: its certificate, and PKCS#1 signatures of the hashes with its key.</summary>
-    public class Signer : SigningMethodSnyc
-    {
-        public readonly X509Certificate2 Certificate;
-
-        public Signer(TestPki pki, long serial)
-        {
-            var key = TestPki.NewKey();
-            Certificate = new X509Certificate2(TestPki.Pkcs12(pki.Issue(key, "CN=Signer " + serial, serial), key, "pw"), "pw", X509KeyStorageFlags.Exportable);
-        }
-
-        public List<string> GetCert() => new List<string> { Convert.ToBase64String(Certificate.RawData) };
-
-        public List<string> Sign(List<string> hashList) => hashList.Select(h => Convert.ToBase64String(
-            Certificate.GetRSAPrivateKey().SignHash(Convert.FromBase64String(h), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1))).ToList();
-    }
-
-    public class OfficeTests : IClassFixture<OfficeFixture>
+    public class OfficeTests : IClassFixture<PkiServers>
     {
         const string Main = "application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml";
-        readonly OfficeFixture _f;
+        readonly PkiServers _f;
 
-        public OfficeTests(OfficeFixture f)
+        public OfficeTests(PkiServers f)
         {
             _f = f;
         }
@@ -116,9 +72,9 @@ namespace Tests.Office
             // An afternoon time, local: the signature keeps it in UTC on a 24-hour clock.
             var time = new DateTime(2024, 5, 6, 15, 7, 8, DateTimeKind.Local);
             profile.SetSigningTime(time);
-            profile.InitCerts(_f.User.GetCert());
+            profile.InitCerts(_f.Signer.GetCert());
             List<string> hashes = profile.CreateHashFile(new List<byte[]> { Docx() });
-            byte[] signed = profile.AssignSignautre(_f.User.Sign(hashes)).Single();
+            byte[] signed = profile.AssignSignautre(_f.Signer.Sign(hashes)).Single();
 
             using (var p = Package.Open(new MemoryStream(signed), FileMode.Open, FileAccess.Read))
             {
@@ -131,7 +87,7 @@ namespace Tests.Office
             var result = OfficeProfile.Verify(signed, false).Single();
             Assert.True(result.valid);
             Assert.Equal(level, result.form);
-            Assert.Equal(_f.User.Certificate.Thumbprint, result.certificate.Thumbprint);
+            Assert.Equal(_f.Signer.Cert.GetEncoded(), result.certificate.RawData);
             Assert.Equal("http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", result.signatureMethod);
             if (!form.Equals(OfficeForm.T) && !form.Equals(OfficeForm.X_L))
                 Assert.Equal(time.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ"), result.signTime);
@@ -140,7 +96,7 @@ namespace Tests.Office
         [Fact]
         public void SignsThroughSigningMethod()
         {
-            List<byte[]> signed = NewProfile(OfficeForm.T).Sign(_f.User, new List<byte[]> { Docx("một"), Docx("hai") });
+            List<byte[]> signed = NewProfile(OfficeForm.T).Sign(_f.Signer, new List<byte[]> { Docx("một"), Docx("hai") });
             Assert.Equal(2, signed.Count);
             Assert.All(signed, d => Assert.Equal("T", OfficeProfile.Verify(d, false).Single(r => r.valid).form));
         }
@@ -148,15 +104,15 @@ namespace Tests.Office
         [Fact]
         public void SignsAnAlreadySignedDocument()
         {
-            byte[] once = NewProfile(OfficeForm.DSIG).Sign(_f.User, new List<byte[]> { Docx() }).Single();
-            byte[] twice = NewProfile(OfficeForm.EPES).Sign(_f.User, new List<byte[]> { once }).Single();
+            byte[] once = NewProfile(OfficeForm.DSIG).Sign(_f.Signer, new List<byte[]> { Docx() }).Single();
+            byte[] twice = NewProfile(OfficeForm.EPES).Sign(_f.Signer, new List<byte[]> { once }).Single();
             Assert.Equal(new[] { "BES", "DSIG" }, OfficeProfile.Verify(twice, false).Where(r => r.valid).Select(r => r.form).OrderBy(f => f));
         }
 
         [Fact]
         public void ChangedPackageIsInvalid()
         {
-            byte[] signed = NewProfile(OfficeForm.EPES).Sign(_f.User, new List<byte[]> { Docx() }).Single();
+            byte[] signed = NewProfile(OfficeForm.EPES).Sign(_f.Signer, new List<byte[]> { Docx() }).Single();
             byte[] text = Change(signed, p => Write(p, "/word/document.xml", Main, "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"/>"));
             byte[] relationship = Change(signed, p => p.GetPart(new Uri("/word/document.xml", UriKind.Relative))
                 .GetRelationships().ToList().ForEach(r => p.GetPart(r.SourceUri).DeleteRelationship(r.Id)));
@@ -178,7 +134,7 @@ namespace Tests.Office
         [Fact]
         public void RevocationCheckBelowXL()
         {
-            byte[] good = NewProfile(OfficeForm.T).Sign(_f.User, new List<byte[]> { Docx() }).Single();
+            byte[] good = NewProfile(OfficeForm.T).Sign(_f.Signer, new List<byte[]> { Docx() }).Single();
             byte[] revoked = NewProfile(OfficeForm.T).Sign(_f.Revoked, new List<byte[]> { Docx() }).Single();
             Assert.True(OfficeProfile.Verify(good, true).Single().valid);
             Assert.True(OfficeProfile.Verify(revoked, false).Single().valid);

@@ -4,11 +4,8 @@ using System.Linq;
 using System.Security.Cryptography;
 using Org.BouncyCastle.Asn1.Pkcs;
 using Org.BouncyCastle.Cms;
-using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.Utilities.Encoders;
-using Org.BouncyCastle.X509;
-using Servers;
 using solritra.lib.common;
 using solritra.lib.common.library;
 using solritra.lib.pdf.library;
@@ -18,27 +15,13 @@ namespace Tests.Pdf
 {
     public class PdfSigningTests
     {
-        internal static readonly AsymmetricCipherKeyPair Key = TestPki.NewKey();
-        internal static readonly X509Certificate Cert = new TestPki().Issue(Key, "CN=Nguyễn Văn An, E=an@example.vn, C=VN", 7);
+        internal static readonly KeySigner User = new KeySigner(new TestPki(), "CN=Nguyễn Văn An, E=an@example.vn, C=VN", 7);
         internal static readonly byte[] TwoPages = TestPdf.Make(new[] { "72 700 Contract", "72 200 Signer:" }, new[] { "72 700 Page two" });
 
         internal static byte[] Sign(PdfProfile profile, byte[] pdf)
         {
-            profile.InitCerts(new List<string> { Convert.ToBase64String(Cert.GetEncoded()) });
-            List<string> hashes = profile.CreateHashFile(new List<byte[]> { pdf });
-            return profile.AssignSignautre(hashes.Select(h => TestPdf.SignHash(Key, h)).ToList())[0];
-        }
-
-        /// <summary>A signing method as the caller has it: its certificate, RSA over the hashes.</summary>
-        internal class Signer : SigningMethodSnyc, SigningMethodAsync
-        {
-            readonly X509Certificate cert;
-            List<string> hashes;
-            public Signer(X509Certificate cert) { this.cert = cert; }
-            public List<string> GetCert() => new List<string> { Convert.ToBase64String(cert.GetEncoded()) };
-            public List<string> Sign(List<string> hashList) => hashList.Select(h => TestPdf.SignHash(Key, h)).ToList();
-            public void GenerateTempFile(List<string> hashList) { hashes = hashList.ToList(); }
-            public List<string> Pack() => Sign(hashes);
+            profile.InitCerts(User.GetCert());
+            return profile.AssignSignautre(User.Sign(profile.CreateHashFile(new List<byte[]> { pdf })))[0];
         }
 
         /// <summary>The CMS written into the last signature's Contents.</summary>
@@ -68,21 +51,17 @@ namespace Tests.Pdf
         [Fact]
         public void Sign_LongTerm_TimestampFromTsaDataAndCrls()
         {
-            using (var files = new FileServer())
-            using (var tsa = new TsaServer())
+            using (var pki = new PkiServers())
             {
-                var pki = new TestPki(files.Url);
-                files.Files["ca.cer"] = pki.CaCert.GetEncoded();
-                files.Files["ca.crl"] = pki.Crl().GetEncoded();
                 var profile = new PdfProfileCMS(PdfForm.LT, Algorithm.SHA256);
-                profile.SetTsaHttpData(tsa.Url);
-                byte[] signed = profile.Sign(new Signer(pki.Issue(Key, "CN=An", 9)), new List<byte[]> { TwoPages })[0];
+                profile.SetTsaHttpData(pki.Tsa.Url);
+                byte[] signed = profile.Sign(pki.Signer, new List<byte[]> { TwoPages })[0];
 
                 Assert.Contains("Signature is Valid", TestPdf.PdfSig(signed));
                 CmsSignedData cms = Cms(signed);
                 SignerInformation si = cms.GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
                 var token = new TimeStampToken(new CmsSignedData(si.UnsignedAttributes[PkcsObjectIdentifiers.IdAASignatureTimeStampToken].AttrValues[0].GetEncoded()));
-                token.Validate(tsa.Certificate);
+                token.Validate(pki.Tsa.Certificate);
                 Assert.Equal(SHA256.Create().ComputeHash(si.GetSignature()), token.TimeStampInfo.GetMessageImprintDigest());
                 Assert.Equal(2, cms.GetCertificates("Collection").GetMatches(null).Count);
                 Assert.Equal(1, cms.GetCrls("Collection").GetMatches(null).Count);
@@ -94,7 +73,7 @@ namespace Tests.Pdf
         {
             var profile = new PdfProfileCMS(PdfForm.B, Algorithm.SHA256);
             PdfSignatureProperties.setDisplaySignatureSOLRITRA(profile, new InforSignature(true) { pageNo = "2", coorDinate = "300,100,500,165" });
-            var signer = new Signer(Cert);
+            var signer = User;
             byte[] temp = profile.CreateTemporalFile(signer, new List<byte[]> { TwoPages });
             byte[] signed = Profile.Sign<PdfProfileCMS>(signer, temp)[0];
 

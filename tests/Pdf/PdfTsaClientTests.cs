@@ -21,7 +21,7 @@ namespace Tests.Pdf
             {
                 var profile = new PdfProfileCMS(PdfForm.T, Algorithm.SHA256);
                 profile.SetTSAClient(new TSAClient("SHA-256") { accesstoken = configured.Request.access_token_tsa, username = configured.Request.user_name_tsa });
-                byte[] signed = profile.Sign(new PdfSigningTests.Signer(PdfSigningTests.Cert), new List<byte[]> { PdfSigningTests.TwoPages })[0];
+                byte[] signed = profile.Sign(PdfSigningTests.User, new List<byte[]> { PdfSigningTests.TwoPages })[0];
 
                 Assert.Contains("Signature is Valid", TestPdf.PdfSig(signed));
                 SignerInformation si = PdfSigningTests.Cms(signed).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();

@@ -4,16 +4,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Org.BouncyCastle.Asn1.Nist;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Digests;
-using Org.BouncyCastle.Crypto.Signers;
 
 namespace Tests.Pdf
 {
     /// <summary>
-    /// Test PDFs written by hand (Helvetica text at given places, A4 pages), the signer outside
-    /// the library (RSA over a SHA-256 hash), and the checks of poppler: pdfsig and pdftoppm.
+    /// Test PDFs written by hand (Helvetica text at given places, A4 pages), and the checks of poppler: pdfsig and pdftoppm.
     /// </summary>
     static class TestPdf
     {
@@ -42,16 +37,6 @@ namespace Tests.Pdf
             foreach (int o in offsets) pdf.Append(o.ToString("D10")).Append(" 00000 n \n");
             pdf.Append("trailer\n<< /Size ").Append(objs.Count + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
             return Encoding.ASCII.GetBytes(pdf.ToString());
-        }
-
-        /// <summary>PKCS#1 v1.5 signature of a SHA-256 hash, as a signing service makes it.</summary>
-        public static string SignHash(AsymmetricCipherKeyPair key, string hashBase64)
-        {
-            var signer = new RsaDigestSigner(new NullDigest(), NistObjectIdentifiers.IdSha256);
-            signer.Init(true, key.Private);
-            byte[] hash = Convert.FromBase64String(hashBase64);
-            signer.BlockUpdate(hash, 0, hash.Length);
-            return Convert.ToBase64String(signer.GenerateSignature());
         }
 
         public static string Run(string file, string args)

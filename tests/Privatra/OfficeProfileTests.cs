@@ -10,11 +10,11 @@ using Xunit;
 
 namespace Tests.Privatra
 {
-    public class OfficeProfileTests : IClassFixture<PrivatraPki>
+    public class OfficeProfileTests : IClassFixture<PkiServers>
     {
-        readonly PrivatraPki _fx;
+        readonly PkiServers _fx;
 
-        public OfficeProfileTests(PrivatraPki fx)
+        public OfficeProfileTests(PkiServers fx)
         {
             _fx = fx;
         }
@@ -46,7 +46,7 @@ namespace Tests.Privatra
         public void SignsByHashInEachFormAndVerifies(OfficeForm form, string level)
         {
             var p = new OfficeProfile(form, Algorithm.SHA256);
-            p.InitCerts(_fx.Certs);
+            p.InitCerts(_fx.Signer.GetCert());
             p.SetTsaHttpData(_fx.Tsa.Url);
             p.GenerateHash(new List<byte[]> { Docx("Hop dong") });
             byte[] signed = p.AppendSignautre(_fx.Signer.Sign(p.hashList))[0];
@@ -54,7 +54,7 @@ namespace Tests.Privatra
             VerifyResult r = OfficeProfile.Verify(signed, false).Single();
             Assert.True(r.valid);
             Assert.Equal(level, r.form);
-            Assert.Equal(_fx.Cert.GetEncoded(), r.certificate.RawData);
+            Assert.Equal(_fx.Signer.Cert.GetEncoded(), r.certificate.RawData);
             Assert.StartsWith("/_xmlsignatures/sig-", r.id);
         }
     
@@ -90,7 +90,7 @@ namespace Tests.Privatra
         public void SignsAfterAnXmlSignatureOfALowercaseId()
         {
             var xml = new lib.privatra.exsig.xml.XmlProfile(XmlForm.BES, Algorithm.SHA256);
-            xml.InitCerts(_fx.Certs);
+            xml.InitCerts(_fx.Signer.GetCert());
             xml.GenerateHash(new List<byte[]> { Encoding.UTF8.GetBytes("<HDon id=\"r1\"><A>1</A></HDon>") });
             SignsByHashInEachFormAndVerifies(OfficeForm.EPES, "BES");
         }

@@ -10,12 +10,12 @@ using Xunit;
 
 namespace Tests.Privatra
 {
-    public class XmlProfileTests : IClassFixture<PrivatraPki>
+    public class XmlProfileTests : IClassFixture<PkiServers>
     {
         const string Invoice = "<HDon><DLHDon Id=\"data\"><TTChung><SHDon>12</SHDon></TTChung><NDHDon><Ten>Cong ty A</Ten></NDHDon></DLHDon><DSCKS><NBan/></DSCKS></HDon>";
-        readonly PrivatraPki _fx;
+        readonly PkiServers _fx;
 
-        public XmlProfileTests(PrivatraPki fx)
+        public XmlProfileTests(PkiServers fx)
         {
             _fx = fx;
         }
@@ -45,7 +45,7 @@ namespace Tests.Privatra
         public void SignsByHashInEachFormAndVerifies(XmlForm form, string level)
         {
             var p = new XmlProfile(form, Algorithm.SHA256);
-            p.InitCerts(_fx.Certs);
+            p.InitCerts(_fx.Signer.GetCert());
             p.SetTsaHttpData(_fx.Tsa.Url);
             p.GenerateHash(new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) });
             byte[] signed = p.AppendSignautre(_fx.Signer.Sign(p.hashList))[0];
@@ -53,7 +53,7 @@ namespace Tests.Privatra
             VerifyResult r = XmlProfile.Verify(signed, false).Single();
             Assert.True(r.valid);
             Assert.Equal(level, r.form);
-            Assert.Equal(_fx.Cert.GetEncoded(), r.certificate.RawData);
+            Assert.Equal(_fx.Signer.Cert.GetEncoded(), r.certificate.RawData);
             Assert.Equal("http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", r.signatureMethod);
             Assert.Equal(form != XmlForm.DSIG, r.signTime != null);
             Assert.StartsWith(level.ToLower() + "-", r.id);
@@ -63,7 +63,7 @@ namespace Tests.Privatra
             // In the signature's own context, so that its namespaces count in SignedInfo (C14N).
             var sx = new SignedXml(SignatureOf(doc));
             sx.LoadXml(SignatureOf(doc));
-            Assert.True(sx.CheckSignature(TestPki.ToX509(_fx.Cert), true));
+            Assert.True(sx.CheckSignature(TestPki.ToX509(_fx.Signer.Cert), true));
         }
     
         [Fact]
@@ -88,7 +88,7 @@ namespace Tests.Privatra
             Assert.Equal("BES", r.form);
             var sx = new SignedXml(sig);
             sx.LoadXml(sig);
-            Assert.True(sx.CheckSignature(TestPki.ToX509(_fx.Cert), true));
+            Assert.True(sx.CheckSignature(TestPki.ToX509(_fx.Signer.Cert), true));
 
             // Without a redirect, a signed inner element gets the signature beside it.
             p = new XmlProfile(XmlForm.DSIG, Algorithm.SHA256);
@@ -146,14 +146,14 @@ namespace Tests.Privatra
         {
             var docs = new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) };
             var p = new XmlProfile(XmlForm.T, Algorithm.SHA256);
-            p.InitCerts(_fx.Certs);
+            p.InitCerts(_fx.Signer.GetCert());
             Assert.Equal("TSA data can't be null", Assert.Throws<Exception>(() => p.GenerateHash(docs)).Message);
             p.SetTsaHttpData(_fx.Tsa.Url);
             p.DisableSignedProperties();
             Assert.Contains("not support disable SigningTime", Assert.Throws<Exception>(() => p.GenerateHash(docs)).Message);
 
             p = new XmlProfile(XmlForm.BES, Algorithm.SHA256);
-            p.InitCerts(_fx.Certs);
+            p.InitCerts(_fx.Signer.GetCert());
             p.SetSigningElementId("none");
             Assert.Equal("Can't found id: none", Assert.Throws<Exception>(() => p.GenerateHash(docs)).Message);
         }

@@ -1,20 +1,19 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Org.BouncyCastle.Cms;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.X509;
-using Org.BouncyCastle.X509.Store;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.Utilities.Encoders;
 using Servers;
+using solritra.lib.common;
 using solritra.lib.common.library;
 using solritra.lib.common.library.input;
+using solritra.lib.pdf.library;
 using solritra.lib.tsa;
+using Tests.Pdf;
 using Tests.Remote;
 using Xunit;
 
@@ -48,42 +47,6 @@ namespace Tests.Tsa
     [Collection("ConfigSOLRITRA")]
     public class TsaTests
     {
-        /// <summary>A one-page PDF written by hand, signed (adbe.pkcs7.detached) in field "Sig".</summary>
-        static byte[] SignedPdf(AsymmetricCipherKeyPair key, X509Certificate cert)
-        {
-            string content = "BT /F1 12 Tf 20 100 Td (Hello) Tj ET";
-            string placeholder = "/ByteRange [0 " + new string(' ', 32) + "] /Contents <" + new string('0', 8192) + ">";
-            string[] objects =
-            {
-                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [6 0 R] /SigFlags 3 >> >>",
-                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> /Annots [6 0 R] >>",
-                "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
-                "<< /FT /Sig /T (Sig) /V 7 0 R /Type /Annot /Subtype /Widget /Rect [0 0 0 0] /P 3 0 R /F 132 >>",
-                "<< /Type /Sig /Filter /Adobe.PPKLite /SubFilter /adbe.pkcs7.detached " + placeholder + " >>",
-            };
-            var pdf = new StringBuilder("%PDF-1.7\n");
-            var xref = new StringBuilder("xref\n0 8\n0000000000 65535 f \n");
-            for (int i = 0; i < objects.Length; i++)
-            {
-                xref.AppendFormat("{0:D10} 00000 n \n", pdf.Length);
-                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
-            }
-            int start = pdf.Length;
-            pdf.Append(xref).Append("trailer\n<< /Size 8 /Root 1 0 R >>\nstartxref\n").Append(start).Append("\n%%EOF\n");
-            string s = pdf.ToString();
-            int from = s.IndexOf("/Contents <") + 10, to = from + 8194;
-            s = s.Replace("/ByteRange [0 " + new string(' ', 32), "/ByteRange [0 " + string.Format("{0,10} {1,10} {2,10}", from, to, s.Length - to));
-            byte[] bytes = Encoding.ASCII.GetBytes(s);
-            var gen = new CmsSignedDataGenerator();
-            gen.AddSigner(key.Private, cert, CmsSignedGenerator.DigestSha256);
-            gen.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { cert })));
-            byte[] cms = gen.Generate(new CmsProcessableByteArray(bytes.Take(from).Concat(bytes.Skip(to)).ToArray()), false).GetEncoded();
-            Encoding.ASCII.GetBytes(Hex.ToHexString(cms)).CopyTo(bytes, from + 1);
-            return bytes;
-        }
-
         /// <summary>The last signature of a PDF, whose ranges must cover all but its /Contents.</summary>
         static TimeStampToken LastToken(byte[] pdf, out byte[] signedBytes)
         {
@@ -102,8 +65,7 @@ namespace Tests.Tsa
         {
             using (var configured = new ConfiguredService())
             {
-                var key = TestPki.NewKey();
-                byte[] signedBefore = SignedPdf(key, new TestPki().Issue(key, "CN=Signer", 4));
+                byte[] signedBefore = PdfSigningTests.Sign(new PdfProfileCMS(PdfForm.B, Algorithm.SHA256), PdfSigningTests.TwoPages);
 
                 byte[] result = TSAHelper.AddDocumentTimeStamp(signedBefore, configured.Request);
 
@@ -119,16 +81,7 @@ namespace Tests.Tsa
 
                 // pdfsig, as any reader: the earlier signature still verifies, the timestamp covers
                 // the whole file.
-                string file = Path.GetTempFileName();
-                File.WriteAllBytes(file, result);
-                var psi = new ProcessStartInfo("pdfsig", "\"" + file + "\"") { RedirectStandardOutput = true, UseShellExecute = false };
-                string report;
-                using (Process p = Process.Start(psi))
-                {
-                    report = p.StandardOutput.ReadToEnd();
-                    p.WaitForExit();
-                }
-                File.Delete(file);
+                string report = TestPdf.PdfSig(result);
                 // (poppler 22 names the timestamp but can't validate ETSI.RFC3161 tokens.)
                 string[] parts = report.Split(new[] { "Signature #2:" }, StringSplitOptions.None);
                 Assert.Contains("Signature Validation: Signature is Valid.", parts[0]);

@@ -18,7 +18,7 @@ namespace Tests.Xml
     /// </summary>
     public class XmlHelperTests
     {
-        static readonly XmlSigner Signer = new XmlSigner(new TestPki());
+        static readonly KeySigner Signer = new KeySigner(new TestPki());
 
         static SignRequest Request(string user, string auth, params JToken[] files)
         {

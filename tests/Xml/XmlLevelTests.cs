@@ -28,7 +28,7 @@ namespace Tests.Xml
         [Fact]
         public void SignsSynchronouslyAndFromSavedState()
         {
-            var signer = new XmlSigner(new TestPki());
+            var signer = new KeySigner(new TestPki());
             byte[] signed = new XmlProfile(Algorithm.SHA256, HoaDon()).Sign(signer, new List<byte[]> { Invoice })[0];
             Assert.True(XmlProfileTests.CheckSignature(signed, signer));
 
@@ -53,12 +53,9 @@ namespace Tests.Xml
         public void TimestampedAndLongTermLevels()
         {
             using (var tsa = new TsaServer("tsa", "secret"))
-            using (var ca = new FileServer())
+            using (var pki = new PkiServers())
             {
-                var pki = new TestPki(ca.Url);
-                ca.Files["ca.cer"] = pki.CaCert.GetEncoded();
-                ca.Files["ca.crl"] = pki.Crl().GetEncoded();
-                var signer = new XmlSigner(pki);
+                KeySigner signer = pki.Signer;
                 byte[] doc = Encoding.UTF8.GetBytes("<Invoice><Item>1</Item></Invoice>");
 
                 byte[] t = Level(XmlForm.T, tsa.Url, "tsa", "secret").Sign(signer, new List<byte[]> { doc })[0];
@@ -97,13 +94,9 @@ namespace Tests.Xml
         [Fact]
         public void VerifiesOnlineRevocation()
         {
-            using (var ca = new FileServer())
+            using (var pki = new PkiServers())
             {
-                var pki = new TestPki(ca.Url);
-                ca.Files["ca.cer"] = pki.CaCert.GetEncoded();
-                ca.Files["ca.crl"] = pki.Crl(202).GetEncoded();
-                var good = new XmlSigner(pki);
-                var revoked = new XmlSigner(pki, "CN=Revoked", 202);
+                KeySigner good = pki.Signer, revoked = pki.Revoked;
                 byte[] doc = Encoding.UTF8.GetBytes("<Invoice><Item>1</Item></Invoice>");
                 byte[] signedGood = new XmlProfile(Algorithm.SHA256, new InforSignature()).Sign(good, new List<byte[]> { doc })[0];
                 byte[] signedRevoked = new XmlProfile(Algorithm.SHA256, new InforSignature()).Sign(revoked, new List<byte[]> { doc })[0];

@@ -33,7 +33,7 @@ namespace Tests.Xml
         [MemberData(nameof(Forms))]
         public void SignsByHashInEachForm(string form, string xml, InforSignature info)
         {
-            var signer = new XmlSigner(Pki);
+            var signer = new KeySigner(Pki);
             var profile = new XmlProfile(Algorithm.SHA256, info);
             profile.InitCerts(signer.GetCert());
             List<string> hashes = profile.CreateHashFile(new List<byte[]> { Encoding.UTF8.GetBytes(xml) });
@@ -52,7 +52,7 @@ namespace Tests.Xml
             Assert.False(XmlProfile.Verify(tampered, false).Single().valid);
         }
 
-        internal static bool CheckSignature(byte[] signed, XmlSigner signer)
+        internal static bool CheckSignature(byte[] signed, KeySigner signer)
         {
             var doc = new XmlDocument { PreserveWhitespace = true };
             doc.LoadXml(Encoding.UTF8.GetString(signed));
