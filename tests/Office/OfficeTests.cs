@@ -20,7 +20,7 @@ namespace Tests.Office
             _f = f;
         }
 
-        static byte[] Docx(string text = "Xin chào")
+        internal static byte[] Docx(string text = "Xin chào")
         {
             var ms = new MemoryStream();
             using (var p = Package.Open(ms, FileMode.Create, FileAccess.ReadWrite))

@@ -19,25 +19,6 @@ namespace Tests.Privatra
             _fx = fx;
         }
 
-        /// <summary>The smallest Word document: content types, the package relationship, one part.</summary>
-        static byte[] Docx(string text)
-        {
-            var files = new Dictionary<string, string>
-            {
-                { "[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/word/document.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml\"/></Types>" },
-                { "_rels/.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>" },
-                { "word/document.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p><w:r><w:t>" + text + "</w:t></w:r></w:p></w:body></w:document>" },
-            };
-            using (var ms = new MemoryStream())
-            {
-                using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-                    foreach (var f in files)
-                        using (var w = new StreamWriter(zip.CreateEntry(f.Key).Open(), new UTF8Encoding(false)))
-                            w.Write(f.Value);
-                return ms.ToArray();
-            }
-        }
-
         [Theory]
         [InlineData(OfficeForm.DSIG, "DSIG")]
         [InlineData(OfficeForm.EPES, "BES")]
@@ -48,7 +29,7 @@ namespace Tests.Privatra
             var p = new OfficeProfile(form, Algorithm.SHA256);
             p.InitCerts(_fx.Signer.GetCert());
             p.SetTsaHttpData(_fx.Tsa.Url);
-            p.GenerateHash(new List<byte[]> { Docx("Hop dong") });
+            p.GenerateHash(new List<byte[]> { Tests.Office.OfficeTests.Docx("Hop dong") });
             byte[] signed = p.AppendSignautre(_fx.Signer.Sign(p.hashList))[0];
 
             VerifyResult r = OfficeProfile.Verify(signed, false).Single();
@@ -61,7 +42,7 @@ namespace Tests.Privatra
         [Fact]
         public void SavedProfileSignsAndATamperedPartIsInvalid()
         {
-            var docs = new List<byte[]> { Docx("Hop dong") };
+            var docs = new List<byte[]> { Tests.Office.OfficeTests.Docx("Hop dong") };
             var p = new OfficeProfile(OfficeForm.EPES, Algorithm.SHA256);
             byte[] temp = p.CreateTemporalFile(_fx.Signer, docs);
             byte[] signed = Profile.Sign<OfficeProfile>(_fx.Signer, temp)[0];
