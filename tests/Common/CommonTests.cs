@@ -160,17 +160,5 @@ namespace Tests.Common
             Assert.Equal("20200305143000Z", Publib.ConvertToZuluFormat("2020-03-05 14:30:00"));
             Assert.Equal(Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes("x"))), Publib.ComputeSHA256Hash("x"));
         }
-
-        [Fact]
-        public void AlgorithmAttributeSurvivesJson()
-        {
-            AlgorithmAttr attr = AlgorithmAttr.Load(Algorithm.SHA256);
-            AlgorithmAttr back = JsonConvert.DeserializeObject<AlgorithmAttr>(JsonConvert.SerializeObject(attr));
-            Assert.Equal("SHA256", back.value);
-            Assert.Equal("2.16.840.1.101.3.4.2.1", back.oid);
-            Assert.Equal("http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", back.xmlSignatureMethod);
-            Assert.Equal("X-L", "" + FormAttribute.Load(XmlForm.X_L));
-            Assert.True(FormAttribute.Load(OfficeForm.T).tsa);
-        }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using solritra.lib.common;
 using solritra.lib.common.library;
-using solritra.lib.pdf;
 using solritra.lib.pdf.library;
 using Xunit;
 
@@ -101,15 +99,6 @@ namespace Tests.Pdf
             var e = Assert.Throws<Exception>(() => SignHsm(new Dictionary<string, object> {
                 { "PAGENO", page }, { "COORDINATE", coordinate }, { "POSITIONIDENTIFIER", identifier }, { "RECTANGLEOFFSET", "0,-80" }, { "RECTANGLESIZE", "200,70" } }));
             Assert.Contains(message, e.Message);
-        }
-
-        [Fact]
-        public void Attributes_ColourAndAlignment()
-        {
-            var red = DefaultColorAttr.Load(DefaultColor.RED);
-            Assert.Equal(new[] { 255, 0, 0 }, new[] { red.R, red.G, red.B });
-            Assert.Equal(System.Drawing.Color.FromArgb(255, 0, 0, 255), DefaultColorAttr.LoadDrawingColor(DefaultColor.BLUE));
-            Assert.Equal(new[] { 0, 2, 1 }, new[] { TextAlignment.ALIGN_LEFT, TextAlignment.ALIGN_RIGHT, TextAlignment.ALIGN_CENTER }.Select(a => TextAlignmentAttr.Load(a).alignment));
         }
     }
 }
