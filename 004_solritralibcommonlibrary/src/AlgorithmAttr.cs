@@ -3,9 +3,9 @@ using System;
 namespace solritra.lib.common.library
 {
     /// <summary>
-    /// ENG: Names of a digest algorithm for .NET (value), MIME, ASN.1 (oid), XML-DSig and
-    /// BouncyCastle. The constructor parameters carry the member names so that Json.NET can
-    /// rebuild a saved Profile.
+    /// ENG: Names of a digest algorithm for .NET (value), ASN.1 (oid) and XML-DSig (the MIME and
+    /// BouncyCastle names go unread). The constructor parameters carry the member names so that
+    /// Json.NET can rebuild a saved Profile.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public class AlgorithmAttr : Attribute
@@ -13,19 +13,15 @@ namespace solritra.lib.common.library
         public AlgorithmAttr(string value, string mime, string oid, string xmlSignatureMethod, string xmlDigestMethod, string bcName)
         {
             this.value = value;
-            this.mime = mime;
             this.oid = oid;
             this.xmlSignatureMethod = xmlSignatureMethod;
             this.xmlDigestMethod = xmlDigestMethod;
-            this.bcName = bcName;
         }
 
         public string value { get; }
-        public string mime { get; }
         public string oid { get; }
         public string xmlSignatureMethod { get; }
         public string xmlDigestMethod { get; }
-        public string bcName { get; }
 
         public static AlgorithmAttr Load(Algorithm algorithm)
         {

@@ -3,22 +3,20 @@ using System;
 namespace solritra.lib.common.library
 {
     /// <summary>
-    /// ENG: Signature level of a document form: family (XAdES, PAdES, CAdES), name and what the
-    /// level adds (timestamp, revocation data, archive timestamp).
+    /// ENG: Signature level of a document form: its name and what the level adds (timestamp,
+    /// revocation data, archive timestamp); the family (XAdES, PAdES, CAdES) goes unread.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public class FormAttribute : Attribute
     {
         public FormAttribute(string family, string name, bool tsa, bool revocation, bool lta)
         {
-            this.family = family;
             this.name = name;
             this.tsa = tsa;
             this.revocation = revocation;
             this.lta = lta;
         }
 
-        public string family;
         public string name;
         public bool tsa;
         public bool revocation;
