@@ -604,26 +604,26 @@ namespace lib.privatra.office
                                         // A T signature has no SigAndRefsTimeStamp: it stays at T.
                                         if (two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
                                         {
-                                            String x1 = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
-                                            DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, x1);
-                                            List<byte[]> certs = new List<byte[]>();
-                                            foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
-                                            {
-                                                certs.Add(Utils.ParseBase64String(p));
-                                            }
-                                            List<byte[]> crl = new List<byte[]>();
-                                            foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
-                                            {
-                                                crl.Add(Utils.ParseBase64String(p));
-                                            }
+                                        String x1 = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
+                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, x1);
+                                        List<byte[]> certs = new List<byte[]>();
+                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                                        {
+                                            certs.Add(Utils.ParseBase64String(p));
+                                        }
+                                        List<byte[]> crl = new List<byte[]>();
+                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
+                                        {
+                                            crl.Add(Utils.ParseBase64String(p));
+                                        }
 
-                                            // signerCert stays null when parsing fails. In that case
-                                            // this throws, and the signature is reported as invalid.
-                                            if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
-                                            {
-                                                timestamp = verifyXl.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                                                formName = FormAttribute.Load(XmlForm.X_L).ToString();
-                                            }
+                                        // signerCert stays null when parsing fails. In that case
+                                        // this throws, and the signature is reported as invalid.
+                                        if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
+                                        {
+                                            timestamp = verifyXl.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                            formName = FormAttribute.Load(XmlForm.X_L).ToString();
+                                        }
                                         }
                                     }
                                 }
