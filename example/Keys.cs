@@ -13,6 +13,7 @@ using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
+using solritra.lib.common.library;
 
 namespace Example
 {
@@ -38,17 +39,23 @@ namespace Example
             return key;
         }
 
-        /// <summary>RSA PKCS#1 v1.5 over the DigestInfo of each base64 SHA-256 hash.</summary>
-        static List<string> SignHashes(AsymmetricKeyParameter key, IEnumerable<string> hashes)
+        /// <summary>
+        /// Signs one document by hash: a key and certificate made here, the profile's hash signed
+        /// outside the library (RSA PKCS#1 v1.5 over the DigestInfo of the SHA-256 hash).
+        /// </summary>
+        static byte[] SignByHash(Profile profile, byte[] document)
         {
-            return hashes.Select(h =>
+            X509Certificate cert;
+            AsymmetricCipherKeyPair key = NewKey(out cert);
+            profile.InitCerts(new List<string> { Convert.ToBase64String(cert.GetEncoded()) });
+            return profile.AssignSignautre(profile.CreateHashFile(new List<byte[]> { document }).Select(h =>
             {
                 var signer = new RsaDigestSigner(new NullDigest(), NistObjectIdentifiers.IdSha256);
-                signer.Init(true, key);
+                signer.Init(true, key.Private);
                 byte[] hash = Convert.FromBase64String(h);
                 signer.BlockUpdate(hash, 0, hash.Length);
                 return Convert.ToBase64String(signer.GenerateSignature());
-            }).ToList();
+            }).ToList())[0];
         }
 
         /// <summary>A PKCS#12 keystore (password "pw") with a new key and a self-signed certificate.</summary>

@@ -1,9 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.X509;
 using lib.privatra.exsig.xml;
 using solritra.lib.common.library;
 
@@ -17,14 +13,8 @@ namespace Example
         /// </summary>
         static void PrivatraSign(string[] a)
         {
-            X509Certificate cert;
-            AsymmetricCipherKeyPair key = NewKey(out cert);
-
-            var profile = new XmlProfile((XmlForm)Enum.Parse(typeof(XmlForm), a.Length > 1 ? a[1] : "BES"), Algorithm.SHA256);
-            profile.InitCerts(new List<string> { Convert.ToBase64String(cert.GetEncoded()) });
-            profile.GenerateHash(new List<byte[]> { File.ReadAllBytes(a[0]) });
-            List<string> signatures = SignHashes(key.Private, profile.hashList);
-            byte[] signed = profile.AppendSignautre(signatures)[0];
+            var form = (XmlForm)Enum.Parse(typeof(XmlForm), a.Length > 1 ? a[1] : "BES");
+            byte[] signed = SignByHash(new XmlProfile(form, Algorithm.SHA256), File.ReadAllBytes(a[0]));
             string output = Path.ChangeExtension(a[0], ".privatra.xml");
             File.WriteAllBytes(output, signed);
             Console.WriteLine(output);
