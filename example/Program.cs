@@ -42,7 +42,15 @@ namespace Example
                 Console.WriteLine("commands: " + string.Join(", ", Commands.Keys));
                 return 1;
             }
-            Commands[args[0]](args.Skip(1).ToArray());
+            try
+            {
+                Commands[args[0]](args.Skip(1).ToArray());
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                return 1;
+            }
             return 0;
         }
     }

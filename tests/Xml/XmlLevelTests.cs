@@ -67,6 +67,8 @@ namespace Tests.Xml
                 // Three documents take six timestamps, more than the two connections a host gets:
                 // each TSA response must be closed.
                 List<byte[]> xl = Level(XmlForm.X_L, tsa.Url, "tsa", "secret").Sign(signer, new List<byte[]> { doc, doc, doc });
+                // The signing certificate's and the CRLs' digests too.
+                XmlProfileTests.DigestMethodFirst(xl[0]);
                 foreach (byte[] signed in xl)
                 {
                     VerifyResult r = XmlProfile.Verify(signed, false).Single();

@@ -41,6 +41,7 @@ namespace Tests.Xml
 
             // N_H declares exclusive C14N and must hash with it, or the xmlns:xsi on the root breaks it.
             Assert.True(CheckSignature(signed, signer));
+            DigestMethodFirst(signed);
             var result = XmlProfile.Verify(signed, false).Single();
             // N_H writes an empty KeyInfo: the verifier has no key to check with.
             Assert.Equal(form != "N_H", result.valid);
@@ -50,6 +51,14 @@ namespace Tests.Xml
             byte[] tampered = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(signed).Replace(">1<", ">2<"));
             Assert.False(CheckSignature(tampered, signer));
             Assert.False(XmlProfile.Verify(tampered, false).Single().valid);
+        }
+
+        /// <summary>XML-DSig's order, which a standard verifier insists on: DigestMethod, then DigestValue.</summary>
+        internal static void DigestMethodFirst(byte[] signed)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(Encoding.UTF8.GetString(signed));
+            Assert.All(doc.GetElementsByTagName("DigestValue", SignedXml.XmlDsigNamespaceUrl).Cast<XmlNode>(), v => Assert.Equal("DigestMethod", v.PreviousSibling.LocalName));
         }
 
         internal static bool CheckSignature(byte[] signed, KeySigner signer)

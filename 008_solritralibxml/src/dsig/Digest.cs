@@ -11,12 +11,12 @@ namespace solritra.lib.xml.dsig
     public class Digest : DefautElement
     {
         /// <summary>
-        /// These are written in declaration order, DigestValue then DigestMethod, both in the XML
+        /// These are written in declaration order, DigestMethod then DigestValue, both in the XML
         /// signature namespace.
         /// </summary>
         [XmlElement(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
-        public String DigestValue;
-        [XmlElement(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
         public solritra.lib.xml.xades.DigestMethod DigestMethod = new solritra.lib.xml.xades.DigestMethod();
+        [XmlElement(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
+        public String DigestValue;
     }
 }

@@ -16,8 +16,8 @@ namespace solritra.lib.xml.dsig
         /// </summary>
         public List<Transform> Transforms;//Transform
 
-        public string DigestValue = null;//DigestValue
-
         public DigestMethod DigestMethod = new DigestMethod();//DigestMethod
+
+        public string DigestValue = null;//DigestValue
     }
 }

@@ -15,9 +15,9 @@ namespace solritra.lib.xml.dsig
         /// Same shape as Reference but without Transforms. SignedInfo serializes it under the
         /// element name Reference.
         /// </summary>
-        public String DigestValue = null;//DigestValue
-
         public DigestMethod DigestMethod = new DigestMethod();//DigestMethod
+
+        public String DigestValue = null;//DigestValue
 
     }
 }
