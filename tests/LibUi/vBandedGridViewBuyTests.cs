@@ -52,7 +52,7 @@ namespace Tests.LibUi
         {
             new InvoiceBuyModel { C_STATUS = "GHI_TAM", C_TOTAL = 100, C_TOTAL_VAT10 = 10, C_TOTAL_PAYMENT = 110 },
             new InvoiceBuyModel { C_STATUS = "CHO_KY", C_PROCESS_INVOICE_STATUS = "HD_XOA", C_TOTAL = 200, C_TOTAL_VAT10 = 20, C_TOTAL_PAYMENT = 220 },
-            new InvoiceBuyModel { C_STATUS = "XUAT_LOI", C_CURRENCY_CODE = "USD", C_TOTAL = 50, C_TOTAL_VAT10 = 5, C_TOTAL_PAYMENT = 55 },
+            new InvoiceBuyModel { C_STATUS = "XUAT_LOI", C_CURRENCY_CODE = "USD", C_MONEY_TYPE = "USD", C_TOTAL = 50, C_TOTAL_VAT10 = 5, C_TOTAL_PAYMENT = 55 },
         };
 
         [Fact]
@@ -87,7 +87,7 @@ namespace Tests.LibUi
             Assert.IsType<RepositoryItemMemoEdit>(view.Bands["gbStt1"].Columns[0].ColumnEdit);
 
             Assert.Equal("100 (VNĐ)", text["0C_TOTAL"]);
-            Assert.Equal("55 (VNĐ)", text["2C_TOTAL_PAYMENT"]);
+            Assert.Equal("55 (USD)", text["2C_TOTAL_PAYMENT"]);
             Assert.Equal("CHO_KY", text["1C_STATUS"]);
             Assert.Equal(Color.FromArgb(222, 169, 96), colour["0C_TOTAL"]);
             Assert.Equal(Color.DarkCyan, colour["1C_STATUS"]);
@@ -165,21 +165,35 @@ namespace Tests.LibUi
             objSettings s = LibDb.LibDb.Settings(_db, "j27");
             var gv = new GridViewModel { PK_GRIDVIEW = "GV_BUY", C_STATUS = "HOAT_DONG" };
             string[][] layout = { new[] { "C_STATUS", "Trạng thái", "View=true;Width=110;", "HOAT_DONG" }, new[] { "FK_USER", "Người lập", "Width=130;", "HOAT_DONG" },
-                                  new[] { "C_TOTAL", "Tiền hàng", "Width=120;", "HOAT_DONG" }, new[] { "C_TOTAL_PAYMENT", "Tổng", "Width=120;", "HOAT_DONG" }, new[] { "C_NOTE", "Ghi chú", "Width=90;", "KHONG_HOAT_DONG" } };
+                                  new[] { "C_TOTAL", "Tiền hàng", "Width=120;", "HOAT_DONG" }, new[] { "C_TOTAL_PAYMENT", "Tổng", "Width=120;", "HOAT_DONG" },
+                                  new[] { "Status_Synchronous", "Đồng bộ", "Width=90;", "HOAT_DONG" }, new[] { "C_NOTE", "Ghi chú", "Width=90;", "KHONG_HOAT_DONG" } };
             for (int i = 0; i < layout.Length; i++)
                 Assert.True(GridViewColumnModel._update(s, new GridViewColumnModel { PK_GRIDVIEW_COLUMN = "C" + i, FK_GRIDVIEW = "GV_BUY", C_ORDER = i + 1, C_CODE = layout[i][0], C_NAME = layout[i][1], C_PROPERTIES = layout[i][2], C_STATUS = layout[i][3] }, false));
             using (var ctx = new LIB.Database.MySql.mysql_ihoadonEntities(s._oConnectionType))
             {
                 ctx.mysql_t_ihd_user.Add(new LIB.Database.MySql.mysql_t_ihd_user { PK_USER = "U1", C_NAME = "Lan", C_ORDER = 1 });
+                ctx.mysql_t_ihd_invoice_buy.Add(new LIB.Database.MySql.mysql_t_ihd_invoice_buy { PK_INVOICE_BUY = "B1", C_TOTAL = 100, C_MONEY_TYPE = "USD", C_STATUS_SYNCHRONOUS = "CHUA_DONG_BO" });
                 ctx.SaveChanges();
             }
+            List<InvoiceBuyModel> rows;
+            using (var ctx = new LIB.Database.MySql.mysql_ihoadonEntities(s._oConnectionType))
+                rows = ctx.mysql_t_ihd_invoice_buy.ToList().Select(b => b._copyPropertiesTo(new InvoiceBuyModel())).ToList();
+            s._oSystemPara.IsViewMoneyTypeInList = true;
 
             BandedGridView view = vBandedGridViewBuyTests.Designer(layout.Length);
             new vBandedGridViewBuy(view, s, new UnitModel(), gv);
-            Assert.Equal(new[] { "Trạng thái", "Người lập", "Tiền hàng", "Tổng" }, view.Bands.Where(b => b.Visible).Select(b => b.Caption));
+            Assert.Equal(new[] { "Trạng thái", "Người lập", "Tiền hàng", "Tổng", "Đồng bộ" }, view.Bands.Where(b => b.Visible).Select(b => b.Caption));
             Assert.Equal(110, view.Bands["gbStt1"].Width);
-            using (var host = new GridHost(view, new List<InvoiceBuyModel> { new InvoiceBuyModel { C_TOTAL = 100 } }))
+            var text = new Dictionary<string, string>();
+            var colour = new Dictionary<string, Color>();
+            view.CustomColumnDisplayText += (sender, e) => text[e.ListSourceRowIndex + e.Column.FieldName] = e.DisplayText;
+            view.CustomDrawCell += (sender, e) => colour[e.RowHandle + e.Column.FieldName] = e.Appearance.ForeColor;
+            using (var host = new GridHost(view, rows))
             {
+                host.Render();
+                // The row's own currency and sync status, as the database holds them.
+                Assert.Equal("100 (USD)", text["0C_TOTAL"]);
+                Assert.Equal(Color.FromArgb(250, 206, 156), colour["0Status_Synchronous"]);
                 Rectangle first = view.GetViewInfo().ColumnsInfo[0].Bounds;
                 host.Grid.Drag(new Point(first.Right, first.Y - 10), new Point(first.Right + 50, first.Y - 10));
             }

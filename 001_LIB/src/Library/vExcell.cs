@@ -1,5 +1,6 @@
+using System.Data;
 using System.IO;
-using NPOI.SS.UserModel;
+using Aspose.Cells;
 
 namespace LIB.Library
 {
@@ -16,18 +17,13 @@ namespace LIB.Library
             {
                 using (var fs = new FileStream(sPathFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    IWorkbook wb = WorkbookFactory.Create(fs);
-                    ISheet sh = wb.GetSheetAt(sheet);
-                    var formatter = new DataFormatter();
-                    var evaluator = wb.GetCreationHelper().CreateFormulaEvaluator();
-                    for (int r = sh.FirstRowNum; r <= sh.LastRowNum; r++)
-                    {
-                        IRow row = sh.GetRow(r);
-                        if (row == null) continue;
-                        foreach (ICell cell in row)
-                            if (formatter.FormatCellValue(cell, evaluator).Trim() == vString._getValueToString(text))
+                    var wb = new Workbook(fs);
+                    var sh = wb.Worksheets[sheet];
+                    DataTable dta = sh.Cells.ExportDataTableAsString(0, 0, sh.Cells.MaxRow + 1, sh.Cells.MaxColumn + 1, false);
+                    for (int r = 0; r < dta.Rows.Count; r++)
+                        foreach (object cell in dta.Rows[r].ItemArray)
+                            if (cell.ToString().Trim() == vString._getValueToString(text))
                                 return r;
-                    }
                 }
             }
             catch { }

@@ -7,7 +7,9 @@ namespace LIB.Database.SqlServer
         public string PK_INVOICE_BUY { get; set; }
         public string C_STRUCTURE_DECIMAL { get; set; }
         public string C_CURRENCY_CODE { get; set; }
+        public string C_MONEY_TYPE { get; set; }
         public string C_STATUS { get; set; }
+        public string C_STATUS_SYNCHRONOUS { get; set; }
         public string C_PROCESS_INVOICE_STATUS { get; set; }
         public decimal? C_TOTAL { get; set; }
         public decimal? C_TOTAL_VAT5 { get; set; }
