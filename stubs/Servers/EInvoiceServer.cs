@@ -1,9 +1,10 @@
 // Replacement for the e-invoice provider's web services that LIB (001) calls: the VAN API
 // (dangNhapTaiKhoan, layThongTinTaiKhoan, layDanhSachMauHoaDon, layThongBao), the invoice API
-// (layThoiGian) and the seller API (login, templates). It keeps its accounts (password, lock,
-// profile, templates) and notices. A login gets a JWT (HS256) that expires after TokenLifetime on
-// the server's Clock; the data routes take only such a token. A locked account is answered with
-// code VE017. Notices travel as base64 of zlib-compressed UTF-8 text.
+// (layThoiGian, layThongTinHoaDon) and the seller API (login, templates). It keeps its accounts
+// (password, lock, profile, templates, issued invoices) and notices. A login gets a JWT (HS256)
+// that expires after TokenLifetime on the server's Clock; the data routes take only such a token.
+// A locked account is answered with code VE017; an account whose profile sets no service_status
+// has an expired service package (HET_HAN). Notices travel as base64 of zlib-compressed UTF-8 text.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -27,6 +28,8 @@ namespace Servers
             public JObject Profile = new JObject();
             /// <summary>Templates with the VAN API's field names (number_form, symbol, form_file, ...).</summary>
             public List<JObject> Templates = new List<JObject>();
+            /// <summary>Issued invoices (number_form, symbol, invoice_number, link_download_pdf, ...).</summary>
+            public List<JObject> Invoices = new List<JObject>();
         }
 
         public class Notice
@@ -114,6 +117,10 @@ namespace Servers
                         .Select(p => new JProperty(SellerNames.ContainsKey(p.Name) ? SellerNames[p.Name] : p.Name, p.Value))));
                     Send(response, 200, Success(new JObject { ["templates"] = new JArray(list) }));
                     break;
+                case "layThongTinHoaDon":
+                    JObject invoice = a.Invoices.FirstOrDefault(i => new[] { "number_form", "symbol", "invoice_number" }.All(k => (string)i[k] == (string)input[k]));
+                    Send(response, 200, invoice == null ? Error("VE404", "Không tìm thấy hóa đơn") : Success(new JObject { ["invoice"] = invoice }));
+                    break;
                 case "layThongBao":
                     string last = (string)input.SelectToken("param.last_time");
                     DateTime from = string.IsNullOrEmpty(last) ? DateTime.MinValue : DateTime.Parse(last);
@@ -146,7 +153,7 @@ namespace Servers
                 {
                     ["jwt_token"] = Token(user),
                     ["expiration_time"] = (Clock() + TokenLifetime).ToString("yyyy-MM-dd HH:mm:ss"),
-                    ["service_status"] = a.Profile["service_status"] ?? "HOAT_DONG"
+                    ["service_status"] = a.Profile["service_status"] ?? "HET_HAN"
                 }));
         }
 

@@ -57,17 +57,21 @@ namespace Tests.LibWeb
             List<GoodsRelateInvoiceModel> lines = GoodsRelateInvoiceModel._loadDataByInvoice(s, "CRM-19").OrderBy(l => l.C_ORDER).ToList();
             Assert.Equal(new[] { "Bút:150000:15000:165000", "Sách:100000:5000:105000" }, lines.Select(l => l.C_GOODS_NAME + ":" + (int)l.C_MONEY + ":" + (int)l.C_TOTAL_VAT + ":" + (int)l.C_TOTAL_PAYMENT));
 
-            // Numbered here: the next run reports it to the CRM and imports nothing again.
+            // Numbered here, with no link and no form on the invoice: the next run takes the link
+            // from the invoice service, reports the form release's form to the CRM and imports nothing again.
             inv.C_INVOICE_NUMBER = 7;
-            inv.C_LINK_FILE = "http://127.0.0.1/hd7.pdf";
             Assert.True(InvoiceModel._update(s, inv, true));
+            _web.EInvoice.Accounts[WebServers.User].Invoices.Add(new JObject { ["number_form"] = "1", ["symbol"] = "C24TAA", ["invoice_number"] = InvoiceModel._replaceSoHoaDon(7), ["link_download_pdf"] = "http://127.0.0.1/hd7.pdf" });
+            s._oServerConfigHoaDon = _web.Settings()._oServerConfigHoaDon;
+            s.jwt_token = vAPI._dangNhapTaiKhoan(_web.Settings(), false).data.jwt_token;
             InvoiceCrmModel._layDanhSachHoaDonChoXuat(s, new List<CustomerModel>(), null, _unit, _user, DateTime.Now, DateTime.Today);
             Assert.Equal(InvoiceModel._replaceSoHoaDon(7), (string)item.SelectToken("invoice.invoice_number"));
             JObject report;
             lock (_web.Crm.Invoices) report = _web.Crm.Reports.Last();
-            Assert.Equal(new[] { "CRM-19", "1", "C24TAA", "http://127.0.0.1/hd7.pdf", "Lan" },
-                new[] { (string)report["id"], (string)report["number_form"], (string)report["symbol"], (string)report["link_file"], (string)report["person_name"] });
+            Assert.Equal(new[] { "CRM-19", "1", "C24TAA", "1, C24TAA-" + InvoiceModel._replaceSoHoaDon(7), "http://127.0.0.1/hd7.pdf", "Lan" },
+                new[] { (string)report["id"], (string)report["number_form"], (string)report["symbol"], (string)report["transaction_id"], (string)report["link_file"], (string)report["person_name"] });
             Assert.Equal(2, GoodsRelateInvoiceModel._loadDataByInvoice(s, "CRM-19").Count);
+            Assert.Null(InvoiceModel._getInvoiceByInvoiceNumber(s, FormTypeModel._loadDataById(s, "FT1"), 8));
         }
 
         [Fact]

@@ -30,7 +30,10 @@ namespace Tests.LibWeb
             Assert.Equal("success", ok.status);
             Assert.Equal(3, ok.data.jwt_token.Split('.').Length);
             Assert.True(DateTime.Parse(ok.data.expiration_time) > DateTime.Now.AddMinutes(50));
-            Assert.Equal("HOAT_DONG", ok.data.service_status);
+            Assert.Equal(SEnum.TrangThai.GoiDichVu.DaKichHoat, ok.data.service_status);
+            // A service package that nobody paid for has expired.
+            _web.EInvoice.AddAccount("0102519044", WebServers.Pass, "0102519044", "Công ty Hết hạn");
+            Assert.Equal(SEnum.TrangThai.GoiDichVu.HetHan, vAPI._dangNhapTaiKhoan(_web.Settings("0102519044"), false).data.service_status);
 
             ApiDangNhapTaiKhoan bad = vAPI._dangNhapTaiKhoan(_web.Settings(pass: "sai"), false);
             Assert.Equal("error", bad.status);

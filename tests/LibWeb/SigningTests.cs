@@ -72,9 +72,19 @@ namespace Tests.LibWeb
         public void J18_local_certificate_signature_verifies()
         {
             X509Certificate2 cert = LocalCert();
-            string b64 = Sign(Settings(false), cert: cert);
+            var date = new DateTime(2024, 3, 5, 9, 30, 15);
+            string b64 = Sign(Settings(false), cert: cert, date: date);
             Assert.True(Verifies(b64, cert));
             Assert.False(Verifies(b64, cert, tamper: true));
+            // The invoice date is the signature's SigningTime, in an Object that SignedInfo references.
+            string xml = Encoding.UTF8.GetString(Convert.FromBase64String(b64));
+            var doc = new XmlDocument();
+            doc.LoadXml(xml);
+            XmlNode time = doc.GetElementsByTagName("SigningTime", SignedXml.XmlDsigNamespaceUrl).Cast<XmlNode>().Single();
+            Assert.Equal("2024-03-05T09:30:15", time.InnerText);
+            string objectId = ((XmlElement)time.ParentNode.ParentNode.ParentNode).GetAttribute("Id");
+            Assert.Contains(doc.GetElementsByTagName("Reference", SignedXml.XmlDsigNamespaceUrl).Cast<XmlElement>(), r => r.GetAttribute("URI") == "#" + objectId);
+            Assert.False(Verifies(Convert.ToBase64String(Encoding.UTF8.GetBytes(xml.Replace("2024-03-05T09:30:15", "2024-03-06T09:30:15"))), cert));
             Assert.Equal("", Sign(Settings(false), cert: null));
         }
 

@@ -28,7 +28,7 @@ namespace Tests.LibWeb
             a.Profile["address_business"] = "Số 1 Hà Nội";
             a.Profile["phone_number"] = "0243000000";
             a.Profile["cert_serial"] = "5A0B";
-            a.Profile["service_status"] = "HOAT_DONG";
+            a.Profile["service_status"] = SEnum.TrangThai.GoiDichVu.DaKichHoat;
             a.Templates.Add(new JObject { ["id"] = "T1", ["invoice_type"] = "01GTKT", ["number_form"] = "1", ["symbol"] = "C24TAA", ["sign_position"] = "1", ["form_file"] = "<html/>", ["is_multi_vat"] = true });
             a.Templates.Add(new JObject { ["id"] = "T2", ["invoice_type"] = "02GTTT", ["number_form"] = "2", ["symbol"] = "C24TBB" });
             Config.ApiAddressConfigVan = EInvoice.Url;

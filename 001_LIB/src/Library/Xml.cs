@@ -54,8 +54,9 @@ namespace LIB.Library
 
         /// <summary>
         /// Signs the document with the certificate's key (enveloped, RSA-SHA256, the certificate
-        /// in KeyInfo) and puts the signature in the node the xpath names (prefix inv is the
-        /// invoice namespace); the document itself when the xpath finds nothing.
+        /// in KeyInfo, the signing date as a signed SigningTime) and puts the signature in the node
+        /// the xpath names (prefix inv is the invoice namespace); the document itself when the
+        /// xpath finds nothing.
         /// </summary>
         public static XmlDocument Sign_Enveloped_HD(objConnectionType _oConnectionType, DateTime? _signingDate, XmlDocument doc, X509Certificate2 cert, string xpath)
         {
@@ -68,6 +69,18 @@ namespace LIB.Library
             reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
             reference.DigestMethod = SignedXml.XmlDsigSHA256Url;
             signed.AddReference(reference);
+            if (_signingDate.HasValue)
+            {
+                // The signing time, signed, as 008's H_D form writes it: an Object holding
+                // SignatureProperties/SignatureProperty/SigningTime, referenced from SignedInfo.
+                signed.Signature.Id = "seller-" + Guid.NewGuid().ToString("N");
+                string timeId = "TimeStamp-" + Guid.NewGuid().ToString("N");
+                XmlDocument time = new XmlDocument();
+                time.LoadXml("<SignatureProperties xmlns=\"" + SignedXml.XmlDsigNamespaceUrl + "\"><SignatureProperty Target=\"#" + signed.Signature.Id + "\"><SigningTime>"
+                    + _signingDate.Value.ToString("yyyy-MM-ddTHH:mm:ss") + "</SigningTime></SignatureProperty></SignatureProperties>");
+                signed.AddObject(new DataObject(timeId, null, null, time.DocumentElement));
+                signed.AddReference(new Reference("#" + timeId) { DigestMethod = SignedXml.XmlDsigSHA256Url });
+            }
             KeyInfo keyInfo = new KeyInfo();
             keyInfo.AddClause(new KeyInfoX509Data(cert));
             signed.KeyInfo = keyInfo;

@@ -160,9 +160,6 @@ namespace LIB.Model
                     invoiceTuDoanhNghiepId = UnitModel._checkIsValsatra(_oUnitModel.C_TAX_CODE) || UnitModel._checkIsMelnoTro(_oUnitModel.C_TAX_CODE) ? vString._getValueToString(_obj.C_INVOICE_ID_CRM) : vString._getValueToString(_obj.PK_INVOICE);
 
                 string invoice_number = InvoiceModel._replaceSoHoaDon(NumberUtils._attemptConvertInt(_obj.C_INVOICE_NUMBER));
-                // Example: form "F", symbol "S" and a formatted number give "F, S-" followed by
-                // that number.
-                string transactionId = _obj.C_NUMBER_FORM + ", " + _obj.C_SYMBOL + "-" + invoice_number;
                 string numberform = _obj.C_NUMBER_FORM;
                 string symbolform = _obj.C_SYMBOL;
                 // This must run before the intermediate-database branch. That update reads
@@ -184,6 +181,10 @@ namespace LIB.Model
                         }
                     }
                 }
+
+                // Example: form "F", symbol "S" and a formatted number give "F, S-" followed by
+                // that number.
+                string transactionId = numberform + ", " + symbolform + "-" + invoice_number;
 
                 // Header and detail tables are updated separately, each through its own XML column
                 // mapping. Their bool results are not checked, but an exception from either ends
