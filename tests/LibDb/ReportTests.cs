@@ -70,13 +70,32 @@ namespace Tests.LibDb
             Assert.Equal(new[] { "", "Doanh nghiệp", "1", "1", "", "CN", "1", null }, r.Select(p => p.MauSo));
 
             r = objBaoCaoChiTiet._loadDataByUser(_s, Invoices(), UserModel._loadData(_s, null), new List<objGennerateSelectBox>());
-            Assert.Equal("Lan (3 hóa đơn)", r.Single(p => p.DiaChi == "MERGE_BOLD_PB").SoHoaDon);
+            Assert.Equal(new[] { "Lan (3 hóa đơn)", "0028351", "0028352", "0028353", "3 hóa đơn" }, r.Select(p => p.SoHoaDon));
             Assert.Equal(new[] { "1", "2", "3" }, new[] { "0028353", "0028352", "0028351" }.Select(n => r.Single(p => p.SoHoaDon == n).STT));
             Assert.Equal(360.5m, r.Last().TongTien);
 
             r = objBaoCaoChiTiet._loadDataInvoice(_s, Invoices(), "0102519043");
             Assert.Equal(new[] { "Lan", "", "Thu học phí" }, new[] { r[0].NguoiBan, r[0].LyDoHuy, r[3].LyDoHuy });
             Assert.Equal(new object[] { "4 hóa đơn", 330m, 30.5m, 360.5m }, new object[] { r[4].SoHoaDon, r[4].TienHang, r[4].TienThue, r[4].TongTien });
+        }
+
+        [Fact]
+        public void J31_UndatedInvoiceAndInterleavedCustomerTypes()
+        {
+            List<InvoiceModel> inv = Invoices();
+            inv[2].C_INVOICE_DATE = null;
+            inv[2].C_USER_DEPARTMENT = "PB1";
+            var lop = new List<objGennerateSelectBox> { new objGennerateSelectBox { C_CODE = "DN", C_NAME = "Doanh nghiệp" } };
+            List<objBaoCaoChiTiet> r = objBaoCaoChiTiet._loadDataByPhongBan(_s, new List<InvoiceModel> { inv[0], inv[2], inv[1] }, new List<objGennerateSelectBox>(), lop, new List<objGennerateSelectBox>());
+            Assert.Equal(new[] { "PB1", "", "0028353", "", "0028351", "0028352", "3 hóa đơn" }, r.Select(p => p.SoHoaDon));
+            Assert.Equal(new[] { "", "CN", "1", "Doanh nghiệp", "1", "1", null }, r.Select(p => p.MauSo));
+            Assert.Equal(new[] { "", "", "1", "", "1", "2", "Tổng:" }, r.Select(p => p.STT));
+            Assert.Equal("", r[2].NgayHoaDon);
+
+            inv = Invoices();
+            inv.ForEach(p => p.C_INVOICE_DATE = null);
+            r = objBaoCaoChiTiet._loadDataInvoice(_s, inv, "0102519043");
+            Assert.Equal(new[] { "", "", "", "" }, r.Take(4).Select(p => p.NgayHoaDon));
         }
 
         [Fact]
@@ -96,6 +115,13 @@ namespace Tests.LibDb
             Assert.Equal(new decimal?[] { 600, 200, 400, 600 }, r.Select(p => p.MucHocPhi));
             Assert.Equal(new decimal?[] { 490, 90, 400, 490 }, r.Select(p => p.CongNo));
             Assert.Equal("Hưởng miễn, giảm: Giảm 50%\r\nKhoản thu đã nộp:\r\n- Ngày hóa đơn 02/05/2024, số hóa đơn 0028351: Hàng HH1, Tổng tiền: 110 đồng.", r[1].GhiChu);
+
+            // Paid only: a student with two invoices is counted once, each payment once.
+            List<InvoiceModel> inv = Invoices();
+            inv[1].C_CUSTOMER_CODE = "HS1";
+            r = objBCChiTietCongNoThuHocPhi._loadData(_s, inv, "LOP1", new FindInvoice { KyHoaDon = "KY_I", LoaiHoaDon = "02GTTT" }, "DA_THU");
+            Assert.Equal(new[] { "LOP1", "1", "Tổng cộng: " }, r.Select(p => p.STT));
+            Assert.Equal(new decimal?[] { 308, 308, 308 }, r.Select(p => p.SoTienDaNop));
         }
 
         [Fact]

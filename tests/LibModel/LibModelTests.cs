@@ -131,6 +131,16 @@ namespace Tests.LibModel
             Assert.Equal("0", Text(d, "inv:totalAmountWithVATFrn", m));
             Assert.Equal("LHD_IXVILIA", Text(doc, "//inv:invoice/inv:controlData/inv:systemCode", m));
             Assert.Equal("10100", Text(doc, "//inv:invoice/inv:controlData/inv:taxOfficeCode", m));
+
+            // Without a form type the invoice row's own type is written, and no invoice name.
+            inv.C_INVOICE_TYPE = "03XKNB";
+            inv.C_DELIVERY_ORDER_NUMBER = "LDD-02";
+            doc = InvoiceModel._createInvoiceXml1(Settings(), new List<InvoiceModel> { inv }, null, Lines(), Unit(), null);
+            m = Nsm(doc);
+            d = doc.SelectSingleNode("//inv:invoice/inv:invoiceData", m);
+            Assert.Equal("03XKNB", Text(d, "inv:invoiceType", m));
+            Assert.Null(d.SelectSingleNode("inv:invoiceName", m));
+            Assert.Equal("LDD-02", Text(d, "inv:delivery/inv:deliveryOrderNumber", m));
         }
 
         [Fact]

@@ -75,6 +75,28 @@ namespace Tests.LibWeb
         }
 
         [Fact]
+        public void J19_line_discounts_reach_the_header_and_a_numbered_invoice_is_not_imported_over()
+        {
+            objSettings s = Settings("w19d");
+            lock (_web.Crm.Invoices)
+                _web.Crm.Invoices.Add(JObject.Parse("{invoice:{id:'CRM-51',time:'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'},customer:{tax_number:'0100109108',unit_name:'Công ty C'},"
+                    + "order:[{item_name:'Vở',amount:10,price:20000,money:200000,vat_percentage:10,discount_percentage:5,order:'1'}]}"));
+            InvoiceCrmModel._layDanhSachHoaDonChoXuat(s, new List<CustomerModel>(), null, _unit, _user, DateTime.Now, DateTime.Today);
+            InvoiceModel inv = InvoiceModel._getInvoiceById(s, "CRM-51");
+            Assert.Equal(new decimal?[] { 200000, 10000, 19000, 209000 }, new[] { inv.C_TOTAL, inv.C_TOTAL_DISCOUNT, inv.C_TOTAL_VAT10, inv.C_TOTAL_PAYMENT });
+            GoodsRelateInvoiceModel line = GoodsRelateInvoiceModel._loadDataByInvoice(s, "CRM-51").Single();
+            Assert.Equal(new decimal?[] { 10000, 19000, 209000 }, new[] { line.C_TOTAL_DISCOUNT, line.C_TOTAL_VAT, line.C_TOTAL_PAYMENT });
+
+            // Numbered here under a form release that is gone: the next run leaves it as it is.
+            inv.C_INVOICE_NUMBER = 8;
+            inv.FK_FORM_RELEASE = "FR-X";
+            Assert.True(InvoiceModel._update(s, inv, true));
+            InvoiceCrmModel._layDanhSachHoaDonChoXuat(s, new List<CustomerModel>(), null, _unit, _user, DateTime.Now, DateTime.Today);
+            inv = InvoiceModel._getInvoiceById(s, "CRM-51");
+            Assert.Equal(new object[] { 8, "FR-X" }, new object[] { inv.C_INVOICE_NUMBER, inv.FK_FORM_RELEASE });
+        }
+
+        [Fact]
         public void J19_valsatra_units_ask_by_date_range_and_keep_the_crm_id_apart()
         {
             objSettings s = Settings("w19v");
@@ -101,7 +123,7 @@ namespace Tests.LibWeb
                 new MySqlCommand("create table hd (ma_hd varchar(20), so_hd varchar(10), ngay varchar(20), tong decimal(18,2), thanh_toan decimal(18,2), mst varchar(20), ten_kh varchar(100), ky_hieu varchar(10), mau_so varchar(10), ngay_ky varchar(40));"
                     + "create table hd_ct (ma_ct varchar(20), ma_hd varchar(20), ten_hang varchar(100), so_luong decimal(18,2), don_gia decimal(18,2), thanh_tien decimal(18,2), thue_suat decimal(5,2), tien_thue decimal(18,2), tong decimal(18,2), ky_hieu varchar(10), so_hd varchar(10), mau_so varchar(10), ngay_ky varchar(40));"
                     + "insert into hd values ('M1', '', '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "', 300000, 330000, '0100109107', 'Trường B', null, null, null), ('M2', '5', '2024-01-01', 1, 1, '', '', null, null, null);"
-                    + "insert into hd_ct values ('C1', 'M1', 'Học phí', 1, 300000, 300000, 10, 30000, 330000, null, null, null, null)", c).ExecuteNonQuery();
+                    + "insert into hd_ct values ('C1', 'M1', 'Học phí', 1, 300000, 300000, 10, 29999.6, 329999.6, null, null, null, null)", c).ExecuteNonQuery();
             }
             string refs = Map("symbol_ref", "ky_hieu") + Map("invoice_number_ref", "so_hd") + Map("number_form_ref", "mau_so") + Map("invoice_date_ref", "ngay_ky");
             File.WriteAllText(Publib.PathXMLDataList + "hd.xml", "<root><data_list>" + Map("id", "ma_hd") + Map("id_invoice", "ma_hd") + Map("invoice_number", "so_hd") + Map("time", "ngay")
@@ -120,6 +142,7 @@ namespace Tests.LibWeb
             Assert.Equal("Trường B", inv.C_CUSTOMER_NAME);
             Assert.Equal("Ba trăm ba mươi nghìn đồng chẵn.", inv.C_TOTAL_PAYMENT_WORD);
             Assert.Equal("Học phí", GoodsRelateInvoiceModel._loadDataByInvoice(s, "M1").Single().C_GOODS_NAME);
+            Assert.Equal(330000m, GoodsRelateInvoiceModel._loadDataByInvoice(s, "M1").Single().C_TOTAL_PAYMENT);
 
             inv.C_INVOICE_NUMBER = 9;
             inv.C_INVOICE_DATE = new DateTime(2024, 5, 6, 7, 8, 9);

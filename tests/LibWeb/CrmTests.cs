@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using DevExpress.XtraSplashScreen;
 using LIB.Library;
 using LIB.Model;
 using Newtonsoft.Json.Linq;
@@ -45,6 +47,20 @@ namespace Tests.LibWeb
             objSettings wrong = _web.Settings();
             wrong._oServerConfigCrm.Pass = "sai";
             Assert.False(InvoiceCrmModel._update(wrong, unit, null, Issued("CRM-20"), "Lan", "", false));
+        }
+
+        [Fact]
+        public void J19_an_import_stopped_by_an_error_closes_its_wait_form()
+        {
+            var unit = new UnitModel { C_TAX_CODE = WebServers.User };
+            var user = new UserModel { PK_USER = "US1", C_NAME = "Lan" };
+            objSettings s = _web.Settings();
+            InvoiceCrmModel._layDanhSachHoaDonChoXuat(s, new List<CustomerModel>(), null, unit, user, DateTime.Now, DateTime.Today);
+            Assert.Null(SplashScreenManager.Default);
+            s._oSystemPara.FormReleaseDefault = "FR1";
+            s._oSystemPara.KeyCrm = "sai";
+            InvoiceCrmModel._layDanhSachHoaDonChoXuat(s, new List<CustomerModel>(), null, unit, user, DateTime.Now, DateTime.Today);
+            Assert.Null(SplashScreenManager.Default);
         }
     }
 }

@@ -46,13 +46,13 @@ namespace LIB.Export
                 itemLop.C_NAME = vString._getValueToString(_arrLop[i]) + "_END";
                 itemLop.C_GROUP_CODE = vString._getValueToString(_arrLop[i]);
                 var _lstByLop = _lstDoiTuong.Where(p => vString._getValueToString(p.C_GROUP_CODE) == vString._getValueToString(_arrLop[i])).OrderBy(p => p.FirstName).ToList();
-                // CHUA_THU keeps students with no live invoice. DA_THU gives one entry per
-                // matching invoice, so a student can repeat until the GroupBy on MaHssv below
-                // merges them. Any other value keeps the whole class.
+                // CHUA_THU keeps students with no live invoice. DA_THU keeps each student with at
+                // least one, once, since the join below already gives a row per invoice. Any other
+                // value keeps the whole class.
                 if (_trangthaithu == "CHUA_THU")
                     _lstByLop = _lstByLop.Where(a => !_lstInvoice.Select(b => b.C_CUSTOMER_CODE).Contains(a.C_CODE)).ToList();
                 else if (_trangthaithu == "DA_THU")
-                    _lstByLop = _lstByLop.Join(_lstInvoice, p => p.C_CODE, w => w.C_CUSTOMER_CODE, (p, w) => p).ToList();
+                    _lstByLop = _lstByLop.Join(_lstInvoice, p => p.C_CODE, w => w.C_CUSTOMER_CODE, (p, w) => p).Distinct().ToList();
                 // A class with no students left after filtering gets no placeholder row, so it
                 // never shows in the report.
                 if (_lstByLop != null && _lstByLop.Count > 0)

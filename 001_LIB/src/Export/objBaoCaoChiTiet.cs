@@ -344,9 +344,9 @@ namespace LIB.Export
         {
             List<objBaoCaoChiTiet> _lst = new List<objBaoCaoChiTiet>();
 
-            // Sorting by department keeps each department's invoices contiguous for the subtotal
-            // insert.
-            _lstInvoice = _lstInvoice.Where(p => vString._getValueToString(p.C_PROCESS_INVOICE_STATUS) != "HD_XOA" && vString._getValueToString(p.C_PROCESS_INVOICE_STATUS) != "HD_BI_THAY_THE").OrderBy(p => p.C_USER_DEPARTMENT).ToList();
+            // Sorting by department, then by customer type, keeps each department's invoices and
+            // each customer type within it contiguous for the subtotal inserts.
+            _lstInvoice = _lstInvoice.Where(p => vString._getValueToString(p.C_PROCESS_INVOICE_STATUS) != "HD_XOA" && vString._getValueToString(p.C_PROCESS_INVOICE_STATUS) != "HD_BI_THAY_THE").OrderBy(p => p.C_USER_DEPARTMENT).ThenBy(p => p.C_CUSTOMER_TYPE).ToList();
 
             List<InvoiceModel> _lstInvoicePB = _lstInvoice.Where(p => NumberUtils._attemptConvertInt(p.C_INVOICE_NUMBER) > 0 && vString._getValueToString(p.C_USER_DEPARTMENT) != "").GroupBy(p => p.C_USER_DEPARTMENT).Select(g => g.First()).ToList();
             foreach (InvoiceModel item in _lstInvoicePB)
@@ -409,7 +409,7 @@ namespace LIB.Export
                         MauSo = (p == null ? "" : p.C_NUMBER_FORM),
                         KyHieu = (p == null ? "" : p.C_SYMBOL),
                         SoHoaDon = (p == null ? "" : InvoiceModel._replaceSoHoaDon(p.C_INVOICE_NUMBER)),
-                        NgayHoaDon = (p == null ? "" : p.C_INVOICE_DATE.Value.ToString("dd/MM/yyyy")),
+                        NgayHoaDon = (!p.C_INVOICE_DATE.HasValue ? "" : p.C_INVOICE_DATE.Value.ToString("dd/MM/yyyy")),
                         TenKhachHang = (p == null ? "" : p.CustomerNameDisplay),
                         DiaChi = (p == null ? "" : p.C_CONTACT_ADRESS),
                         TongTien = (p == null ? 0 : p.C_TOTAL_PAYMENT),
@@ -487,7 +487,7 @@ namespace LIB.Export
                 int _index = 0;
                 // The sequence numbers follow descending C_INVOICE_NUMBER, but the rows keep their
                 // order in _lstInvoice, so only STT reflects this ordering. The subtotal is
-                // inserted before the first member in this ordering.
+                // inserted before the member that comes first in _lstInvoice, so it leads the group.
                 List<InvoiceModel> _lstInvoiceItemsUpdate = _lstInvoice.Where(p => vString._getValueToString(p.FK_USER) == vString._getValueToString(item.FK_USER)).OrderByDescending(p => p.C_INVOICE_NUMBER).ToList();
 
                 _lstInvoiceItemsUpdate.Select(itemUpdate => itemUpdate).ToList().ForEach(p => { p.C_ORDER = ++_index; });
@@ -495,7 +495,7 @@ namespace LIB.Export
                 InvoiceModel _invoiceItems = _lstInvoiceItemsUpdate.FirstOrDefault();
                 if (_invoiceItems != null)
                 {
-                    int _indexItemsMerge = _lstInvoice.IndexOf(_invoiceItems);
+                    int _indexItemsMerge = _lstInvoiceItemsUpdate.Min(p => _lstInvoice.IndexOf(p));
                     InvoiceModel _itemMergeItems = (InvoiceModel)_invoiceItems.Clone();
                     _itemMergeItems.C_ORDER = 0;
                     // The user key and member count are packed as "key~count", e.g. user u1 with 4
@@ -589,7 +589,7 @@ namespace LIB.Export
                                 MauSo = (invoice == null ? "" : invoice.C_NUMBER_FORM),
                                 KyHieu = (invoice == null ? "" : invoice.C_SYMBOL),
                                 SoHoaDon = (invoice == null ? "" : InvoiceModel._replaceSoHoaDon(invoice.C_INVOICE_NUMBER)),
-                                NgayHoaDon = (invoice == null ? "" : invoice.C_INVOICE_DATE.Value.ToString("dd/MM/yyyy")),
+                                NgayHoaDon = (invoice == null || !invoice.C_INVOICE_DATE.HasValue ? "" : invoice.C_INVOICE_DATE.Value.ToString("dd/MM/yyyy")),
                                 TenKhachHang = (invoice == null ? "" : (UnitModel._checkIsPrimeGroup(_taxCode)? invoice.C_CUSTOMER_NAME : invoice.CustomerNameDisplay)),
                                 DiaChi = (invoice == null ? "" : invoice.C_CONTACT_ADRESS),
                                 TongTien = (invoice == null ? 0 : invoice.C_TOTAL_PAYMENT),

@@ -101,14 +101,18 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        mysql_ihoadonEntities _mysqlServerContext = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        var lst = _mysqlServerContext.mysql_t_ihd_form_type_email.ToList();
-                        lResult = ConvertIEnumerate(lst);
+                        using (mysql_ihoadonEntities _mysqlServerContext = new mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            var lst = _mysqlServerContext.mysql_t_ihd_form_type_email.ToList();
+                            lResult = ConvertIEnumerate(lst);
+                        }
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        var lst2 = _mssqlServerContext.mssql_t_ihd_form_type_email.ToList();
-                        lResult = ConvertIEnumerate(lst2);
+                        using (mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            var lst2 = _mssqlServerContext.mssql_t_ihd_form_type_email.ToList();
+                            lResult = ConvertIEnumerate(lst2);
+                        }
                         break;
                 }
 
@@ -168,38 +172,42 @@ namespace LIB.Model
                 {
                     case "MySqlServer":
 
-                        mysql_ihoadonEntities _mysqlServerContext = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        mysql_t_ihd_form_type_email _form = new mysql_t_ihd_form_type_email();
-                        if (!_isEdit)
+                        using (mysql_ihoadonEntities _mysqlServerContext = new mysql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            _form = CloneObject._copyPropertiesTo(_obj, new mysql_t_ihd_form_type_email());
-                            _mysqlServerContext.mysql_t_ihd_form_type_email.Add(_form);
-                        }
-                        else
-                        {
-                            var _item = _mysqlServerContext.mysql_t_ihd_form_type_email.Where(p => p.PK_ID == _obj.PK_ID).FirstOrDefault();
-                            if (_item != null) CloneObject._copyPropertiesTo(_obj, _item);
-                        }
-                        // SaveChanges returns a count that is never negative, so this is true
-                        // whenever no exception occurs, including an edit whose PK_ID matched no
-                        // row.
-                        if (_mysqlServerContext.SaveChanges() >= 0) _isUpdate = true;
+                            mysql_t_ihd_form_type_email _form = new mysql_t_ihd_form_type_email();
+                            if (!_isEdit)
+                            {
+                                _form = CloneObject._copyPropertiesTo(_obj, new mysql_t_ihd_form_type_email());
+                                _mysqlServerContext.mysql_t_ihd_form_type_email.Add(_form);
+                            }
+                            else
+                            {
+                                var _item = _mysqlServerContext.mysql_t_ihd_form_type_email.Where(p => p.PK_ID == _obj.PK_ID).FirstOrDefault();
+                                if (_item != null) CloneObject._copyPropertiesTo(_obj, _item);
+                            }
+                            // SaveChanges returns a count that is never negative, so this is true
+                            // whenever no exception occurs, including an edit whose PK_ID matched no
+                            // row.
+                            if (_mysqlServerContext.SaveChanges() >= 0) _isUpdate = true;
 
+                        }
                         break;
                     case "SqlServer":
 
-                        mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        mssql_t_ihd_form_type_email _form2 = CloneObject._copyPropertiesTo(_obj, new mssql_t_ihd_form_type_email());
-                        // The copy is built on every call but is only added for a new record. An
-                        // edit copies onto the tracked row instead.
-                        if (!_isEdit) _mssqlServerContext.mssql_t_ihd_form_type_email.Add(_form2);
-                        else
+                        using (mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            var _item = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID == _obj.PK_ID).FirstOrDefault();
-                            if (_item != null) CloneObject._copyPropertiesTo(_obj, _item);
-                        }
-                        if (_mssqlServerContext.SaveChanges() >= 0) _isUpdate = true;
+                            mssql_t_ihd_form_type_email _form2 = CloneObject._copyPropertiesTo(_obj, new mssql_t_ihd_form_type_email());
+                            // The copy is built on every call but is only added for a new record. An
+                            // edit copies onto the tracked row instead.
+                            if (!_isEdit) _mssqlServerContext.mssql_t_ihd_form_type_email.Add(_form2);
+                            else
+                            {
+                                var _item = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID == _obj.PK_ID).FirstOrDefault();
+                                if (_item != null) CloneObject._copyPropertiesTo(_obj, _item);
+                            }
+                            if (_mssqlServerContext.SaveChanges() >= 0) _isUpdate = true;
 
+                        }
                         break;
 
                 }

@@ -440,6 +440,7 @@ namespace LIB.Model
                 // stops until one is configured.
                 if (vString._getValueToString(_FormRelease) == "")
                 {
+                    vWaiForm._closeWaiForm();
                     Publib._showError("Bạn chưa chọn thông báo phát hành!\r\nVui lòng vào menu \"Tham số hệ thống\" để chọn mẫu thông báo phát hành", "Thông báo");
                     return;
                 }
@@ -591,12 +592,12 @@ namespace LIB.Model
                                     _data = InvoiceModel._getInvoiceById(_objSettings, _data.PK_INVOICE);
 
                                 // Both halves reduce to "the stored invoice already has a number".
-                                // In that case it is not imported again; its state is pushed back
-                                // to the CRM and insertion is skipped. If the form release or form
-                                // type cannot be loaded, the invoice falls through and is
-                                // overwritten.
+                                // In that case it is not imported again and insertion is skipped;
+                                // its state is pushed back to the CRM when its form release and
+                                // form type load.
                                 if ((NumberUtils._attemptConvertInt(_data.C_INVOICE_NUMBER) > 0 && !(UnitModel._checkIsValsatra(_oUnitModel.C_TAX_CODE) || UnitModel._checkIsMelnoTro(_oUnitModel.C_TAX_CODE))) || ((UnitModel._checkIsValsatra(_oUnitModel.C_TAX_CODE) || UnitModel._checkIsMelnoTro(_oUnitModel.C_TAX_CODE)) && NumberUtils._attemptConvertInt(_data.C_INVOICE_NUMBER) > 0))
                                 {
+                                    _isInsert = false;
                                     FormReleaseModel _objFormRelease = FormReleaseModel._loadDataById(_objSettings, _data.FK_FORM_RELEASE);
                                     if (_objFormRelease != null)
                                     {
@@ -622,7 +623,6 @@ namespace LIB.Model
                                             // the id is taken from _data. Errors are not shown, so
                                             // one failed report does not stop the batch.
                                             _update(_objSettings, _oUnitModel, new InvoiceModel(), _data, _oUserModel.C_NAME, _objFile != null ? _objFile.C_FILE_CONTENT : "", false);
-                                            _isInsert = false;
                                         }
                                     }
                                 }
@@ -710,14 +710,19 @@ namespace LIB.Model
                                         // unit's culture with _lamTronTien and parsing it back.
                                         decimal _tongTienLamTron = NumberUtils._attemptConvertDecimal(ConvertObject._convertDecimalToStringN(_oUnitModel.SpecificCulture, _tongTienDecimal, vChargeMoney._lamTronTien));
                                         _data.C_TOTAL = _tongTienLamTron;
-                                        // 5% tax is computed on the summed money of 5% lines, then
-                                        // divided by 100 and rounded. Example: lines of 200,000
-                                        // and 100,000 give 300,000 × 5 / 100 = 15,000.
-                                        decimal? _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _chietKhauGiamTruTru).Sum(p => p.money) * _chietKhauGiamTruTru;
+                                        // The discount is the sum of each line's money times its
+                                        // discount percentage, rounded to the same places as the
+                                        // lines' discounts.
+                                        _data.C_TOTAL_DISCOUNT = NumberUtils.Round(objDataHD.order.Sum(p => p.money * (p.discount_percentage ?? 0) / _chietKhauSoLamTron), _tienThue);
+                                        // 5% tax is computed on the summed money of 5% lines less
+                                        // their discounts, then divided by 100 and rounded.
+                                        // Example: undiscounted lines of 200,000 and 100,000 give
+                                        // 300,000 × 5 / 100 = 15,000.
+                                        decimal? _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _chietKhauGiamTruTru).Sum(p => p.money * (_chietKhauSoLamTron - (p.discount_percentage ?? 0)) / _chietKhauSoLamTron) * _chietKhauGiamTruTru;
                                         decimal _tienThueGTGT5Decimal = NumberUtils._attemptConvertDecimal(_tienThueGTGT / _chietKhauSoLamTron);
                                         decimal _tienThueGTGT5 = NumberUtils._attemptConvertDecimal(ConvertObject._convertDecimalToStringN(_oUnitModel.SpecificCulture, _tienThueGTGT5Decimal, vChargeMoney._lamTronTien));
                                         _data.C_TOTAL_VAT5 = _tienThueGTGT5;
-                                        _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _chietKhauThueGTGT10).Sum(p => p.money) * _chietKhauThueGTGT10;
+                                        _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _chietKhauThueGTGT10).Sum(p => p.money * (_chietKhauSoLamTron - (p.discount_percentage ?? 0)) / _chietKhauSoLamTron) * _chietKhauThueGTGT10;
                                         decimal _tienThueGTGT10Decimal = NumberUtils._attemptConvertDecimal(_tienThueGTGT / _chietKhauSoLamTron);
                                         decimal _tienThueGTGT10 = NumberUtils._attemptConvertDecimal(ConvertObject._convertDecimalToStringN(_oUnitModel.SpecificCulture, _tienThueGTGT10Decimal, vChargeMoney._lamTronTien));
                                         _data.C_TOTAL_VAT10 = _tienThueGTGT10;
@@ -729,15 +734,15 @@ namespace LIB.Model
                                         decimal _thueGTGTXDecimal = 0;
                                         if (_chietkhau != null)
                                         {
-                                            decimal _tienThueGTGTX = NumberUtils._attemptConvertDecimal(objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) != -1 && NumberUtils._attemptConvertInt(p.vat_percentage) != 0 && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauGiamTruTru && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauThueGTGT10).Sum(p => p.money) * NumberUtils._attemptConvertDecimal(_chietkhau.vat_percentage));
+                                            decimal _tienThueGTGTX = NumberUtils._attemptConvertDecimal(objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) != -1 && NumberUtils._attemptConvertInt(p.vat_percentage) != 0 && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauGiamTruTru && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauThueGTGT10).Sum(p => p.money * (_chietKhauSoLamTron - (p.discount_percentage ?? 0)) / _chietKhauSoLamTron) * NumberUtils._attemptConvertDecimal(_chietkhau.vat_percentage));
                                             decimal _tienThueGTGTXDecimal = NumberUtils._attemptConvertDecimal(_tienThueGTGTX / _chietKhauSoLamTron);
                                             _thueGTGTXDecimal = NumberUtils._attemptConvertDecimal(ConvertObject._convertDecimalToStringN(_oUnitModel.SpecificCulture, _tienThueGTGTXDecimal, vChargeMoney._lamTronTien));
                                         }
                                         // Payment is the rounded total plus all tax groups minus
                                         // discount and other amounts. Those two are taken from
-                                        // what _data already holds, as whole numbers. Example:
+                                        // what _data holds. Example:
                                         // 300,000 + 15,000 + 0 + 0 − 0 − 0 = 315,000.
-                                        _data.C_TOTAL_PAYMENT = _tongTienLamTron + _tienThueGTGT5 + _tienThueGTGT10 + _thueGTGTXDecimal - NumberUtils._attemptConvertInt(_data.C_TOTAL_DISCOUNT) - NumberUtils._attemptConvertInt(_data.C_TOTAL_OTHER);
+                                        _data.C_TOTAL_PAYMENT = _tongTienLamTron + _tienThueGTGT5 + _tienThueGTGT10 + _thueGTGTXDecimal - NumberUtils._attemptConvertDecimal(_data.C_TOTAL_DISCOUNT) - NumberUtils._attemptConvertDecimal(_data.C_TOTAL_OTHER);
                                     }
                                     // In API mode the wording is always regenerated, even when the
                                     // CRM supplied one.
@@ -915,10 +920,7 @@ namespace LIB.Model
                                                 _objSanPham.C_VAT = objDataHD.invoice.vat;
                                             else
                                                 _objSanPham.C_VAT = order.vat_percentage;
-                                            // Line tax and line payment pass through
-                                            // _attemptConvertInt before rounding, so only their
-                                            // whole-number part is kept.
-                                            _objSanPham.C_TOTAL_VAT = NumberUtils.Round(NumberUtils._attemptConvertInt(order.money_vat), _tienThue);
+                                            _objSanPham.C_TOTAL_VAT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(order.money_vat), _tienThue);
                                             // The header's 10% and 5% totals are the sums of line
                                             // tax amounts at those rates. Other rates are not
                                             // added to either.
@@ -926,7 +928,7 @@ namespace LIB.Model
                                                 _data.C_TOTAL_VAT10 = NumberUtils._attemptConvertDecimal(_data.C_TOTAL_VAT10) + _objSanPham.C_TOTAL_VAT;
                                             else if (_objSanPham.C_VAT == _chietKhauGiamTruTru)
                                                 _data.C_TOTAL_VAT5 = NumberUtils._attemptConvertDecimal(_data.C_TOTAL_VAT5) + _objSanPham.C_TOTAL_VAT;
-                                            _objSanPham.C_TOTAL_PAYMENT = NumberUtils.Round(NumberUtils._attemptConvertInt(order.total_payment), _tongTien);
+                                            _objSanPham.C_TOTAL_PAYMENT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(order.total_payment), _tongTien);
                                         }
                                         else
                                         {
@@ -940,7 +942,7 @@ namespace LIB.Model
                                             else
                                                 _objSanPham.C_MONEY = NumberUtils.Round(NumberUtils._attemptConvertDecimal(_objSanPham.C_NUMBER * _objSanPham.C_PRICE), _thanhTien);
                                             _objSanPham.C_DISCOUNT = order.discount_percentage;
-                                            if (NumberUtils._attemptConvertInt(_objSanPham.C_DISCOUNT) > 0)
+                                            if (NumberUtils._attemptConvertDecimal(_objSanPham.C_DISCOUNT) > 0)
                                             {
                                                 if (NumberUtils._attemptConvertBool(objDataHD.invoice.is_crm_auto_value))
                                                     _objSanPham.C_TOTAL_DISCOUNT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(order.money_discount), _tienThue);
@@ -988,11 +990,13 @@ namespace LIB.Model
                 }
                 else
                 {
+                    vWaiForm._closeWaiForm();
                     Publib._showError(hoaDon != null ? hoaDon.message : "", "Thông báo lỗi: " + (hoaDon != null ? hoaDon.code : ""));
                 }
             }
             catch (Exception _error)
             {
+                vWaiForm._closeWaiForm();
                 Publib._showError(_error);
             }
         }

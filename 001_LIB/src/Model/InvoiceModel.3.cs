@@ -124,7 +124,7 @@ namespace LIB.Model
                 //Tên loại hóa đơn	
                 var xinvoiceName = doc.CreateElement("invoiceName", ns);
                 xinvoiceName.Prefix = prefix;
-                xinvoiceName.InnerText = _oFormTypeModel.InvoiceTypeName;
+                xinvoiceName.InnerText = _oFormTypeModel != null ? _oFormTypeModel.InvoiceTypeName : "";
                 if (vString._getValueToString(xinvoiceName.InnerText).Length > 0)
                     invoiceData.AppendChild(xinvoiceName);
 
@@ -475,10 +475,10 @@ namespace LIB.Model
                 if (vString._getValueToString(xbankAccountNumber.InnerText).Length > 0)
                     xpayment.AppendChild(xbankAccountNumber);
 
-                // The delivery block exists only for these two invoice types, taken from
-                // _oFormTypeModel rather than from the invoice row. Its children follow the same
-                // non-empty rule as the rest of the document.
-                if ((_oFormTypeModel.C_INVOICE_TYPE == "03XKNB") || (_oFormTypeModel.C_INVOICE_TYPE == "04HGDL"))
+                // The delivery block exists only for these two invoice types, taken from the
+                // invoiceType written above (_oFormTypeModel's when given). Its children follow the
+                // same non-empty rule as the rest of the document.
+                if ((xinvoiceType.InnerText == "03XKNB") || (xinvoiceType.InnerText == "04HGDL"))
                 {
                     var xdelivery = doc.CreateElement("delivery", ns);
                     xdelivery.Prefix = prefix;

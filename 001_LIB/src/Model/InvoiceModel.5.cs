@@ -29,42 +29,47 @@ namespace LIB.Model
                 {
                     case "MySqlServer":
                         #region <<<---------- MySQL ---------->>>
-                        mysql_ihoadonEntities entities = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        mysql_t_ihd_invoice obj_mysql = new mysql_t_ihd_invoice();
-                        if (!_isUpdate)
+                        using (mysql_ihoadonEntities entities = new mysql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            obj_mysql = _modelToEntities(_obj, obj_mysql);
-                            entities.mysql_t_ihd_invoice.Add(obj_mysql);
+                            mysql_t_ihd_invoice obj_mysql = new mysql_t_ihd_invoice();
+                            if (!_isUpdate)
+                            {
+                                obj_mysql = _modelToEntities(_obj, obj_mysql);
+                                entities.mysql_t_ihd_invoice.Add(obj_mysql);
+                            }
+                            else
+                            {
+                                // An update finds the row by PK_INVOICE; if no row matches, it returns
+                                // false without saving.
+                                obj_mysql = entities.mysql_t_ihd_invoice.Where(p => p.PK_INVOICE == _obj.PK_INVOICE).FirstOrDefault();
+                                if (obj_mysql != null) obj_mysql = _modelToEntities(_obj, obj_mysql);
+                                else return false;
+                            }
+                            // SaveChanges returns the number of rows written, so zero changed rows
+                            // still counts as success.
+                            if (entities.SaveChanges() >= 0) isResult = true;
                         }
-                        else
-                        {
-                            // An update finds the row by PK_INVOICE; if no row matches, it returns
-                            // false without saving.
-                            obj_mysql = entities.mysql_t_ihd_invoice.Where(p => p.PK_INVOICE == _obj.PK_INVOICE).FirstOrDefault();
-                            if (obj_mysql != null) obj_mysql = _modelToEntities(_obj, obj_mysql);
-                            else return false;
-                        }
-                        // SaveChanges returns the number of rows written, so zero changed rows
-                        // still counts as success.
-                        if (entities.SaveChanges() >= 0) isResult = true;
                         break;
                         #endregion
 
                     case "SqlServer":
                         #region <<<---------- MsSQL ---------->>>
-                        mssql_ihoadonEntities entitiesExt = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        mssql_t_ihd_invoice obj_mssql = new mssql_t_ihd_invoice();
-                        if (!_isUpdate)
+                        using (mssql_ihoadonEntities entitiesExt = new mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            obj_mssql = _modelToEntities(_obj, obj_mssql);
-                            entitiesExt.mssql_t_ihd_invoice.Add(obj_mssql);
+                            mssql_t_ihd_invoice obj_mssql = new mssql_t_ihd_invoice();
+                            if (!_isUpdate)
+                            {
+                                obj_mssql = _modelToEntities(_obj, obj_mssql);
+                                entitiesExt.mssql_t_ihd_invoice.Add(obj_mssql);
+                            }
+                            else
+                            {
+                                obj_mssql = entitiesExt.mssql_t_ihd_invoice.Where(p => p.PK_INVOICE == _obj.PK_INVOICE).FirstOrDefault();
+                                if (obj_mssql != null) obj_mssql = _modelToEntities(_obj, obj_mssql);
+                                else return false;
+                            }
+                            if (entitiesExt.SaveChanges() >= 0) isResult = true;
                         }
-                        else
-                        {
-                            obj_mssql = entitiesExt.mssql_t_ihd_invoice.Where(p => p.PK_INVOICE == _obj.PK_INVOICE).FirstOrDefault();
-                            if (obj_mssql != null) obj_mssql = _modelToEntities(_obj, obj_mssql);
-                        }
-                        if (entitiesExt.SaveChanges() >= 0) isResult = true;
                         break;
                         #endregion
 

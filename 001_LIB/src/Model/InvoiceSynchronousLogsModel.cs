@@ -179,15 +179,19 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _Lists = _mysql.mysql_t_ihd_synchronous_invoice_logs.ToList();
-                        _lst = ConvertIEnumerate(_Lists);
+                        using (Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _Lists = _mysql.mysql_t_ihd_synchronous_invoice_logs.ToList();
+                            _lst = ConvertIEnumerate(_Lists);
+                        }
                         break;
                     case "SqlServer":
 
-                        Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _listS = _mssql.mssql_t_ihd_synchronous_invoice_logs.ToList();
-                        _lst = ConvertIEnumerate(_listS);
+                        using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _listS = _mssql.mssql_t_ihd_synchronous_invoice_logs.ToList();
+                            _lst = ConvertIEnumerate(_listS);
+                        }
                         break;
                 }
 
@@ -213,28 +217,32 @@ namespace LIB.Model
             switch (_objSettings._oConnectionType.ConnectionType)
             {
                 case "MySqlServer":
-                    Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType);
-
-                    // khai báo các tham số trường dữ liệu
-                    Database.MySql.mysql_t_ihd_synchronous_invoice_logs _items = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
-
-                    if (_items != null)
+                    using (Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType))
                     {
-                        _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items, _cloneSub);
-                        return _cloneSub;
+
+                        // khai báo các tham số trường dữ liệu
+                        Database.MySql.mysql_t_ihd_synchronous_invoice_logs _items = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
+
+                        if (_items != null)
+                        {
+                            _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items, _cloneSub);
+                            return _cloneSub;
+                        }
                     }
                     break;
                 case "SqlServer":
 
-                    Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType);
-
-                    // khai báo các tham số trường dữ liệu
-                    Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
-
-                    if (_items2 != null)
+                    using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                     {
-                        _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items2, _cloneSub);
-                        return _cloneSub;
+
+                        // khai báo các tham số trường dữ liệu
+                        Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
+
+                        if (_items2 != null)
+                        {
+                            _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items2, _cloneSub);
+                            return _cloneSub;
+                        }
                     }
                     break;
             }
@@ -260,15 +268,19 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _Lists = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => _strSyn.Contains(";" + p.FK_SYNCHRONOUS_INVOICE + ";")).ToList();
-                        _lst = ConvertIEnumerate(_Lists);
+                        using (Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _Lists = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => _strSyn.Contains(";" + p.FK_SYNCHRONOUS_INVOICE + ";")).ToList();
+                            _lst = ConvertIEnumerate(_Lists);
+                        }
                         break;
                     case "SqlServer":
 
-                        Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _listS = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => _strSyn.Contains(";" + p.FK_SYNCHRONOUS_INVOICE + ";")).ToList();
-                        _lst = ConvertIEnumerate(_listS);
+                        using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _listS = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => _strSyn.Contains(";" + p.FK_SYNCHRONOUS_INVOICE + ";")).ToList();
+                            _lst = ConvertIEnumerate(_listS);
+                        }
                         break;
                 }
 
@@ -293,22 +305,26 @@ namespace LIB.Model
             switch (_objSettings._oConnectionType.ConnectionType)
             {
                 case "MySqlServer":
-                    Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType);
-                    List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _Lists = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.FK_SYNCHRONOUS_INVOICE == obj.PK_SYNCHRONOUS).ToList();
-                    _lstLog = ConvertIEnumerate(_Lists);
-                    if (_lstLog != null && _lstLog.Count > 0)
+                    using (Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType))
                     {
-                        _number = LIB.Library.NumberUtils._attemptConvertInt(_lstLog.Max(x => x.C_NUMBER));
+                        List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _Lists = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.FK_SYNCHRONOUS_INVOICE == obj.PK_SYNCHRONOUS).ToList();
+                        _lstLog = ConvertIEnumerate(_Lists);
+                        if (_lstLog != null && _lstLog.Count > 0)
+                        {
+                            _number = LIB.Library.NumberUtils._attemptConvertInt(_lstLog.Max(x => x.C_NUMBER));
+                        }
                     }
                     break;
                 case "SqlServer":
 
-                    LIB.Database.SqlServer.mssql_ihoadonEntities _mssql = new LIB.Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType);
-                    List<LIB.Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _listS = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.FK_SYNCHRONOUS_INVOICE == obj.PK_SYNCHRONOUS).ToList();
-                    _lstLog = ConvertIEnumerate(_listS);
-                    if (_lstLog != null && _lstLog.Count > 0)
+                    using (LIB.Database.SqlServer.mssql_ihoadonEntities _mssql = new LIB.Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                     {
-                        _number = LIB.Library.NumberUtils._attemptConvertInt(_lstLog.Max(x => x.C_NUMBER));
+                        List<LIB.Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _listS = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.FK_SYNCHRONOUS_INVOICE == obj.PK_SYNCHRONOUS).ToList();
+                        _lstLog = ConvertIEnumerate(_listS);
+                        if (_lstLog != null && _lstLog.Count > 0)
+                        {
+                            _number = LIB.Library.NumberUtils._attemptConvertInt(_lstLog.Max(x => x.C_NUMBER));
+                        }
                     }
                     break;
 
@@ -394,39 +410,43 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        Database.MySql.mysql_t_ihd_synchronous_invoice_logs _items = new Database.MySql.mysql_t_ihd_synchronous_invoice_logs();
-
-                        if (_isUpdate)
+                        using (Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            _items = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
-                            if (_items != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items);
-                        }
-                        else
-                        {
-                            _items = LIB.Library.CloneObject._copyPropertiesTo<InvoiceSynchronousLogsModel, Database.MySql.mysql_t_ihd_synchronous_invoice_logs>(_obj, new Database.MySql.mysql_t_ihd_synchronous_invoice_logs());
-                            _mysql.mysql_t_ihd_synchronous_invoice_logs.Add(_items);
-                        }
+                            Database.MySql.mysql_t_ihd_synchronous_invoice_logs _items = new Database.MySql.mysql_t_ihd_synchronous_invoice_logs();
 
-                        if (_mysql.SaveChanges() >= 0) _result = true;
+                            if (_isUpdate)
+                            {
+                                _items = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
+                                if (_items != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items);
+                            }
+                            else
+                            {
+                                _items = LIB.Library.CloneObject._copyPropertiesTo<InvoiceSynchronousLogsModel, Database.MySql.mysql_t_ihd_synchronous_invoice_logs>(_obj, new Database.MySql.mysql_t_ihd_synchronous_invoice_logs());
+                                _mysql.mysql_t_ihd_synchronous_invoice_logs.Add(_items);
+                            }
+
+                            if (_mysql.SaveChanges() >= 0) _result = true;
+                        }
                         break;
                     case "SqlServer":
 
-                        Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = new Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs();
-                        _items2 = LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
-
-                        if (_isUpdate)
+                        using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
-                            if (_items2 != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
-                        }
-                        else
-                        {
-                            _mssql.mssql_t_ihd_synchronous_invoice_logs.Add(_items2);
-                        }
+                            Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = new Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs();
+                            _items2 = LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
 
-                        if (_mssql.SaveChanges() >= 0) _result = true;
+                            if (_isUpdate)
+                            {
+                                _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
+                                if (_items2 != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
+                            }
+                            else
+                            {
+                                _mssql.mssql_t_ihd_synchronous_invoice_logs.Add(_items2);
+                            }
+
+                            if (_mssql.SaveChanges() >= 0) _result = true;
+                        }
                         break;
 
                 }
@@ -452,31 +472,35 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _p = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
-                        if (_p.Count > 0)
+                        using (Database.MySql.mysql_ihoadonEntities _mysql = new Database.MySql.mysql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            foreach (var x in _p)
+                            List<Database.MySql.mysql_t_ihd_synchronous_invoice_logs> _p = _mysql.mysql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
+                            if (_p.Count > 0)
                             {
-                                _mysql.mysql_t_ihd_synchronous_invoice_logs.Remove(x);
+                                foreach (var x in _p)
+                                {
+                                    _mysql.mysql_t_ihd_synchronous_invoice_logs.Remove(x);
+                                }
                             }
+                            _mysql.SaveChanges();
+                            _result = true;
                         }
-                        _mysql.SaveChanges();
-                        _result = true;
                         break;
                     case "SqlServer":
 
-                        Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _p2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
-                        if (_p2.Count > 0)
+                        using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            foreach (var x in _p2)
+                            List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _p2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
+                            if (_p2.Count > 0)
                             {
-                                _mssql.mssql_t_ihd_synchronous_invoice_logs.Remove(x);
+                                foreach (var x in _p2)
+                                {
+                                    _mssql.mssql_t_ihd_synchronous_invoice_logs.Remove(x);
+                                }
                             }
+                            _mssql.SaveChanges();
+                            _result = true;
                         }
-                        _mssql.SaveChanges();
-                        _result = true;
                         break;
 
                 }

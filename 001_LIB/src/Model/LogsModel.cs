@@ -118,14 +118,18 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        mysql_ihoadonEntities cmm = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<mysql_t_ihd_logs> lmm = cmm.mysql_t_ihd_logs.Where(p => p.C_DATE >= _dteCreateFrom && p.C_DATE <= _dteCreateTo).ToList();
-                        _lst = ConvertIEnumerate(lmm);
+                        using (mysql_ihoadonEntities cmm = new mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<mysql_t_ihd_logs> lmm = cmm.mysql_t_ihd_logs.Where(p => p.C_DATE >= _dteCreateFrom && p.C_DATE <= _dteCreateTo).ToList();
+                            _lst = ConvertIEnumerate(lmm);
+                        }
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities ccm = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<mssql_t_ihd_logs> lcm = ccm.mssql_t_ihd_logs.Where(p => p.C_DATE >= _dteCreateFrom && p.C_DATE <= _dteCreateTo).ToList();
-                        _lst = ConvertIEnumerate(lcm);
+                        using (mssql_ihoadonEntities ccm = new mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<mssql_t_ihd_logs> lcm = ccm.mssql_t_ihd_logs.Where(p => p.C_DATE >= _dteCreateFrom && p.C_DATE <= _dteCreateTo).ToList();
+                            _lst = ConvertIEnumerate(lcm);
+                        }
                         break;
                 };
                 return _lst;
@@ -145,16 +149,20 @@ namespace LIB.Model
                 switch (oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        mysql_ihoadonEntities cmm = new mysql_ihoadonEntities(oConnectionType);
-                        // An entry counts as not yet synchronised when C_SWITCH_STATUS is null or
-                        // empty. Both checks are needed because either value can be stored.
-                        List<mysql_t_ihd_logs> lmm = cmm.mysql_t_ihd_logs.Where(p => p.C_SWITCH_STATUS == null || p.C_SWITCH_STATUS == "").ToList();
-                        _lst = ConvertIEnumerate(lmm);
+                        using (mysql_ihoadonEntities cmm = new mysql_ihoadonEntities(oConnectionType))
+                        {
+                            // An entry counts as not yet synchronised when C_SWITCH_STATUS is null or
+                            // empty. Both checks are needed because either value can be stored.
+                            List<mysql_t_ihd_logs> lmm = cmm.mysql_t_ihd_logs.Where(p => p.C_SWITCH_STATUS == null || p.C_SWITCH_STATUS == "").ToList();
+                            _lst = ConvertIEnumerate(lmm);
+                        }
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities ccm = new mssql_ihoadonEntities(oConnectionType);
-                        List<mssql_t_ihd_logs> lcm = ccm.mssql_t_ihd_logs.Where(p => p.C_SWITCH_STATUS == null || p.C_SWITCH_STATUS == "").ToList();
-                        _lst = ConvertIEnumerate(lcm);
+                        using (mssql_ihoadonEntities ccm = new mssql_ihoadonEntities(oConnectionType))
+                        {
+                            List<mssql_t_ihd_logs> lcm = ccm.mssql_t_ihd_logs.Where(p => p.C_SWITCH_STATUS == null || p.C_SWITCH_STATUS == "").ToList();
+                            _lst = ConvertIEnumerate(lcm);
+                        }
                         break;
                 };
 
@@ -177,21 +185,25 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        mysql_ihoadonEntities cmm = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        mysql_t_ihd_logs TItemm = new mysql_t_ihd_logs();
-                        TItemm = CloneObject._copyPropertiesTo<LogsModel, mysql_t_ihd_logs>(_obj, new mysql_t_ihd_logs());
-                        cmm.mysql_t_ihd_logs.Add(TItemm);
-                        // SaveChanges does not return a negative count, so any save that does not
-                        // throw is reported as success.
-                        if (cmm.SaveChanges() >= 0)
-                            IsSuccess = true;
+                        using (mysql_ihoadonEntities cmm = new mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            mysql_t_ihd_logs TItemm = new mysql_t_ihd_logs();
+                            TItemm = CloneObject._copyPropertiesTo<LogsModel, mysql_t_ihd_logs>(_obj, new mysql_t_ihd_logs());
+                            cmm.mysql_t_ihd_logs.Add(TItemm);
+                            // SaveChanges does not return a negative count, so any save that does not
+                            // throw is reported as success.
+                            if (cmm.SaveChanges() >= 0)
+                                IsSuccess = true;
+                        }
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities ccm = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        mssql_t_ihd_logs lItem = CloneObject._copyPropertiesTo<LogsModel, mssql_t_ihd_logs>(_obj, new mssql_t_ihd_logs());
-                        ccm.mssql_t_ihd_logs.Add(lItem);
-                        if (ccm.SaveChanges() >= 0)
-                            IsSuccess = true;
+                        using (mssql_ihoadonEntities ccm = new mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            mssql_t_ihd_logs lItem = CloneObject._copyPropertiesTo<LogsModel, mssql_t_ihd_logs>(_obj, new mssql_t_ihd_logs());
+                            ccm.mssql_t_ihd_logs.Add(lItem);
+                            if (ccm.SaveChanges() >= 0)
+                                IsSuccess = true;
+                        }
                         break;
                 };
 

@@ -138,8 +138,10 @@ namespace LIB.Model
 
                     /*------------Tu dong update thong bao tu Server------------*/
                     lt = lt.OrderByDescending(p => p.C_NOTIFY_DATE).ToList();
-                    // Each notice is inserted or updated on its own. A failure on one is swallowed
-                    // so the rest and the sync mark still get stored.
+                    // Each notice is inserted or updated on its own. A failure on one does not stop
+                    // the rest, but leaves the sync mark where it was, so the next fetch asks for
+                    // these notices again.
+                    bool _isFailed = false;
                     foreach(NotifyModel oModel in lt)
                     {
                         try
@@ -147,8 +149,9 @@ namespace LIB.Model
                             bool isEdit = _checkExist(_oSettings, oModel);
                             _update(_oSettings, oModel, isEdit);
                         }
-                        catch { }
+                        catch { _isFailed = true; }
                     }
+                    if (_isFailed) return lt;
 
                     ConfigModel oConfigModel = ConfigModel._loadDataByName(_oSettings, "NOTIFY_LAST").FirstOrDefault();
                     if (oConfigModel != null)

@@ -267,15 +267,19 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<mysql_t_ihd_unit> _resultList_mysql = _context_mysql.mysql_t_ihd_unit.ToList();
-                        _result = ConvertIEnumerate(_resultList_mysql);
+                        using (mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<mysql_t_ihd_unit> _resultList_mysql = _context_mysql.mysql_t_ihd_unit.ToList();
+                            _result = ConvertIEnumerate(_resultList_mysql);
+                        }
                         break;
 
                     case "SqlServer":
-                        mssql_ihoadonEntities _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<mssql_t_ihd_unit> _resultList_mssql = _context_mssql.mssql_t_ihd_unit.ToList();
-                        _result = ConvertIEnumerate(_resultList_mssql);
+                        using (mssql_ihoadonEntities _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<mssql_t_ihd_unit> _resultList_mssql = _context_mssql.mssql_t_ihd_unit.ToList();
+                            _result = ConvertIEnumerate(_resultList_mssql);
+                        }
                         break;
                 }
                 return _result;
@@ -294,17 +298,21 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        // The database decides how this equality compares, including case
-                        // sensitivity.
-                        List<mysql_t_ihd_unit> _resultList_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.C_USER_NAME == _username).ToList();
-                        _result = ConvertIEnumerate(_resultList_mysql);
+                        using (mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            // The database decides how this equality compares, including case
+                            // sensitivity.
+                            List<mysql_t_ihd_unit> _resultList_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.C_USER_NAME == _username).ToList();
+                            _result = ConvertIEnumerate(_resultList_mysql);
+                        }
                         break;
 
                     case "SqlServer":
-                        mssql_ihoadonEntities _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        List<mssql_t_ihd_unit> _resultList_mssql = _context_mssql.mssql_t_ihd_unit.Where(p => p.C_USER_NAME == _username).ToList();
-                        _result = ConvertIEnumerate(_resultList_mssql);
+                        using (mssql_ihoadonEntities _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            List<mssql_t_ihd_unit> _resultList_mssql = _context_mssql.mssql_t_ihd_unit.Where(p => p.C_USER_NAME == _username).ToList();
+                            _result = ConvertIEnumerate(_resultList_mssql);
+                        }
                         break;
                 }
                 // Returns null when no unit has this user name. When several do, the one returned
@@ -326,21 +334,25 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        // A row counts as existing only when both PK_UNIT and C_TAX_CODE match.
-                        // The same key under a different tax code reports false.
-                        mysql_t_ihd_unit _checkExistVaitro_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
-                        if (_checkExistVaitro_mysql != null) _result = true;
+                        using (mysql_ihoadonEntities _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            // A row counts as existing only when both PK_UNIT and C_TAX_CODE match.
+                            // The same key under a different tax code reports false.
+                            mysql_t_ihd_unit _checkExistVaitro_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
+                            if (_checkExistVaitro_mysql != null) _result = true;
+                        }
                         break;
 
                     case "SqlServer":
-                        mssql_ihoadonEntities _context_msssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        // An empty key is replaced by a fresh GUID, so an unsaved unit with no key
-                        // matches no row and reports false instead of matching on an empty
-                        // PK_UNIT.
-                        PK_UNIT = vString._getValueToString(_obj.PK_UNIT).Length > 0 ? _obj.PK_UNIT : Guid.NewGuid().ToString();
-                        mssql_t_ihd_unit _checkExistVaitro_msssql = _context_msssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
-                        if (_checkExistVaitro_msssql != null) _result = true;
+                        using (mssql_ihoadonEntities _context_msssql = new mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            // An empty key is replaced by a fresh GUID, so an unsaved unit with no key
+                            // matches no row and reports false instead of matching on an empty
+                            // PK_UNIT.
+                            PK_UNIT = vString._getValueToString(_obj.PK_UNIT).Length > 0 ? _obj.PK_UNIT : Guid.NewGuid().ToString();
+                            mssql_t_ihd_unit _checkExistVaitro_msssql = _context_msssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
+                            if (_checkExistVaitro_msssql != null) _result = true;
+                        }
                         break;
                 }
                 return _result;
@@ -411,42 +423,46 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        _update_mysql = new mysql_t_ihd_unit();
-                        // Insert mode adds a new row keyed by _obj.PK_UNIT. The caller must set a
-                        // key that is not already used, for example the GUID that _convert
-                        // assigns.
-                        if (!_isUpdate)
+                        using (_context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            _update_mysql = _obj._copyPropertiesTo<UnitModel, mysql_t_ihd_unit>(new mysql_t_ihd_unit());
-                            _context_mysql.mysql_t_ihd_unit.Add(_update_mysql);
+                            _update_mysql = new mysql_t_ihd_unit();
+                            // Insert mode adds a new row keyed by _obj.PK_UNIT. The caller must set a
+                            // key that is not already used, for example the GUID that _convert
+                            // assigns.
+                            if (!_isUpdate)
+                            {
+                                _update_mysql = _obj._copyPropertiesTo<UnitModel, mysql_t_ihd_unit>(new mysql_t_ihd_unit());
+                                _context_mysql.mysql_t_ihd_unit.Add(_update_mysql);
+                            }
+                            else
+                            {
+                                // In update mode the row is found by PK_UNIT alone, and the copied
+                                // values overwrite it in place. If no row matches, nothing is added.
+                                _update_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
+                                if (_update_mysql != null) _obj._copyPropertiesTo<UnitModel, mysql_t_ihd_unit>(_update_mysql);
+                            }
+                            // SaveChanges returns a count of zero or more, so this is true whenever
+                            // saving does not throw. That includes update mode when no row had the
+                            // given PK_UNIT and nothing was written.
+                            if (_context_mysql.SaveChanges() > -1) _result = true;
                         }
-                        else
-                        {
-                            // In update mode the row is found by PK_UNIT alone, and the copied
-                            // values overwrite it in place. If no row matches, nothing is added.
-                            _update_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
-                            if (_update_mysql != null) _obj._copyPropertiesTo<UnitModel, mysql_t_ihd_unit>(_update_mysql);
-                        }
-                        // SaveChanges returns a count of zero or more, so this is true whenever
-                        // saving does not throw. That includes update mode when no row had the
-                        // given PK_UNIT and nothing was written.
-                        if (_context_mysql.SaveChanges() > -1) _result = true;
                         break;
 
                     case "SqlServer":
-                        _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        _update_mssql = _obj._copyPropertiesTo<UnitModel, mssql_t_ihd_unit>(new mssql_t_ihd_unit());
-                        if (!_isUpdate)
+                        using (_context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            _context_mssql.mssql_t_ihd_unit.Add(_update_mssql);
+                            _update_mssql = _obj._copyPropertiesTo<UnitModel, mssql_t_ihd_unit>(new mssql_t_ihd_unit());
+                            if (!_isUpdate)
+                            {
+                                _context_mssql.mssql_t_ihd_unit.Add(_update_mssql);
+                            }
+                            else
+                            {
+                                _update_mssql = _context_mssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
+                                if (_update_mssql != null) _obj._copyPropertiesTo<UnitModel, mssql_t_ihd_unit>(_update_mssql);
+                            }
+                            if (_context_mssql.SaveChanges() > -1) _result = true;
                         }
-                        else
-                        {
-                            _update_mssql = _context_mssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
-                            if (_update_mssql != null) _obj._copyPropertiesTo<UnitModel, mssql_t_ihd_unit>(_update_mssql);
-                        }
-                        if (_context_mssql.SaveChanges() > -1) _result = true;
                         break;
                 }
                 return _result;
@@ -469,21 +485,25 @@ namespace LIB.Model
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        _context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        // Returns true even when no row has this PK_UNIT. Deleting a missing unit
-                        // is not an error here.
-                        _Delete_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
-                        if (_Delete_mysql != null) _context_mysql.mysql_t_ihd_unit.Remove(_Delete_mysql);
-                        _context_mysql.SaveChanges();
-                        _result = true;
+                        using (_context_mysql = new mysql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            // Returns true even when no row has this PK_UNIT. Deleting a missing unit
+                            // is not an error here.
+                            _Delete_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
+                            if (_Delete_mysql != null) _context_mysql.mysql_t_ihd_unit.Remove(_Delete_mysql);
+                            _context_mysql.SaveChanges();
+                            _result = true;
+                        }
                         break;
 
                     case "SqlServer":
-                        _context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        _Delete_mssql = _context_mssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
-                        if (_Delete_mssql != null) _context_mssql.mssql_t_ihd_unit.Remove(_Delete_mssql);
-                        _context_mssql.SaveChanges();
-                        _result = true;
+                        using (_context_mssql = new mssql_ihoadonEntities(_objSettings._oConnectionType))
+                        {
+                            _Delete_mssql = _context_mssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT).FirstOrDefault();
+                            if (_Delete_mssql != null) _context_mssql.mssql_t_ihd_unit.Remove(_Delete_mssql);
+                            _context_mssql.SaveChanges();
+                            _result = true;
+                        }
                         break;
                 }
                 return _result;
