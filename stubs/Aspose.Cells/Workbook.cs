@@ -10,7 +10,11 @@ namespace Aspose.Cells
 
         public Workbook(Stream stream)
         {
-            _book = WorkbookFactory.Create(stream);
+            // NPOI closes the stream it reads; Aspose leaves the caller's stream open.
+            var copy = new MemoryStream();
+            stream.CopyTo(copy);
+            copy.Position = 0;
+            _book = WorkbookFactory.Create(copy);
             Worksheets = new WorksheetCollection(this);
         }
 

@@ -99,6 +99,7 @@ namespace Tests.Lib
                 Assert.Equal("Bút bi", vDataTable._createDataTableToFileExCell(path, 0).Columns[1].ColumnName);
                 // a start row and no filter column: every row kept, the empty name too
                 Assert.Equal(3, vDataTable._createDataTableToFileExCell(path, 3, "").Rows.Count);
+                using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }   // and the file is let go
             }
             finally { File.Delete(path); }
         }

@@ -68,7 +68,8 @@ namespace Tests.LibDb
                 var cmd = new MySqlCommand("INSERT INTO T_NOTIFY VALUES (@id, @t, @c, @d, @s, @u)", c);
                 foreach (var n in new[] { new object[] { "N1", Security._zipBase64Encode("Cũ"), "plain", new DateTime(2024, 1, 2, 8, 0, 0), "False", "lan" },
                                           new object[] { "N2", "Mới", Security._zipBase64Encode("Nội dung"), new DateTime(2024, 3, 4, 9, 30, 0), "True", "lan" },
-                                          new object[] { "N3", "Khác", "", null, null, "minh" } })
+                                          new object[] { "N3", "Khác", "", null, null, "minh" },
+                                          new object[] { "N\\4", "Tin", "", new DateTime(2024, 5, 1), "False", "hoa" } })
                 {
                     cmd.Parameters.Clear();
                     int i = 0;
@@ -85,6 +86,18 @@ namespace Tests.LibDb
             objNotify._updateStatusNotify(s, "N1", "True");
             Assert.True(objNotify._getAllNotify(s, "lan")[1].Status);
             Assert.Equal("", objNotify._getAllNotify(s, "minh")[0].NotifyDateDisplay);
+            objNotify._updateStatusNotify(s, "N\\4", "True");
+            Assert.True(objNotify._getAllNotify(s, "hoa")[0].Status);
+
+            // A row whose date can't be read gives its connection back: one pooled connection serves the next read.
+            using (var c = new MySqlConnection(s._oConnectionType.ConnectionString))
+            {
+                c.Open();
+                new MySqlCommand("INSERT INTO T_NOTIFY VALUES ('N5', '', '', '0000-00-00', NULL, 'ngoc')", c).ExecuteNonQuery();
+            }
+            s._oConnectionType.ConnectionString += ";Max Pool Size=1;Connection Timeout=2";
+            Assert.ThrowsAny<Exception>(() => objNotify._getAllNotify(s, "ngoc"));
+            Assert.Equal(2, objNotify._getAllNotify(s, "lan").Count);
         }
 
         [Fact]

@@ -107,6 +107,11 @@ namespace Tests.LibUi
         public void Clicking_a_band_header_sorts_by_its_column_and_toggles()
         {
             BandedGridView view = PurchaseGrid();
+            var receive = new GridBand { Name = "gbReceive" };
+            receive.Columns.Add(new BandedGridColumn { FieldName = "Status_receive_invoice", Visible = true, Width = 90 });
+            view.Bands.Add(receive);
+            var colour = new Dictionary<int, Color>();
+            view.CustomDrawCell += (s, e) => { if (e.Column.FieldName == "Status_receive_invoice") colour[e.RowHandle] = e.Appearance.ForeColor; };
             using (var host = new GridHost(view, Invoices()))
             {
                 Rectangle header = view.GetViewInfo().ColumnsInfo[3].Bounds;
@@ -115,6 +120,8 @@ namespace Tests.LibUi
                 GridBand band = view.Bands["gbStt4"];
                 Assert.Equal(ColumnSortOrder.Ascending, band.Columns[0].SortOrder);
                 Assert.Equal(50m, view.GetRowCellValue(0, "C_TOTAL"));
+                host.Render();
+                Assert.Equal(Color.Red, colour[0]);   // the sorted row's own status (XUAT_LOI)
                 Assert.True(band.OptionsBand.FixedWidth);
                 Assert.Equal(10, band.MinWidth);
                 host.Grid.Press(inBand);

@@ -31,9 +31,9 @@ namespace LIB.Library
         }
 
         /// <summary>
-        /// Runs a statement; false for an unknown connection type.
+        /// Runs a statement, values bound to @p0, @p1, ...; false for an unknown connection type.
         /// </summary>
-        public static bool _execSqlString(objSettings _objSettings, string sql)
+        public static bool _execSqlString(objSettings _objSettings, string sql, params object[] values)
         {
             using (IDbConnection conn = _connection(_objSettings))
             {
@@ -42,6 +42,13 @@ namespace LIB.Library
                 using (IDbCommand cmd = conn.CreateCommand())
                 {
                     cmd.CommandText = sql;
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        IDbDataParameter p = cmd.CreateParameter();
+                        p.ParameterName = "@p" + i;
+                        p.Value = values[i];
+                        cmd.Parameters.Add(p);
+                    }
                     cmd.ExecuteNonQuery();
                 }
                 return true;

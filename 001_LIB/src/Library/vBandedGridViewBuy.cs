@@ -366,7 +366,7 @@ namespace LIB.Library
                         List<InvoiceBuyModel> objProductList = (List<InvoiceBuyModel>)_bandedGridView.DataSource;
                         InvoiceBuyModel item = new InvoiceBuyModel();
                         if (objProductList != null && objProductList.Count > 0)
-                            item = objProductList[e.RowHandle];
+                            item = objProductList[_bandedGridView.GetDataSourceRowIndex(e.RowHandle)];
                         if (e.Column.FieldName == "Invoice_number_display")
                             e.Appearance.ForeColor = Color.FromArgb(32, 81, 165);
                         if (e.Column.FieldName == "Status_receive_invoice")

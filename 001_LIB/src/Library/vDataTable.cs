@@ -723,8 +723,8 @@ namespace LIB.Library
                     if (vString._getValueToString(_columName) != "")
                     {
                         dta = dta.AsEnumerable().Where(row => row.Field<string>(_columName) != null && row.Field<string>(_columName).Length > 0).CopyToDataTable();
-                        fs.Close();
                     }
+                    fs.Close();
                 }
                 catch
                 {

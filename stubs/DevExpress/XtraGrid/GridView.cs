@@ -92,6 +92,13 @@ namespace DevExpress.XtraGrid.Views.Grid
             return handle < 0 ? GridControl.InvalidRowHandle : handle;
         }
 
+        /// <summary>The data source index of the row shown at rowHandle; InvalidRowHandle for other handles.</summary>
+        public int GetDataSourceRowIndex(int rowHandle)
+        {
+            EnsureRows();
+            return rowHandle >= 0 && rowHandle < _rows.Length ? _rows[rowHandle] : GridControl.InvalidRowHandle;
+        }
+
         /// <summary>The value of any field of the data source row shown at rowHandle; null for other handles.</summary>
         public object GetRowCellValue(int rowHandle, string fieldName)
         {

@@ -35,6 +35,8 @@ namespace LIB.Modules.Notify
         /// </summary>
         public static List<objNotify> _getAllNotify(LIB.Library.objSettings _objSettings, string sTransactionCode)
         {
+            MySqlConnection _oConnection = null;
+            MySqlDataReader _oReader = null;
             try
             {
                 List<objNotify> _lstNotify = new List<objNotify>();
@@ -42,13 +44,13 @@ namespace LIB.Modules.Notify
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case SystemData.ServerType._MySQL:
-                        MySqlConnection _oConnection = LIB.Library.Db._setConnectionMySQL(_objSettings, false);
+                        _oConnection = LIB.Library.Db._setConnectionMySQL(_objSettings, false);
                         _oConnection.Open();
                         MySqlCommand _oCommand = new MySqlCommand(Sql, _oConnection);
                         // A null code is bound as an empty string, so the parameter always has a
                         // value.
                         _oCommand.Parameters.AddWithValue("@UserName", sTransactionCode ?? "");
-                        MySqlDataReader _oReader = _oCommand.ExecuteReader();
+                        _oReader = _oCommand.ExecuteReader();
                         while (_oReader.Read())
                         {
                             objNotify _obj = new objNotify();
@@ -101,19 +103,24 @@ namespace LIB.Modules.Notify
             {
                 throw ex;
             }
+            finally
+            {
+                _oReader?.Close();
+                _oConnection?.Close();
+            }
         }
 
         /// <summary>
         /// Writes isStatus as text into C_STATUS. Rows are read back with Convert.ToBoolean, so
-        /// pass "True" or "False". Any other value, including "1", later reads as false. Quotes are
-        /// doubled, and a null Id or isStatus becomes empty.
+        /// pass "True" or "False". Any other value, including "1", later reads as false. Both
+        /// values go as parameters, and a null Id or isStatus becomes empty.
         /// </summary>
         public static void _updateStatusNotify(LIB.Library.objSettings _objSettings, string Id, string isStatus)
         {
             try
             {
-                string Sql = "UPDATE T_NOTIFY set C_STATUS = '" + (isStatus ?? "").Replace("'", "''") + "'  WHERE PK_NOTIFY='" + (Id ?? "").Replace("'", "''") + "'";
-                LIB.Library.Db._execSqlString(_objSettings, Sql);
+                string Sql = "UPDATE T_NOTIFY set C_STATUS = @p0  WHERE PK_NOTIFY=@p1";
+                LIB.Library.Db._execSqlString(_objSettings, Sql, isStatus ?? "", Id ?? "");
             }
             catch(Exception ex)
             {
