@@ -683,12 +683,12 @@ namespace LIB.Library
                         break;
                 }
 
-                int _alignmentHeader = NumberUtils._attemptConvertInt(_getPropertiesBand(_obj.C_PROPERTIES, "AppearanceCell.TextOptions.HAlignment"));
+                string _alignmentHeader = _getPropertiesBand(_obj.C_PROPERTIES, "AppearanceCell.TextOptions.HAlignment");
                 if (vString._getValueToString(_alignmentHeader) != "")
                 {
                     // The stored integer is cast straight to HorzAlignment, so saved values must
                     // follow that enum's numbering.
-                    bandedColumn.AppearanceCell.TextOptions.HAlignment = (DevExpress.Utils.HorzAlignment)_alignmentHeader;
+                    bandedColumn.AppearanceCell.TextOptions.HAlignment = (DevExpress.Utils.HorzAlignment)NumberUtils._attemptConvertInt(_alignmentHeader);
                 }
                 bandedColumn.AppearanceCell.TextOptions.VAlignment = DevExpress.Utils.VertAlignment.Center;
                 bandedColumn.FieldName = vString._getValueToString(_obj.C_CODE);

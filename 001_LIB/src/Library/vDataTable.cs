@@ -420,7 +420,7 @@ namespace LIB.Library
                                     dta = dta.AsEnumerable().Where(row => row.Field<string>("C_GOODS_NAME") != null && row.Field<string>("C_GOODS_NAME").Length > 0).CopyToDataTable();
                                     fs.Close();
                                 }
-                                catch { }
+                                catch { fs.Close(); }
                             }
                         }
                     }

@@ -87,7 +87,7 @@ namespace LIB.Library
                 else
                     SplashScreenManager.Default.SendCommand(WaitActiveForm.WaitFormCommand.SetProgressBarVisible, false);
                 SplashScreenManager.Default.SetWaitFormCaption(_caption);
-                SplashScreenManager.Default.SetWaitFormDescription("Xin vui lòng chờ...");
+                SplashScreenManager.Default.SetWaitFormDescription(vString._getValueToString(_description) != "" ? _description : "Xin vui lòng chờ...");
             }
             catch (Exception)
             {
