@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using solritra.lib.common;
 using solritra.lib.common.library;
 using solritra.lib.pdf.library;
@@ -86,6 +88,18 @@ namespace Tests.Pdf
             Assert.Contains("Signature is Valid", TestPdf.PdfSig(signed));
             Assert.True(TestPdf.Ink(signed, 1, 14, 614, 210, 676) > 0.02);
             Assert.True(TestPdf.Ink(signed, 2, 14, 614, 210, 676) > 0.02);
+            // A widget of its own on each page, and each field listed once.
+            string text = System.Text.Encoding.ASCII.GetString(signed);
+            string[] fields = Refs(Regex.Match(text, @"/Fields\[([^\]]*)\]").Groups[1].Value);
+            var annots = Regex.Matches(text, @"/Annots\[([^\]]*)\]").Cast<Match>().Select(m => Refs(m.Groups[1].Value)).ToList();
+            Assert.Equal(fields.Distinct(), fields);
+            Assert.Equal(2, annots.Count);
+            Assert.Empty(annots[0].Intersect(annots[1]));
+        }
+
+        static string[] Refs(string array)
+        {
+            return Regex.Matches(array, @"\d+ \d+ R").Cast<Match>().Select(m => m.Value).ToArray();
         }
 
         [Theory]

@@ -20,12 +20,17 @@ namespace Tests.Pdf
             using (var configured = new ConfiguredService())
             {
                 var profile = new PdfProfileCMS(PdfForm.T, Algorithm.SHA256);
-                profile.SetTSAClient(new TSAClient("SHA-256") { accesstoken = configured.Request.access_token_tsa, username = configured.Request.user_name_tsa });
+                var client = new TSAClient("SHA-256") { accesstoken = configured.Request.access_token_tsa, username = configured.Request.user_name_tsa };
+                // Asked before any token, as a signer does to reserve its room.
+                int estimate = client.GetTokenSizeEstimate();
+                profile.SetTSAClient(client);
                 byte[] signed = profile.Sign(PdfSigningTests.User, new List<byte[]> { PdfSigningTests.TwoPages })[0];
 
                 Assert.Contains("Signature is Valid", TestPdf.PdfSig(signed));
                 SignerInformation si = PdfSigningTests.Cms(signed).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
-                var token = new TimeStampToken(new CmsSignedData(si.UnsignedAttributes[PkcsObjectIdentifiers.IdAASignatureTimeStampToken].AttrValues[0].GetEncoded()));
+                byte[] encoded = si.UnsignedAttributes[PkcsObjectIdentifiers.IdAASignatureTimeStampToken].AttrValues[0].GetEncoded();
+                Assert.InRange(encoded.Length, 1, estimate);
+                var token = new TimeStampToken(new CmsSignedData(encoded));
                 token.Validate(configured.Service.Tsa.Certificate);
                 Assert.Equal(SHA256.Create().ComputeHash(si.GetSignature()), token.TimeStampInfo.GetMessageImprintDigest());
             }

@@ -15,7 +15,7 @@ namespace iTextSharp.text.pdf
 {
 	/// <summary>
 	/// Extends the signature appearance so that one signature dictionary can back several widgets:
-	/// extra positions from sigPosList, or one field shown on every page in pagesForInitials. The
+	/// extra positions from sigPosList, or a field on each page in pagesForInitials. The
 	/// base class's private state is reached by field name through reflection.
 	/// </summary>
 	class PdfSignatureAppearanceEx :PdfSignatureAppearance
@@ -156,7 +156,7 @@ namespace iTextSharp.text.pdf
 
 		/// <summary>
 		/// When set, this replaces sigPosList. The array must not be empty, because element 0
-		/// becomes the field's page.
+		/// becomes the page of the field named FieldName.
 		/// </summary>
 		int[] pagesForInitials;
 
@@ -229,9 +229,8 @@ namespace iTextSharp.text.pdf
 		/// </summary>
 		void Close(PdfStamperImp writer, IDictionary < string, string> moreInfo)
 		{
-			var methodz = writer.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			//Close
-			methodz.FirstOrDefault(m => m.Name.Equals("Close", StringComparison.InvariantCulture)).Invoke(writer, new object[] { moreInfo });
+			var method = writer.GetType().GetMethod("Close", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(IDictionary<string, string>) }, null);
+			method.Invoke(writer, new object[] { moreInfo });
 		}
 
 		/// <summary>
@@ -333,29 +332,31 @@ namespace iTextSharp.text.pdf
 				}
 				else
 				{
-					var field = PdfFormField.CreateSignature(writer);
-					field.FieldName = name;
-					field.Put(PdfName.V, refSig);
-					field.Flags = PdfAnnotation.FLAGS_PRINT | PdfAnnotation.FLAGS_LOCKED;
-					if (FieldLockDict != null)
-					{
-						field.Put(PdfName.LOCK, writer.AddToBody(FieldLockDict).IndirectReference);
-						fieldLock = FieldLockDict;
-					}
-					if (!IsInvisible())
-					{
-						field.SetWidget(PageRect, null);
-					}
-					else
-					{
-						field.SetWidget(new Rectangle(0, 0), null);
-					}
-					field.SetAppearance(PdfAnnotation.APPEARANCE_NORMAL, GetAppearance());
-					// The same field object gets a widget annotation on every listed page; its /P
-					// is the first page.
-					field.Page = pagesForInitials[0];
+					// Each listed page gets a field of its own whose widget sits on that page; the first
+					// keeps the name, the others add "_" and the page, and all point V at refSig.
 					for(int i = 0; i < pagesForInitials.Length; i++)
+					{
+						var field = PdfFormField.CreateSignature(writer);
+						field.FieldName = i == 0 ? name : name + "_" + pagesForInitials[i].ToString();
+						field.Put(PdfName.V, refSig);
+						field.Flags = PdfAnnotation.FLAGS_PRINT | PdfAnnotation.FLAGS_LOCKED;
+						if (FieldLockDict != null)
+						{
+							field.Put(PdfName.LOCK, writer.AddToBody(FieldLockDict).IndirectReference);
+							fieldLock = FieldLockDict;
+						}
+						if (!IsInvisible())
+						{
+							field.SetWidget(PageRect, null);
+						}
+						else
+						{
+							field.SetWidget(new Rectangle(0, 0), null);
+						}
+						field.SetAppearance(PdfAnnotation.APPEARANCE_NORMAL, GetAppearance());
+						field.Page = pagesForInitials[i];
 						AddAnnotation(writer, field, pagesForInitials[i]);
+					}
 				}
 			}
 

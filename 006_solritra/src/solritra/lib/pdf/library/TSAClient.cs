@@ -15,9 +15,9 @@ namespace solritra.lib.pdf.library
     public class TSAClient : iTextSharp.text.pdf.security.ITSAClient
     {
         /// <summary>
-        /// Zero until the first successful GetTimeStampToken call.
+        /// 4096 until the first successful GetTimeStampToken call, then that token's size plus 32.
         /// </summary>
-        protected internal int tokenSizeEstimate;
+        protected internal int tokenSizeEstimate = 4096;
         protected internal string digestAlgorithm;
         public string accesstoken = "";
         public string username = "";
