@@ -57,7 +57,9 @@ namespace solritra.lib.common.library
         public bool addRootCertificate;
         [JsonProperty]
         public string tempDataOther;
-        [JsonProperty]
+        // A live client, not data: it stays out of the temporal file (an interface can't be
+        // restored from it).
+        [JsonIgnore]
         public ITSAClient iTSAClient;
         /// <summary>
         /// Pattern for .NET DateTime formatting. The literal T is kept as a separator.
@@ -73,9 +75,13 @@ namespace solritra.lib.common.library
             algorithmAttr = AlgorithmAttr.Load(algorithm);
         }
 
+        /// <summary>
+        /// timeInMillis counts milliseconds since 1970-01-01 UTC. timeMillis holds local DateTime
+        /// ticks, as the DateTime overload sets it.
+        /// </summary>
         public void SetSigningTime(long timeInMillis)
         {
-            timeMillis = timeInMillis;
+            timeMillis = DateTimeOffset.FromUnixTimeMilliseconds(timeInMillis).LocalDateTime.Ticks;
         }
 
         public void SetSigningTime(DateTime date)
@@ -249,8 +255,8 @@ namespace solritra.lib.common.library
             try
             {
                 JsonSerializerSettings settings = new JsonSerializerSettings();
-                // The whole profile is serialized, including certificates, CRLs, sizes and
-                // hashList. This is the state the static Sign<T> restores to finish signing later.
+                // The whole profile but its TSA client is serialized, including certificates, CRLs,
+                // sizes and hashList. This is the state the static Sign<T> restores to finish signing later.
                 string temp = JsonConvert.SerializeObject(this, Formatting.Indented, settings);
                 byte[] jsonBytes = Utils.StringToByteArray(temp);
                 return jsonBytes;

@@ -349,15 +349,16 @@ namespace solritra.lib.common.library
         /// </summary>
         public static string _replaceBadXML(string spString)
         {
-            return spString.Replace("&#x3B;", ";").Replace("&#x26;", "&").Replace("&amp;", "&").Replace("&#x22;", "\"").Replace("&#x27;", "\"").Replace("&#x2F;", "/").Replace("&#x3C;", "<").Replace("&#x3E;", ">").Replace("&#x5C;", @"\").Replace("&#x2D;", "-");
+            return spString.Replace("&#x3B;", ";").Replace("&#x26;", "&").Replace("&amp;", "&").Replace("&#x22;", "\"").Replace("&#x27;", "'").Replace("&#x2F;", "/").Replace("&#x3C;", "<").Replace("&#x3E;", ">").Replace("&#x5C;", @"\").Replace("&#x2D;", "-");
         }
         public static string _replaceBadChar(string spString)
         {
-            // The order of the three replacements matters. An already double-escaped "&amp;#x26;"
-            // is first collapsed to "&", and then every "&" is escaped as "&#x26;", so
-            // XmlDocument.LoadXml accepts bare ampersands. For example, "A&B" becomes "A&#x26;B",
-            // and "A&amp;#x26;B" also becomes "A&#x26;B".
-            return spString.Replace("&amp;#x26;", "&").Replace("&", "&#x26;").Replace("&#x0;", "");
+            // The order of the three replacements matters. The null entity "&#x0;" is dropped
+            // before any "&" is escaped. An already double-escaped "&amp;#x26;" is then collapsed
+            // to "&", and every "&" is escaped as "&#x26;", so XmlDocument.LoadXml accepts bare
+            // ampersands. For example, "A&B" becomes "A&#x26;B", and "A&amp;#x26;B" also becomes
+            // "A&#x26;B".
+            return spString.Replace("&#x0;", "").Replace("&amp;#x26;", "&").Replace("&", "&#x26;");
         }
 
         /// <summary>

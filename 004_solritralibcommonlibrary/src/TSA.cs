@@ -67,6 +67,17 @@ namespace solritra.lib.common.library
                 }
                 
                 tsToken.Validate(cert);
+                // The signer must also chain, at the token's time, to a root this machine trusts: a
+                // certificate carried in the token proves nothing by itself.
+                var chain = new System.Security.Cryptography.X509Certificates.X509Chain();
+                chain.ChainPolicy.RevocationMode = System.Security.Cryptography.X509Certificates.X509RevocationMode.NoCheck;
+                chain.ChainPolicy.VerificationTime = tsToken.TimeStampInfo.GenTime;
+                foreach (X509Certificate c in tsToken.GetCertificates("Collection").GetMatches(null))
+                    chain.ChainPolicy.ExtraStore.Add(new System.Security.Cryptography.X509Certificates.X509Certificate2(c.GetEncoded()));
+                if (!chain.Build(new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetEncoded())))
+                {
+                    throw new Exception("Time Token signer not trusted");
+                }
 
                 return System.TimeZone.CurrentTimeZone.ToLocalTime(tsToken.TimeStampInfo.GenTime);
             }
@@ -117,7 +128,8 @@ namespace solritra.lib.common.library
             using (Stream requestStream = request.GetRequestStream())
                 requestStream.Write(tsaRequest, 0, tsaRequest.Length);
 
-            return new TimeStampResponse(new BufferedStream(((HttpWebResponse)request.GetResponse()).GetResponseStream()));
+            using (WebResponse response = request.GetResponse())
+                return new TimeStampResponse(new BufferedStream(response.GetResponseStream()));
         }
     }
 }

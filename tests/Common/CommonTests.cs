@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
+using solritra.lib.common;
 using solritra.lib.common.library;
 using solritra.lib.common.library.input;
 using Xunit;
@@ -82,6 +83,36 @@ namespace Tests.Common
         }
     }
 
+    public class TimeTokenTests
+    {
+        [Fact]
+        public void TokenOfAnUntrustedTsaIsRefused()
+        {
+            Type tsa = typeof(Profile).Assembly.GetType("solritra.lib.common.library.TSA");
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            byte[] data = Encoding.UTF8.GetBytes("signature value");
+            using (var server = new Servers.TsaServer())
+            {
+                string[] tsaData = { server.Url, null, null };
+                string token = null;
+                // A response left open holds one of the host's two connections: the third request would time out.
+                for (int i = 0; i < 3; i++)
+                    token = (string)tsa.GetMethod("GetTimeToken", flags).Invoke(null, new object[] { data, AlgorithmAttr.Load(Algorithm.SHA256), tsaData });
+                var e = Assert.Throws<System.Reflection.TargetInvocationException>(() => tsa.GetMethod("ValidateTimeToken", flags).Invoke(null, new object[] { Convert.FromBase64String(token), data }));
+                Assert.Equal("Time Token signer not trusted", e.InnerException.InnerException.Message);
+            }
+        }
+    }
+
+    public class InforSignatureTests
+    {
+        [Fact]
+        public void CopyKeepsCertificates()
+        {
+            Assert.Equal("MIIB", new InforSignature(new InforSignature { certificates = "MIIB" }).certificates);
+        }
+    }
+
     public class SignTsaRequestTests
     {
         static string Encrypt(string text, byte[] key)
@@ -143,6 +174,7 @@ namespace Tests.Common
             Assert.Equal(1.5m, rows[0].amount);
             Assert.Equal(new DateTime(2020, 3, 5), rows[0].date);
             Assert.False(rows[1].active);
+            Assert.Equal("it's", Publib._createListObject("<root><data_list><row><name>it&#x27;s</name></row></data_list></root>", new Row(), Publib._pathRootXml)[0].name);
             Assert.Null(Publib._createListObject("  ", new Row(), Publib._pathRootXml));
         }
 

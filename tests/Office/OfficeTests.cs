@@ -102,6 +102,18 @@ namespace Tests.Office
         }
 
         [Fact]
+        public void SignsFromSavedStateWithTsaClientAndTimeInMillis()
+        {
+            var profile = NewProfile(OfficeForm.EPES);
+            profile.SetTSAClient(new solritra.lib.pdf.library.TSAClient("SHA-256"));
+            profile.SetSigningTime(new DateTimeOffset(2024, 5, 6, 15, 7, 8, TimeSpan.Zero).ToUnixTimeMilliseconds());
+            byte[] temp = profile.CreateTemporalFile(_f.Signer, new List<byte[]> { Docx() });
+            var result = OfficeProfile.Verify(Profile.Sign<OfficeProfile>(_f.Signer, temp).Single(), false).Single();
+            Assert.True(result.valid);
+            Assert.Equal("2024-05-06T15:07:08Z", result.signTime);
+        }
+
+        [Fact]
         public void SignsAnAlreadySignedDocument()
         {
             byte[] once = NewProfile(OfficeForm.DSIG).Sign(_f.Signer, new List<byte[]> { Docx() }).Single();

@@ -144,6 +144,7 @@ namespace solritra.lib.common
             // positionIdentifier is null under InforSignature(true) but becomes "" after copying.
             positionIdentifier = inforSignature.positionIdentifier != null ? inforSignature.positionIdentifier : "";
             additionSignerInfo = inforSignature.additionSignerInfo != null ? inforSignature.additionSignerInfo : "";
+            certificates = inforSignature.certificates;
             // The lists are assigned by reference, not cloned. Adding to or removing from a list
             // on the copy also changes the source, and null stays null.
             listPositionIdentifier = inforSignature.listPositionIdentifier != null ? inforSignature.listPositionIdentifier : null;
