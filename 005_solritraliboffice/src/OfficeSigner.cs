@@ -225,10 +225,9 @@ namespace solritra.lib.office
                         throw new FileFormatException(e.Message, e.InnerException);
                     }
                 }
-                // The part name mixes the current millisecond (0-999) with the certificate serial
-                // number. Two signatures by one certificate in the same millisecond get the same
-                // name.
-                String sigName = "sig-" + DateTime.Now.Millisecond.ToString() + "-" + certificate.SerialNumber + ".sig";
+                // The part name mixes a new GUID with the certificate serial number, so each
+                // signature gets a part of its own.
+                String sigName = "sig-" + Guid.NewGuid().ToString("N") + "-" + certificate.SerialNumber + ".sig";
                 Uri sigPartUri = PackUriHelper.CreatePartUri(new Uri("/_xmlsignatures/" + sigName, UriKind.Relative));
                 Uri originPartUri = PackUriHelper.CreatePartUri(new Uri("/_xmlsignatures/origin.sigs", UriKind.Relative));
                 PackagePart sigPart;
