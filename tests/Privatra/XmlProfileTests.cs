@@ -119,6 +119,23 @@ namespace Tests.Privatra
             Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(xml.Replace("Cong ty A", "Cong ty B")), false).Single().valid);
             Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(xml.Replace("<xades:SigningTime>2", "<xades:SigningTime>1")), false).Single().valid);
             Assert.Throws<ArgumentException>(() => XmlProfile.Verify(null, false));
+
+            // A wrong signature value stays invalid when a revocation check is asked for.
+            int v = xml.IndexOf("-sigvalue\">") + 20;
+            string badValue = xml.Substring(0, v) + (xml[v] == 'A' ? 'B' : 'A') + xml.Substring(v + 1);
+            Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(badValue), true).Single().valid);
+
+            // A T signature with another signature's timestamp is invalid.
+            var token = new System.Text.RegularExpressions.Regex("EncapsulatedTimeStamp>[^<]+<");
+            string[] ts = new[] { Invoice, Invoice.Replace("Cong ty A", "Cong ty C") }.Select(x =>
+            {
+                var p = new XmlProfile(XmlForm.T, Algorithm.SHA256);
+                p.SetTsaHttpData(_fx.Tsa.Url);
+                return Encoding.UTF8.GetString(Sign(p, x));
+            }).ToArray();
+            xml = ts[0];
+            string other = token.Match(ts[1]).Value;
+            Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(token.Replace(xml, other)), false).Single().valid);
         }
 
         [Fact]
@@ -139,6 +156,58 @@ namespace Tests.Privatra
             VerifyResult r = XmlProfile.Verify(revoked, false).Single();
             Assert.True(r.valid);
             Assert.Equal("T", r.form);
+
+            // A T signature is checked online too.
+            p = new XmlProfile(XmlForm.T, Algorithm.SHA256);
+            p.SetTsaHttpData(_fx.Tsa.Url);
+            revoked = p.Sign(_fx.Revoked, new List<byte[]> { Encoding.UTF8.GetBytes(Invoice) })[0];
+            r = XmlProfile.Verify(revoked, true).Single();
+            Assert.False(r.valid);
+            Assert.Equal("T", r.form);
+        }
+
+        [Fact]
+        public void TransformParametersCountAndAreNotKeptForTheNextSignature()
+        {
+            // Signed elsewhere: exclusive C14N that keeps the in-scope prefix x, then the same without it.
+            var rsa = new System.Security.Cryptography.RSACryptoServiceProvider(2048);
+            foreach (string prefixes in new[] { "x", null, "x" })
+            {
+                var doc = new XmlDocument { PreserveWhitespace = true };
+                doc.LoadXml("<a:Root xmlns:a=\"urn:a\" xmlns:x=\"urn:x\"><a:Data Id=\"d\">1</a:Data></a:Root>");
+                var sx = new SignedXml(doc) { SigningKey = rsa };
+                sx.SignedInfo.SignatureMethod = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256";
+                sx.SignedInfo.CanonicalizationMethod = SignedXml.XmlDsigExcC14NTransformUrl;
+                ((XmlDsigExcC14NTransform)sx.SignedInfo.CanonicalizationMethodObject).InclusiveNamespacesPrefixList = prefixes;
+                var reference = new Reference("#d") { DigestMethod = "http://www.w3.org/2001/04/xmlenc#sha256" };
+                reference.AddTransform(new XmlDsigExcC14NTransform(prefixes));
+                sx.AddReference(reference);
+                sx.KeyInfo.AddClause(new RSAKeyValue(rsa));
+                sx.ComputeSignature();
+                doc.DocumentElement.AppendChild(sx.GetXml());
+
+                VerifyResult r = XmlProfile.Verify(Encoding.UTF8.GetBytes(doc.OuterXml), false).Single();
+                Assert.True(r.valid, prefixes);
+                Assert.Equal("DSIG", r.form);
+            }
+        }
+
+        [Fact]
+        public void CanonicalFormKeepsNamespacesBoundWithoutDeclaration()
+        {
+            // Built in code: the ancestor's prefix and its attribute's prefix are bound, not declared.
+            var built = new XmlDocument();
+            XmlElement root = built.CreateElement("a", "Root", "urn:a");
+            XmlAttribute attr = built.CreateAttribute("b", "kind", "urn:b");
+            attr.Value = "1";
+            root.SetAttributeNode(attr);
+            XmlElement data = (XmlElement)built.AppendChild(root).AppendChild(built.CreateElement("Data"));
+
+            var parsed = new XmlDocument();
+            parsed.LoadXml("<a:Root xmlns:a=\"urn:a\" xmlns:b=\"urn:b\" b:kind=\"1\"><Data /></a:Root>");
+            string expected = Encoding.UTF8.GetString(lib.privatra.dsig.SignedXmlImp.GetCanonicalizedOctetStream((XmlElement)parsed.DocumentElement.FirstChild, new XmlDsigC14NTransform()));
+            Assert.Equal("<Data xmlns:a=\"urn:a\" xmlns:b=\"urn:b\"></Data>", expected);
+            Assert.Equal(expected, Encoding.UTF8.GetString(lib.privatra.dsig.SignedXmlImp.GetCanonicalizedOctetStream(data, new XmlDsigC14NTransform())));
         }
 
         [Fact]

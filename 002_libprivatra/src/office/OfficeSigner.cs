@@ -599,7 +599,7 @@ namespace lib.privatra.office
                                         DateTime verifyT = XmlProfile.VerifyT(signedEle, transform, timestampToken);
                                         Boolean pass = true;
 
-                                        timestamp = verifyT.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                        timestamp = verifyT.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                         formName = FormAttribute.Load(XmlForm.T).ToString();
                                         // A T signature has no SigAndRefsTimeStamp: it stays at T.
                                         if (two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
@@ -621,7 +621,7 @@ namespace lib.privatra.office
                                         // this throws, and the signature is reported as invalid.
                                         if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
                                         {
-                                            timestamp = verifyXl.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                            timestamp = verifyXl.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                             formName = FormAttribute.Load(XmlForm.X_L).ToString();
                                         }
                                         }

@@ -146,9 +146,9 @@ namespace lib.privatra.dsig
                 }
                 // if the element defines a namespace itself, then it is not necessary to propagate the attribute
                 
-                    if (IsCommittedNamespace(parentElement, parentElement.Prefix, parentElement.NamespaceURI))
+                    if (!IsCommittedNamespace(parentElement, parentElement.Prefix, parentElement.NamespaceURI))
                     {
-                        if (IsRedundantNamespace(parentElement, parentElement.Prefix, parentElement.NamespaceURI))
+                        if (!IsRedundantNamespace(parentElement, parentElement.Prefix, parentElement.NamespaceURI))
                         {
                             string name = (parentElement.Prefix.Length > 0 ? "xmlns:" + parentElement.Prefix : "xmlns");
                             XmlAttribute attr = elem.OwnerDocument.CreateAttribute(name);
@@ -183,9 +183,9 @@ namespace lib.privatra.dsig
                         // we ignore the empty namespaces
                         if (attribute.NamespaceURI.Length > 0)
                         {
-                            if (IsCommittedNamespace(parentElement, attribute.Prefix, attribute.NamespaceURI))
+                            if (!IsCommittedNamespace(parentElement, attribute.Prefix, attribute.NamespaceURI))
                             {
-                                if (IsRedundantNamespace(parentElement, attribute.Prefix, attribute.NamespaceURI))
+                                if (!IsRedundantNamespace(parentElement, attribute.Prefix, attribute.NamespaceURI))
                                 {
                                     string name = (attribute.Prefix.Length > 0 ? "xmlns:" + attribute.Prefix : "xmlns");
                                     XmlAttribute attr = elem.OwnerDocument.CreateAttribute(name);
@@ -290,13 +290,13 @@ namespace lib.privatra.dsig
             
             try
             {
-                // Exceptions thrown inside the invoked method are written to the console and not
-                // rethrown, so the caller carries on.
+                // Exceptions thrown inside the invoked method are rethrown as they are, so the
+                // caller stops instead of going on without digested references.
                 method.Invoke(this, null);
             }
             catch (TargetInvocationException e)
             {
-                Console.WriteLine(e);
+                throw e.InnerException;
             }
         }
     }

@@ -542,10 +542,12 @@ namespace lib.privatra.exsig.xml
                             Transform transform = XmlUtils.GetTransform(timeStampMethod);
                             DateTime timestamp = XmlProfile.VerifyT(sigElement, transform, t);
 
-                            signingTime = timestamp.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                            signingTime = timestamp.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                             level = FormAttribute.Load(XmlForm.T).ToString();
 
-                            // verify xl
+                            // verify xl; a T signature has no SigAndRefsTimeStamp: it stays at T.
+                            if (xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
+                            {
                             string tt = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
                             DateTime timestampX = XmlProfile.VerifyXL(sigElement, transform, tt);
                             List<byte[]> certValues = new List<byte[]>();
@@ -562,8 +564,9 @@ namespace lib.privatra.exsig.xml
 
                             if (Utils.CheckCertificateRevocation(signingCertificate.RawData, timestampX, certValues, crlValues))
                             {
-                                signingTime = timestampX.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                signingTime = timestampX.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                 level = FormAttribute.Load(XmlForm.X_L).ToString();
+                            }
                             }
                         }
                     }
@@ -571,17 +574,16 @@ namespace lib.privatra.exsig.xml
                     //  revocation
                     if (revocation && !level.Equals(FormAttribute.Load(XmlForm.X_L).ToString()))
                     {
-                        valid = false;
                         //  check revocation online
-                        if (Utils.CheckCertificateRevocation(signingCertificate.RawData).Count != 0)
+                        if (Utils.CheckCertificateRevocation(signingCertificate.RawData).Count == 0)
                         {
-                            valid = true;
+                            valid = false;
                         }
                     }
                 }
                 catch (Exception)
                 {
-
+                    valid = false;
                 }
                 result.Add(new VerifyResult(id, level, signingCertificate, hashMethod, signingTime, valid));
             }

@@ -69,9 +69,14 @@ namespace lib.privatra.exsig.xml
                     var refx = new Reference();
                     refx.DigestMethod = reference.DigestMethod.Algorithm;
                     refx.Uri = reference.URI;
+                    // The transforms' parameters (inclusive namespaces, XPath) come from the signature's own elements.
+                    XmlNodeList transformElements = (sigElement.GetElementsByTagName("Reference", "http://www.w3.org/2000/09/xmldsig#").Item(ireference - 1) as XmlElement).GetElementsByTagName("Transform", "http://www.w3.org/2000/09/xmldsig#");
+                    int itransform = 0;
                     foreach (var transform in reference.Transforms)
                     {
-                        refx.AddTransform(GetTransform(transform.Algorithm));
+                        Transform t = GetTransform(transform.Algorithm);
+                        t.LoadInnerXml(transformElements.Item(itransform++).ChildNodes);
+                        refx.AddTransform(t);
                     }
                     signedXml.AddReference(refx);
                     ((lib.privatra.dsig.SignedXmlImp)signedXml).BuildDigestedReferences();
@@ -83,7 +88,9 @@ namespace lib.privatra.exsig.xml
                     ireference++;
                 }
                 var signaturexml = sigElement.GetElementsByTagName("SignedInfo", "http://www.w3.org/2000/09/xmldsig#").Item(0) as XmlElement;
-                var stream = dsig.SignedXmlImp.GetCanonicalizedOctetStream(signaturexml, GetTransform(canonicalization));
+                Transform c14n = GetTransform(canonicalization);
+                c14n.LoadInnerXml(signaturexml.GetElementsByTagName("CanonicalizationMethod", "http://www.w3.org/2000/09/xmldsig#").Item(0).ChildNodes);
+                var stream = dsig.SignedXmlImp.GetCanonicalizedOctetStream(signaturexml, c14n);
 
                 string hkn = Utils.ByteArrayToString(stream);
 
@@ -117,7 +124,8 @@ namespace lib.privatra.exsig.xml
             {
                 throw new Exception(CanonicalizationMethod + " not support");
             }
-            return canonicalization;
+            // A new instance each time: a transform keeps its input, reference and parameters.
+            return (Transform)Activator.CreateInstance(canonicalization.GetType());
         }
 
         public static string GetHashAlgorihm(string signatureMethodUrl)
