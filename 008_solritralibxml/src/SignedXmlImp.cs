@@ -57,7 +57,7 @@ namespace solritra.lib.xml
             try
             {
                 idSigningTime = base.GetIdElement(doc, id);
-                if (idSigningTime == null)
+                if (idSigningTime == null && doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]").Count == 1)
                     idSigningTime = (XmlElement)doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]").Item(0);
             }
             catch (CryptographicException)
@@ -65,7 +65,7 @@ namespace solritra.lib.xml
                 if (idSigningTime == null || id == "TimeStamp")
                 {
                     XmlNodeList value3 = doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]");
-                    if (value3.Count > 0)
+                    if (value3.Count == 1)
                     {
                         idSigningTime = value3[value3.Count - 1] as XmlElement;
                     }
@@ -238,7 +238,7 @@ namespace solritra.lib.xml
             }
             catch(TargetInvocationException e)
             {
-                Console.WriteLine(e);
+                throw e.InnerException;
             }
         } 
     }

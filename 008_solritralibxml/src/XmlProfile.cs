@@ -857,24 +857,28 @@ namespace solritra.lib.xml
 
                             signTime = timeT.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                             form = "" + FormAttribute.Load(XmlForm.T);
-                            string tsTokenXL = v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
-                            DateTime timeXL = VerifyXL(signatureElement, transform, tsTokenXL);
-                            List<byte[]> lstCert = new List<byte[]>();
-                            foreach (string cert in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                            // A T-level signature has no SigAndRefsTimeStamp: the X-L checks are for those that do.
+                            if (v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
                             {
-                                lstCert.Add(Utils.ParseBase64String(cert));
-                            }
+                                string tsTokenXL = v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
+                                DateTime timeXL = VerifyXL(signatureElement, transform, tsTokenXL);
+                                List<byte[]> lstCert = new List<byte[]>();
+                                foreach (string cert in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                                {
+                                    lstCert.Add(Utils.ParseBase64String(cert));
+                                }
 
-                            List<byte[]> lstCrl = new List<byte[]>();
-                            foreach (string crl in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
-                            {
-                                lstCrl.Add(Utils.ParseBase64String(crl));
-                            }
+                                List<byte[]> lstCrl = new List<byte[]>();
+                                foreach (string crl in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
+                                {
+                                    lstCrl.Add(Utils.ParseBase64String(crl));
+                                }
 
-                            if (Utils.CheckCertificateRevocation(signingCert.RawData, timeXL, lstCert, lstCrl))
-                            {
-                                signTime = timeXL.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                                form = "" + FormAttribute.Load(XmlForm.X_L);
+                                if (Utils.CheckCertificateRevocation(signingCert.RawData, timeXL, lstCert, lstCrl))
+                                {
+                                    signTime = timeXL.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                    form = "" + FormAttribute.Load(XmlForm.X_L);
+                                }
                             }
 
                         }
@@ -883,7 +887,7 @@ namespace solritra.lib.xml
 
 
 
-                    if (revocation && !form.Equals(("" + FormAttribute.Load(XmlForm.X_L))))
+                    if (verified && revocation && !form.Equals(("" + FormAttribute.Load(XmlForm.X_L))))
                     {
                         verified = false;
                         List<byte[]> lst = Utils.CheckCertificateRevocation(signingCert.RawData);
@@ -896,7 +900,8 @@ namespace solritra.lib.xml
                 }
                 catch (Exception)
                 {
-                    //ignored
+                    // A check that fails after the signature value verified leaves the signature invalid.
+                    verified = false;
                 }
 
 

@@ -43,12 +43,13 @@ namespace solritra.lib.xml
                 string CanonicalizationMethod = signature.SignedInfo.CanonicalizationMethod.Algorithm;
                 string SignatureMethod = signature.SignedInfo.SignatureMethod.Algorithm;
                 int order = 1;
+                XmlElement signedInfoElement = sigElement.GetElementsByTagName("SignedInfo", "http://www.w3.org/2000/09/xmldsig#").Item(0) as XmlElement;
                 foreach (var item1 in signature.SignedInfo.Reference)
                 {
                     SignedXmlImp signedXml = null;
                     if (item1.URI == "" || (item1.Transforms != null && item1.Transforms.Any(t => t.Algorithm == "http://www.w3.org/2000/09/xmldsig#enveloped-signature")))
                     {
-                        XmlDocument xmlDocument = new XmlDocument();
+                        XmlDocument xmlDocument = new XmlDocument { PreserveWhitespace = true };
                         xmlDocument.LoadXml(sigElement.OwnerDocument.OuterXml);
 
                         XmlElement xmlSig = xmlDocument.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#").Item(item) as XmlElement;
@@ -58,7 +59,7 @@ namespace solritra.lib.xml
                     }
                     else
                     {
-                        XmlDocument xmlDocument = new XmlDocument();
+                        XmlDocument xmlDocument = new XmlDocument { PreserveWhitespace = true };
                         xmlDocument.LoadXml(sigElement.OwnerDocument.OuterXml);
                         signedXml = new SignedXmlImp(xmlDocument);
                     }
@@ -66,9 +67,14 @@ namespace solritra.lib.xml
                     reference.DigestMethod = item1.DigestMethod.Algorithm;
                     reference.Uri = item1.URI;
 
+                    // A transform's parameters (XPath, XSLT, InclusiveNamespaces) are the child elements of its Transform element.
+                    XmlNodeList transformElements = (signedInfoElement.GetElementsByTagName("Reference", "http://www.w3.org/2000/09/xmldsig#").Item(order - 1) as XmlElement).GetElementsByTagName("Transform", "http://www.w3.org/2000/09/xmldsig#");
+                    int index = 0;
                     foreach (var item2 in item1.Transforms)
                     {
-                        reference.AddTransform(GetTransform(item2.Algorithm));
+                        Transform transform = GetTransform(item2.Algorithm);
+                        transform.LoadInnerXml(transformElements.Item(index++).SelectNodes("*"));
+                        reference.AddTransform(transform);
                     }
                     signedXml.AddReference(reference);
                     signedXml.BuildDigestedReferences();
@@ -81,7 +87,9 @@ namespace solritra.lib.xml
                     order++;
                 }
 
-                var SignedInfoBytes = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.GetElementsByTagName("SignedInfo", "http://www.w3.org/2000/09/xmldsig#").Item(0) as XmlElement, XmlUtils.GetTransform(CanonicalizationMethod));
+                Transform canonicalization = XmlUtils.GetTransform(CanonicalizationMethod);
+                canonicalization.LoadInnerXml(signedInfoElement.GetElementsByTagName("CanonicalizationMethod", "http://www.w3.org/2000/09/xmldsig#").Item(0).SelectNodes("*"));
+                var SignedInfoBytes = SignedXmlImp.GetCanonicalizedOctetStream(signedInfoElement, canonicalization);
                 Utils.ByteArrayToString(SignedInfoBytes);
 
                 var modulus = BitConverter.ToString(rsa.Modulus).Replace("-", string.Empty);
@@ -118,7 +126,8 @@ namespace solritra.lib.xml
             {
                 throw new Exception(CanonicalizationMethod + " not support");
             }
-            return result;
+            // A new instance for each use: a transform keeps the input and the parameters it is given.
+            return (Transform)Activator.CreateInstance(result.GetType());
         }
         public static string GetHashAlgorihm(string signatureMethodUrl)
         {

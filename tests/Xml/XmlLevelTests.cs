@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography.Xml;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Servers;
 using solritra.lib.common;
@@ -79,6 +80,9 @@ namespace Tests.Xml
                 XmlElement sig = Signature(t);
                 string token = Signature(xl[0]).GetElementsByTagName("EncapsulatedTimeStamp", "http://uri.etsi.org/01903/v1.3.2#")[0].InnerText;
                 Assert.Equal("Time Token invalid", Assert.ThrowsAny<Exception>(() => XmlProfile.VerifyT(sig, new XmlDsigC14NTransform(), token)).Message);
+                // Nor does a signature carrying it verify, as if its timestamp were not there.
+                string tToken = sig.GetElementsByTagName("EncapsulatedTimeStamp", "http://uri.etsi.org/01903/v1.3.2#")[0].InnerText;
+                Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(t).Replace(tToken, token)), false).Single().valid);
                 Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(xl[0]).Replace(">1<", ">2<")), false).Single().valid);
 
                 var wrong = Level(XmlForm.T, tsa.Url, "tsa", "wrong");
@@ -106,6 +110,12 @@ namespace Tests.Xml
                 Assert.True(XmlProfile.Verify(signedGood, true).Single().valid);
                 Assert.True(XmlProfile.Verify(signedRevoked, false).Single().valid);
                 Assert.False(XmlProfile.Verify(signedRevoked, true).Single().valid);
+
+                // A XAdES signature whose value does not verify stays invalid though its certificate is good.
+                var bes = new XmlProfile(Algorithm.SHA256, new InforSignature()) { name = "BES" };
+                string besSigned = Encoding.UTF8.GetString(bes.Sign(good, new List<byte[]> { doc })[0]);
+                string value = Regex.Match(besSigned, "<SignatureValue[^>]*>([^<]+)<").Groups[1].Value;
+                Assert.False(XmlProfile.Verify(Encoding.UTF8.GetBytes(besSigned.Replace(value, "AAAA")), true).Single().valid);
             }
         }
     }

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Text;
 using System.Xml;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Security;
 using solritra.lib.common;
 using solritra.lib.common.library;
 using solritra.lib.xml;
@@ -51,6 +54,42 @@ namespace Tests.Xml
             byte[] tampered = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(signed).Replace(">1<", ">2<"));
             Assert.False(CheckSignature(tampered, signer));
             Assert.False(XmlProfile.Verify(tampered, false).Single().valid);
+        }
+
+        [Fact]
+        public void ReferenceNeedsOneTarget()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<Doc><Item Id=\"a\">1</Item><Item Id=\"a\">2</Item><Item Id=\"1b\">3</Item><Item Id=\"1b\">4</Item></Doc>");
+            // Two elements share each Id: neither is taken. A missing target reports itself, not the DigestValue it leaves unset.
+            foreach (string uri in new[] { "#a", "#1b", "#none" })
+                Assert.Equal("Malformed reference element.", Assert.ThrowsAny<CryptographicException>(() => XmlUtils.GetReference(uri, "http://www.w3.org/2001/04/xmlenc#sha256", doc)).Message);
+        }
+
+        [Fact]
+        public void VerifiesStandardSignatures()
+        {
+            // Signed elsewhere: the indented document whole, and an element canonicalized exclusively
+            // keeping the prefix xsi (InclusiveNamespaces).
+            var signer = new KeySigner(Pki);
+            var doc = new XmlDocument { PreserveWhitespace = true };
+            doc.LoadXml("<Msg xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\n  <Body Id=\"b\">1</Body>\n</Msg>");
+            var signedXml = new SignedXml(doc) { SigningKey = DotNetUtilities.ToRSA((RsaPrivateCrtKeyParameters)signer.Key.Private) };
+            signedXml.SignedInfo.SignatureMethod = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256";
+            var whole = new Reference("") { DigestMethod = "http://www.w3.org/2001/04/xmlenc#sha256" };
+            whole.AddTransform(new XmlDsigEnvelopedSignatureTransform());
+            signedXml.AddReference(whole);
+            var reference = new Reference("#b") { DigestMethod = "http://www.w3.org/2001/04/xmlenc#sha256" };
+            reference.AddTransform(new XmlDsigExcC14NTransform("xsi"));
+            signedXml.AddReference(reference);
+            signedXml.KeyInfo.AddClause(new KeyInfoX509Data(TestPki.ToX509(signer.Cert)));
+            signedXml.ComputeSignature();
+            doc.DocumentElement.AppendChild(signedXml.GetXml());
+            Assert.True(XmlProfile.Verify(Encoding.UTF8.GetBytes(doc.OuterXml), false).Single().valid);
+
+            // Those parameters stay with that signature: the next one, exclusive without them, still verifies.
+            var profile = new XmlProfile(Algorithm.SHA256, new InforSignature());
+            Assert.True(XmlProfile.Verify(profile.Sign(signer, new List<byte[]> { Encoding.UTF8.GetBytes("<Msg xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" Id=\"m\"><Body>1</Body></Msg>") })[0], false).Single().valid);
         }
 
         /// <summary>XML-DSig's order, which a standard verifier insists on: DigestMethod, then DigestValue.</summary>

@@ -35,24 +35,26 @@ namespace solritra.lib.xml.dsig
         /// </summary>
         public List<string> GetCertList()
         {
-            // Adds the X509Certificate1 entries to X509Certificate in place and returns that list.
-            // A null list is replaced with an empty one first.
+            // Returns a new list: the X509Certificate entries, then the X509Certificate1 entries.
+            // Neither list gains entries; a null X509Certificate is replaced with an empty one first.
             if (X509Certificate != null)
             {
+                List<string> certs = new List<string>(this.X509Certificate);
                 if (X509Certificate1 != null)
                 {
-                    this.X509Certificate.AddRange(X509Certificate1);
+                    certs.AddRange(X509Certificate1);
                 }
-                return this.X509Certificate;
+                return certs;
             }
             else
             {
                 this.X509Certificate = new List<string>();
+                List<string> certs = new List<string>();
                 if (X509Certificate1 != null)
                 {
-                    this.X509Certificate.AddRange(X509Certificate1);
+                    certs.AddRange(X509Certificate1);
                 }
-                return this.X509Certificate;
+                return certs;
             }
         }
 
