@@ -479,7 +479,7 @@ namespace solritra.lib.office
                                     Transform transform = XmlUtils.GetTransform(canonName);
 
                                     DateTime verifyT = XmlProfile.VerifyT(signedEle, transform, timestampToken);
-                                    timestamp = verifyT.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                    timestamp = verifyT.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                     formName = FormAttribute.Load(XmlForm.T).ToString();
                                     // A T signature has no SigAndRefsTimeStamp: it stays at T.
                                     if (two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
@@ -494,7 +494,7 @@ namespace solritra.lib.office
                                             crl.Add(Utils.ParseBase64String(p));
                                         if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
                                         {
-                                            timestamp = verifyXl.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                            timestamp = verifyXl.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                             formName = FormAttribute.Load(XmlForm.X_L).ToString();
                                         }
                                     }

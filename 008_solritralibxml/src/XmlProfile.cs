@@ -855,30 +855,30 @@ namespace solritra.lib.xml
                             Transform transform = XmlUtils.GetTransform(timeStampCanonicalizationMethod);
                             DateTime timeT = VerifyT(signatureElement, transform, tsToken);
 
-                            signTime = timeT.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                            signTime = timeT.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                             form = "" + FormAttribute.Load(XmlForm.T);
                             // A T-level signature has no SigAndRefsTimeStamp: the X-L checks are for those that do.
                             if (v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
                             {
-                                string tsTokenXL = v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
-                                DateTime timeXL = VerifyXL(signatureElement, transform, tsTokenXL);
-                                List<byte[]> lstCert = new List<byte[]>();
-                                foreach (string cert in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
-                                {
-                                    lstCert.Add(Utils.ParseBase64String(cert));
-                                }
+                            string tsTokenXL = v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
+                            DateTime timeXL = VerifyXL(signatureElement, transform, tsTokenXL);
+                            List<byte[]> lstCert = new List<byte[]>();
+                            foreach (string cert in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                            {
+                                lstCert.Add(Utils.ParseBase64String(cert));
+                            }
 
-                                List<byte[]> lstCrl = new List<byte[]>();
-                                foreach (string crl in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
-                                {
-                                    lstCrl.Add(Utils.ParseBase64String(crl));
-                                }
+                            List<byte[]> lstCrl = new List<byte[]>();
+                            foreach (string crl in v1Object.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
+                            {
+                                lstCrl.Add(Utils.ParseBase64String(crl));
+                            }
 
-                                if (Utils.CheckCertificateRevocation(signingCert.RawData, timeXL, lstCert, lstCrl))
-                                {
-                                    signTime = timeXL.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-                                    form = "" + FormAttribute.Load(XmlForm.X_L);
-                                }
+                            if (Utils.CheckCertificateRevocation(signingCert.RawData, timeXL, lstCert, lstCrl))
+                            {
+                                signTime = timeXL.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                                form = "" + FormAttribute.Load(XmlForm.X_L);
+                            }
                             }
 
                         }
