@@ -37,8 +37,7 @@ namespace solritra.lib.common.library
 
             response.Validate(request);
 
-            var tsResp = Convert.ToBase64String(response.TimeStampToken.GetEncoded());
-            return tsResp;
+            return Convert.ToBase64String(response.TimeStampToken.GetEncoded());
         }
 
         internal static DateTime ValidateTimeToken(byte[] timeStampToken, byte[] tsDigestInput)
@@ -56,9 +55,9 @@ namespace solritra.lib.common.library
                 foreach (var cert2 in new ArrayList(tsToken.GetCertificates("Collection").GetMatches(null)))
                 {
                     X509Certificate c2 = (X509Certificate)cert2;
-                    var subjectDN = c2.IssuerDN.ToString(true, new Hashtable());
-                    var issuerDN = ((X509CertStoreSelector)tsToken.SignerID).Issuer.ToString(true, new Hashtable());
-                    if (subjectDN == issuerDN
+                    var certIssuerDN = c2.IssuerDN.ToString(true, new Hashtable());
+                    var signerIssuerDN = ((X509CertStoreSelector)tsToken.SignerID).Issuer.ToString(true, new Hashtable());
+                    if (certIssuerDN == signerIssuerDN
                         && c2.SerialNumber.Equals(((X509CertStoreSelector)tsToken.SignerID).SerialNumber))
                     {
                         cert = c2;
@@ -99,9 +98,9 @@ namespace solritra.lib.common.library
         {
             var messageImprintDigest = tsi.GetMessageImprintDigest();
             var hashAlgo = HashAlgorithm.Create(Utils.OIDMap[tsi.MessageImprintAlgOid]);
-            var tsaDataRequest = hashAlgo.ComputeHash(hashToTimestamp);
+            var digest = hashAlgo.ComputeHash(hashToTimestamp);
 
-            if (((messageImprintDigest.Length != tsaDataRequest.Length) || (Enumerable.Range(0, messageImprintDigest.Length).Any(i => messageImprintDigest[i] != tsaDataRequest[i]))))
+            if (((messageImprintDigest.Length != digest.Length) || (Enumerable.Range(0, messageImprintDigest.Length).Any(i => messageImprintDigest[i] != digest[i]))))
             {
                 throw new Exception("Message doesn't match");
             };
