@@ -185,9 +185,9 @@ namespace solritra.lib.common.library
                     else
                     {
                         X509CertificateParser parser = new X509CertificateParser();
-                        foreach (byte[] def in certificates)
+                        foreach (byte[] cert in certificates)
                         {
-                            chainX509.Add(parser.ReadCertificate(def));
+                            chainX509.Add(parser.ReadCertificate(cert));
                         }
                     }
 
@@ -258,8 +258,7 @@ namespace solritra.lib.common.library
                 // The whole profile but its TSA client is serialized, including certificates, CRLs,
                 // sizes and hashList. This is the state the static Sign<T> restores to finish signing later.
                 string temp = JsonConvert.SerializeObject(this, Formatting.Indented, settings);
-                byte[] jsonBytes = Utils.StringToByteArray(temp);
-                return jsonBytes;
+                return Utils.StringToByteArray(temp);
             }
             catch (System.IO.IOException e)
             {
