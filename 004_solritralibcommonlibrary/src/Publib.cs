@@ -963,12 +963,12 @@ namespace solritra.lib.common.library
                                 // The value is the text after the first occurrence up to the first
                                 // space, with ".", "," and ";" removed. For example, "CN=Abc,
                                 // MST:0101234567, C=VN" gives "0101234567".
-                                string[] ProvinceList = Regex.Split(_split[1].Trim(), " ");
+                                string[] _split_items = Regex.Split(_split[1].Trim(), " ");
                                 // Regex.Split never returns null or an empty array, so this branch
                                 // is always taken once a prefix has matched.
-                                if (ProvinceList != null && ProvinceList.Length > 0)
+                                if (_split_items != null && _split_items.Length > 0)
                                 {
-                                    results = ProvinceList[0].Trim();
+                                    results = _split_items[0].Trim();
                                     results = results.Replace(".", "");
                                     results = results.Replace(",", "");
                                     results = results.Replace(";", "");
