@@ -24,9 +24,9 @@ namespace solritra.lib.common.crypto
                 ICryptoTransform encryptor = aes.CreateEncryptor(aes.Key, aes.IV);
                 using (MemoryStream  memoryStream = new MemoryStream())
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream((Stream) memoryStream, encryptor, CryptoStreamMode.Write))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                     {
-                        using (StreamWriter streamWriter = new StreamWriter((Stream) cryptoStream))
+                        using (StreamWriter streamWriter = new StreamWriter(cryptoStream))
                             streamWriter.Write(plainText);
                         array = memoryStream.ToArray();
                     }
@@ -50,9 +50,9 @@ namespace solritra.lib.common.crypto
                 ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, aes.IV);
                 using (MemoryStream memoryStream = new MemoryStream(buffer))
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream((Stream) memoryStream, decryptor, CryptoStreamMode.Read))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                     {
-                        using (StreamReader streamReader = new StreamReader((Stream) cryptoStream))
+                        using (StreamReader streamReader = new StreamReader(cryptoStream))
                             return streamReader.ReadToEnd();
                     }
                 }
