@@ -169,8 +169,7 @@ namespace iTextSharp.text.pdf
 		{
 			var methods = writer.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
-			var f = methods.FirstOrDefault(m => m.Name.Equals("GetAcroFields", StringComparison.InvariantCulture)).Invoke(writer, null);
-			return (AcroFields)f;
+			return (AcroFields)methods.FirstOrDefault(m => m.Name.Equals("GetAcroFields", StringComparison.InvariantCulture)).Invoke(writer, null);
 		}
 
 		void AddAnnotation(PdfStamperImp writer, PdfFormField field, int page)
@@ -182,8 +181,7 @@ namespace iTextSharp.text.pdf
 		PdfVersionImp GetPdfVersion(PdfStamperImp writer)
 		{
 			var method = writer.GetType().GetMethod("GetPdfVersion", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			var pdfversion = method.Invoke(writer, null);
-			return pdfversion as PdfVersionImp;
+			return method.Invoke(writer, null) as PdfVersionImp;
 		}
 
 		/// <summary>
@@ -219,8 +217,8 @@ namespace iTextSharp.text.pdf
 
 		void AddFieldMDP(PdfDictionary crypto, PdfDictionary fieldLock)
 		{
-			var methodz = typeof(PdfSignatureAppearance).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			methodz.FirstOrDefault(m => m.Name.Equals("AddFieldMDP", StringComparison.InvariantCulture)).Invoke(this, new object[] { crypto, fieldLock });
+			var methods = typeof(PdfSignatureAppearance).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			methods.FirstOrDefault(m => m.Name.Equals("AddFieldMDP", StringComparison.InvariantCulture)).Invoke(this, new object[] { crypto, fieldLock });
 		}
 
 		/// <summary>
