@@ -54,14 +54,13 @@ namespace solritra.lib.pdf.library
                 // "api/v2/cert/get-tsr-v2" becomes "api_v2_cert_get-tsr-v2".
                 objsetting.api_name = "api/v2/cert/get-tsr-v2".Replace("/", "_");
                 objsetting.UserNameSOLRITRA = Publib._getValueToString(username);
-                string message1 = "";
-                var responeAPITSA = vAPI.CallTsa(objsetting, "api/v2/cert/get-tsr-v2", requestBytes, ref message1, "POST");
+                string message = "";
+                var responseBytes = vAPI.CallTsa(objsetting, "api/v2/cert/get-tsr-v2", requestBytes, ref message, "POST");
                 // Any non-empty message from the call counts as failure, whatever bytes came back.
-                if (!string.IsNullOrEmpty(message1))
+                if (!string.IsNullOrEmpty(message))
                 {
-                    throw new Exception(message1);
+                    throw new Exception(message);
                 }
-                byte[] responseBytes = responeAPITSA;
                 // Check response
                 TimeStampResponse response = new TimeStampResponse(responseBytes);
                 // Throws TspValidationException if the status, nonce or imprint do not match the
@@ -122,7 +121,7 @@ namespace solritra.lib.pdf.library
             byte[] bytes = new byte[hex.Length / 2];
             for (int i = 0; i < bytes.Length; i++)
             {
-                bytes[i] = (byte)Byte.Parse(hex.Substring(2 * i, 2), System.Globalization.NumberStyles.HexNumber);
+                bytes[i] = Byte.Parse(hex.Substring(2 * i, 2), System.Globalization.NumberStyles.HexNumber);
             }
             return bytes;
         }
