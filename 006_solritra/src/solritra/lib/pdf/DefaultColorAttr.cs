@@ -22,24 +22,20 @@ namespace solritra.lib.pdf
 
         public static BaseColor Load(DefaultColor color)
         {
-            var colorTexts = typeof(DefaultColor);
             // A value with no named member gives a null name, and GetField then throws.
             var name = System.Enum.GetName(typeof(DefaultColor), color);
-            var field = colorTexts.GetField(name);
+            var field = typeof(DefaultColor).GetField(name);
             // Reads the attribute from the enum member's field, so every DefaultColor member must
             // carry DefaultColorAttr or the cast and member access fail.
-            var attrs = field.GetCustomAttribute(typeof(DefaultColorAttr));
-            DefaultColorAttr attr = (DefaultColorAttr)attrs;
+            DefaultColorAttr attr = (DefaultColorAttr)field.GetCustomAttribute(typeof(DefaultColorAttr));
             return new BaseColor(attr.r, attr.g, attr.b);
         }
 
         public static System.Drawing.Color LoadDrawingColor(DefaultColor color)
         {
-            var colorTexts = typeof(DefaultColor);
             var name = System.Enum.GetName(typeof(DefaultColor), color);
-            var field = colorTexts.GetField(name);
-            var attrs = field.GetCustomAttribute(typeof(DefaultColorAttr));
-            DefaultColorAttr attr = (DefaultColorAttr)attrs;
+            var field = typeof(DefaultColor).GetField(name);
+            DefaultColorAttr attr = (DefaultColorAttr)field.GetCustomAttribute(typeof(DefaultColorAttr));
 
             // Alpha is fixed at 255, so the colour is always fully opaque.
             return Color.FromArgb(255, attr.r, attr.g, attr.b);

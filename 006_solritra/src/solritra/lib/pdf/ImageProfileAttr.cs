@@ -33,13 +33,11 @@ namespace solritra.lib.pdf
         /// </summary>
         public static ImageProfileAttr Load(ImageProfile imageProfile)
         {
-            var profile = typeof(ImageProfile);
             var name = System.Enum.GetName(typeof(ImageProfile), imageProfile);
-            var field = profile.GetField(name);
+            var field = typeof(ImageProfile).GetField(name);
             // Returns null when the member has no ImageProfileAttr, so callers must check before
             // use.
-            var attrs = field.GetCustomAttribute(typeof(ImageProfileAttr));
-            return (ImageProfileAttr)attrs;
+            return (ImageProfileAttr)field.GetCustomAttribute(typeof(ImageProfileAttr));
         }
     }
 }
