@@ -481,21 +481,21 @@ namespace lib.privatra.office
             // This path depends on the element order written by UnsignedProperties.GetXml. The
             // node and its next two siblings are the signature timestamp and the two
             // complete-reference elements that the second timestamp covers.
-            XmlNode sigAndRefsTimestampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
+            XmlNode signatureTimeStampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
 
-            Byte[] c32 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode as XmlElement, transform);
-            Byte[] c26 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling as XmlElement, transform);
-            Byte[] c40 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling.NextSibling as XmlElement, transform);
+            Byte[] signatureTimeStampBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode as XmlElement, transform);
+            Byte[] completeCertificateRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling as XmlElement, transform);
+            Byte[] completeRevocationRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling.NextSibling as XmlElement, transform);
 
             // The canonical bytes are joined as UTF-8 text in a fixed order: signature value, then
             // the three nodes. Verification must rebuild the same order.
-            String sigAndRefContent = System.Text.Encoding.UTF8.GetString(hashedSignature) + System.Text.Encoding.UTF8.GetString(c32) + System.Text.Encoding.UTF8.GetString(c26) + System.Text.Encoding.UTF8.GetString(c40);
+            String sigAndRefContent = System.Text.Encoding.UTF8.GetString(hashedSignature) + System.Text.Encoding.UTF8.GetString(signatureTimeStampBytes) + System.Text.Encoding.UTF8.GetString(completeCertificateRefsBytes) + System.Text.Encoding.UTF8.GetString(completeRevocationRefsBytes);
 
             Byte[] sigAndRefContentBytes = System.Text.Encoding.UTF8.GetBytes(sigAndRefContent);
 
             // Child index 3 is assumed to be the SigAndRefsTimeStamp element created above.
-            XmlElement unsignedProp = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
-            unsignedProp.LastChild.InnerText = (TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData));
+            XmlElement sigAndRefsTimeStampElement = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
+            sigAndRefsTimeStampElement.LastChild.InnerText = (TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData));
 
         }
 
