@@ -392,14 +392,14 @@ namespace lib.privatra.office
         }
 
         private DataObject CreateXadesEPES(String time, String manifestHashAlgorithm,
-            String digest, String certificateSN, String certificateSerialNumber)
+            String digest, String certificateIssuer, String certificateSerialNumber)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(String.Format(Resources.XadesEPES,
-                time, manifestHashAlgorithm, digest, certificateSN, certificateSerialNumber));
-            DataObject officeObject = new DataObject();
-            officeObject.LoadXml(doc.DocumentElement);
-            return officeObject;
+                time, manifestHashAlgorithm, digest, certificateIssuer, certificateSerialNumber));
+            DataObject xadesObject = new DataObject();
+            xadesObject.LoadXml(doc.DocumentElement);
+            return xadesObject;
         }
         #endregion
 
