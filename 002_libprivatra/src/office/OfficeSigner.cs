@@ -195,8 +195,6 @@ namespace lib.privatra.office
                     // get reference for office object and ignature properties
                 
                     rootEle = xades.GetXml();
-                    String input = rootEle.OuterXml;
-                    String sigXML = xml;
                     lib.privatra.dsig.Reference sigRef = XmlUtils.GetReference(null,
                             "#idPackageObject",
                             "http://www.w3.org/2000/09/xmldsig#Object", //type
@@ -235,11 +233,9 @@ namespace lib.privatra.office
 
                     //get XML signature hash
                     Byte[] data = SignedXmlImp.GetCanonicalizedOctetStream(rootEle.FirstChild as XmlElement, new XmlDsigC14NTransform());
-                    Byte[] cipher = md.ComputeHash(data);
-                    String xmlHash = Utils.ByteArrayToString(data);
-                    String xmlHashCipher = Utils.ToBase64String(cipher);
+                    Byte[] hash = md.ComputeHash(data);
 
-                    return new String[] { rootEle.OuterXml, Utils.ToBase64String(cipher) };
+                    return new String[] { rootEle.OuterXml, Utils.ToBase64String(hash) };
                 }
                 catch (Exception e)
                 {
@@ -473,8 +469,6 @@ namespace lib.privatra.office
             // and it is filled in after the digest input is built.
             unsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp = "";
 
-            TimeStamp sigAndRefsTimeStamp = new TimeStamp();
-
             XmlElement unsingedNode = unsignedProperties.GetXml(sigElement);
             sigElement.LastChild.FirstChild.AppendChild(unsingedNode);
 
@@ -525,7 +519,6 @@ namespace lib.privatra.office
                         OfficeSigner.AddSignableItems(relationship, partsToSign, relationshipsToSign);
                     }
 
-                    List<String> certHolderAndIDString = new List<string>();
                     // Iterate through the signatures and validate each one.
                     foreach (PackageDigitalSignature signature in signatureManager.Signatures)
                     {
@@ -597,7 +590,6 @@ namespace lib.privatra.office
                                         Transform transform = XmlUtils.GetTransform(canonName);
 
                                         DateTime verifyT = XmlProfile.VerifyT(signedEle, transform, timestampToken);
-                                        Boolean pass = true;
 
                                         timestamp = verifyT.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                         formName = FormAttribute.Load(XmlForm.T).ToString();
