@@ -327,10 +327,10 @@ namespace lib.privatra.office
                     }
                     String xmlString = doc.OuterXml;
                     // Convert signature document string to byte array.
-                    MemoryStream bs1 = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlString));
+                    MemoryStream signatureStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlString));
                     // Write the signature document to the signature part.
                     Stream ds = sigPart.GetStream();
-                    bs1.WriteTo(ds);
+                    signatureStream.WriteTo(ds);
                     ds.Close();
 		        }
 		        catch (Exception e)
