@@ -247,7 +247,6 @@ namespace lib.privatra.dsig
             // and ToArray throws.
             MemoryStream ms = transform.GetOutput() as MemoryStream;
             byte[] canonicalPKCS7Obj = ms.ToArray();
-            string obj1 = Utils.ByteArrayToString(canonicalPKCS7Obj);
             ms.Close();
             return canonicalPKCS7Obj;
         }
@@ -270,7 +269,6 @@ namespace lib.privatra.dsig
 
             MemoryStream ms = transform.GetOutput() as MemoryStream;
             byte[] canonicalPKCS7Obj = ms.ToArray();
-            string obj1= Utils.ByteArrayToString(canonicalPKCS7Obj);                     
             ms.Close();
             return canonicalPKCS7Obj;  
         }

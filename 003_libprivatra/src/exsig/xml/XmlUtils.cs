@@ -92,8 +92,6 @@ namespace lib.privatra.exsig.xml
                 c14n.LoadInnerXml(signaturexml.GetElementsByTagName("CanonicalizationMethod", "http://www.w3.org/2000/09/xmldsig#").Item(0).ChildNodes);
                 var stream = dsig.SignedXmlImp.GetCanonicalizedOctetStream(signaturexml, c14n);
 
-                string hkn = Utils.ByteArrayToString(stream);
-
                 var mod = BitConverter.ToString(rsa.Modulus).Replace("-", string.Empty);
                 var exp = BitConverter.ToString(rsa.Exponent).Replace("-", string.Empty);
 
