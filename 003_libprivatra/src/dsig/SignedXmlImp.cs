@@ -246,9 +246,9 @@ namespace lib.privatra.dsig
             // Requires GetOutput to return a MemoryStream; with any other stream type ms is null
             // and ToArray throws.
             MemoryStream ms = transform.GetOutput() as MemoryStream;
-            byte[] canonicalPKCS7Obj = ms.ToArray();
+            byte[] canonicalBytes = ms.ToArray();
             ms.Close();
-            return canonicalPKCS7Obj;
+            return canonicalBytes;
         }
         /// <summary>
         /// 无法再加入 Canonicalization Type 的情况下使用的方法。
@@ -268,9 +268,9 @@ namespace lib.privatra.dsig
             transform.LoadInput(document);
 
             MemoryStream ms = transform.GetOutput() as MemoryStream;
-            byte[] canonicalPKCS7Obj = ms.ToArray();
+            byte[] canonicalBytes = ms.ToArray();
             ms.Close();
-            return canonicalPKCS7Obj;  
+            return canonicalBytes;  
         }
         public static byte[] GetCanonicalizedOctetStream(XmlElement element, System.Security.Cryptography.Xml.Transform transform)
         {
