@@ -144,14 +144,14 @@ namespace lib.privatra.exsig.xml
                 sigElement.OwnerDocument.ReplaceChild(partialElement, sigElement);
             }
             byte[] signatureValue = SignedXmlImp.GetCanonicalizedOctetStream(partialElement.FirstChild.NextSibling as XmlElement, transform);
-            XmlNode unsignedProperties = partialElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
+            XmlNode signatureTimeStampNode = partialElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
             
-            byte[] unsignProTagBytes = SignedXmlImp.GetCanonicalizedOctetStream(unsignedProperties as XmlElement, transform);
-            byte[] completeCertRefTagBytes = SignedXmlImp.GetCanonicalizedOctetStream(unsignedProperties.NextSibling as XmlElement, transform);
-            byte[] completeRevocationRefTagBytes = SignedXmlImp.GetCanonicalizedOctetStream(unsignedProperties.NextSibling.NextSibling as XmlElement, transform);
+            byte[] signatureTimeStampTagBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode as XmlElement, transform);
+            byte[] completeCertRefTagBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling as XmlElement, transform);
+            byte[] completeRevocationRefTagBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling.NextSibling as XmlElement, transform);
 
             string timeStampStr = Encoding.UTF8.GetString(signatureValue)
-                   + Encoding.UTF8.GetString(unsignProTagBytes)
+                   + Encoding.UTF8.GetString(signatureTimeStampTagBytes)
                    + Encoding.UTF8.GetString(completeCertRefTagBytes)
                    + Encoding.UTF8.GetString(completeRevocationRefTagBytes);
             byte[] octets = Encoding.UTF8.GetBytes(timeStampStr);
