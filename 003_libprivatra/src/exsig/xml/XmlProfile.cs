@@ -194,14 +194,14 @@ namespace lib.privatra.exsig.xml
                 doc.XmlResolver = null;
                 doc.LoadXml(Encoding.UTF8.GetString(this.tempDataList[i]));
 
-                XmlElement XadesBESSigningNode = (XmlElement)doc.SelectSingleNode("//*[@" + GetIdType(i) + "='" + xadesId + "']");
-                XadesBESSigningNode.FirstChild.NextSibling.InnerText = signatureList[i];
+                XmlElement sigElement = (XmlElement)doc.SelectSingleNode("//*[@" + GetIdType(i) + "='" + xadesId + "']");
+                sigElement.FirstChild.NextSibling.InnerText = signatureList[i];
                 if (this.tsa)
                 {
-                    XmlElement eXT = EnrichT(XadesBESSigningNode, transform);
+                    XmlElement sigElementT = EnrichT(sigElement, transform);
                     if (this.revocation)
                     {
-                        EnrichXL(eXT, transform);
+                        EnrichXL(sigElementT, transform);
                     }
                 }
                 result.Add(Encoding.UTF8.GetBytes(doc.OuterXml));
@@ -269,9 +269,9 @@ namespace lib.privatra.exsig.xml
 
                 var certParser = new X509CertificateParser();
                 var chain = new List<X509Certificate>();
-                foreach (byte[] xx in this.certificates)
+                foreach (byte[] cert in this.certificates)
                 {
-                    chain.Add(certParser.ReadCertificate(xx));
+                    chain.Add(certParser.ReadCertificate(cert));
                 }
                 var signingCertificate = new X509Certificate2(this.certificates[0]);
 
