@@ -108,8 +108,8 @@ namespace lib.privatra.xml.lib.privatra.exsig
 
             byte[] tsaDataResponded = tsi.GetMessageImprintDigest();
 
-            HashAlgorithm hashAlg2 = HashAlgorithm.Create(Utils.OIDMap[tsi.MessageImprintAlgOid]);
-            byte[] tsaDataRequest = hashAlg2.ComputeHash(hashToTimestamp);
+            HashAlgorithm hashAlgorithm = HashAlgorithm.Create(Utils.OIDMap[tsi.MessageImprintAlgOid]);
+            byte[] tsaDataRequest = hashAlgorithm.ComputeHash(hashToTimestamp);
 
             bool equal = tsaDataResponded.Length == tsaDataRequest.Length && !Enumerable.Range(0, tsaDataResponded.Length)
                     .Any(i => tsaDataResponded[i] != tsaDataRequest[i]);
