@@ -63,12 +63,12 @@ namespace lib.privatra.xml.lib.privatra.exsig
                     //Get certificate issuer
                     string subjectCertificate = cert.IssuerDN.ToString(true, new Hashtable());
                     //Get signer issuer
-                    X509CertStoreSelector x509CertStoreSelector = (X509CertStoreSelector)timeStampTokenReuse.SignerID;
+                    X509CertStoreSelector x509CertStoreSelector = timeStampTokenReuse.SignerID;
                     string issuerSignerID = x509CertStoreSelector.Issuer.ToString(true, new Hashtable());
 
                     if (subjectCertificate == issuerSignerID)
                     {
-                        if (cert.SerialNumber.Equals(((X509CertStoreSelector)timeStampTokenReuse.SignerID).SerialNumber))
+                        if (cert.SerialNumber.Equals(timeStampTokenReuse.SignerID.SerialNumber))
                         {
                             x509Certificate = cert;
                             break;
