@@ -22,8 +22,8 @@ namespace lib.privatra.office
 {
     class OfficeSigner
     {
-        private const String xmlSignaturePath = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
-        private const String originPath = "application/vnd.openxmlformats-package.digital-signature-origin";
+        private const String xmlSignatureContentType = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
+        private const String originContentType = "application/vnd.openxmlformats-package.digital-signature-origin";
         private const String signatureRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/signature";
         private const String originRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/origin";
         private const String RT_OfficeDocument = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument";
@@ -294,7 +294,7 @@ namespace lib.privatra.office
 		        }
 		        catch (Exception e)
 		        {
-                    sigPart = package.CreatePart(sigUri, OfficeSigner.xmlSignaturePath);
+                    sigPart = package.CreatePart(sigUri, OfficeSigner.xmlSignatureContentType);
 		        }
 		        // Write signature document to part.
 		        try
@@ -350,7 +350,7 @@ namespace lib.privatra.office
 		        }
 		        catch (Exception e)
 		        {
-                    originPart = package.CreatePart(originUri, OfficeSigner.originPath);
+                    originPart = package.CreatePart(originUri, OfficeSigner.originContentType);
 		        }
                 // Existing origin relationships from the package root are removed so that only one
                 // points to the origin part.
