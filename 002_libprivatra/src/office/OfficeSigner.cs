@@ -22,8 +22,8 @@ namespace lib.privatra.office
 {
     class OfficeSigner
     {
-        private const String xmlSignaturePath = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
-        private const String originPath = "application/vnd.openxmlformats-package.digital-signature-origin";
+        private const String xmlSignatureContentType = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
+        private const String originContentType = "application/vnd.openxmlformats-package.digital-signature-origin";
         private const String signatureRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/signature";
         private const String originRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/origin";
         private const String RT_OfficeDocument = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument";
@@ -195,8 +195,6 @@ namespace lib.privatra.office
                     // get reference for office object and ignature properties
                 
                     rootEle = xades.GetXml();
-                    String input = rootEle.OuterXml;
-                    String sigXML = xml;
                     lib.privatra.dsig.Reference sigRef = XmlUtils.GetReference(null,
                             "#idPackageObject",
                             "http://www.w3.org/2000/09/xmldsig#Object", //type
@@ -235,11 +233,9 @@ namespace lib.privatra.office
 
                     //get XML signature hash
                     Byte[] data = SignedXmlImp.GetCanonicalizedOctetStream(rootEle.FirstChild as XmlElement, new XmlDsigC14NTransform());
-                    Byte[] cipher = md.ComputeHash(data);
-                    String xmlHash = Utils.ByteArrayToString(data);
-                    String xmlHashCipher = Utils.ToBase64String(cipher);
+                    Byte[] hash = md.ComputeHash(data);
 
-                    return new String[] { rootEle.OuterXml, Utils.ToBase64String(cipher) };
+                    return new String[] { rootEle.OuterXml, Utils.ToBase64String(hash) };
                 }
                 catch (Exception e)
                 {
@@ -298,7 +294,7 @@ namespace lib.privatra.office
 		        }
 		        catch (Exception e)
 		        {
-                    sigPart = package.CreatePart(sigUri, OfficeSigner.xmlSignaturePath);
+                    sigPart = package.CreatePart(sigUri, OfficeSigner.xmlSignatureContentType);
 		        }
 		        // Write signature document to part.
 		        try
@@ -331,10 +327,10 @@ namespace lib.privatra.office
                     }
                     String xmlString = doc.OuterXml;
                     // Convert signature document string to byte array.
-                    MemoryStream bs1 = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlString));
+                    MemoryStream signatureStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlString));
                     // Write the signature document to the signature part.
                     Stream ds = sigPart.GetStream();
-                    bs1.WriteTo(ds);
+                    signatureStream.WriteTo(ds);
                     ds.Close();
 		        }
 		        catch (Exception e)
@@ -354,7 +350,7 @@ namespace lib.privatra.office
 		        }
 		        catch (Exception e)
 		        {
-                    originPart = package.CreatePart(originUri, OfficeSigner.originPath);
+                    originPart = package.CreatePart(originUri, OfficeSigner.originContentType);
 		        }
                 // Existing origin relationships from the package root are removed so that only one
                 // points to the origin part.
@@ -392,14 +388,14 @@ namespace lib.privatra.office
         }
 
         private DataObject CreateXadesEPES(String time, String manifestHashAlgorithm,
-            String digest, String certificateSN, String certificateSerialNumber)
+            String digest, String certificateIssuer, String certificateSerialNumber)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(String.Format(Resources.XadesEPES,
-                time, manifestHashAlgorithm, digest, certificateSN, certificateSerialNumber));
-            DataObject officeObject = new DataObject();
-            officeObject.LoadXml(doc.DocumentElement);
-            return officeObject;
+                time, manifestHashAlgorithm, digest, certificateIssuer, certificateSerialNumber));
+            DataObject xadesObject = new DataObject();
+            xadesObject.LoadXml(doc.DocumentElement);
+            return xadesObject;
         }
         #endregion
 
@@ -473,29 +469,27 @@ namespace lib.privatra.office
             // and it is filled in after the digest input is built.
             unsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp = "";
 
-            TimeStamp sigAndRefsTimeStamp = new TimeStamp();
-
             XmlElement unsingedNode = unsignedProperties.GetXml(sigElement);
             sigElement.LastChild.FirstChild.AppendChild(unsingedNode);
 
             // This path depends on the element order written by UnsignedProperties.GetXml. The
             // node and its next two siblings are the signature timestamp and the two
             // complete-reference elements that the second timestamp covers.
-            XmlNode sigAndRefsTimestampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
+            XmlNode signatureTimeStampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
 
-            Byte[] c32 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode as XmlElement, transform);
-            Byte[] c26 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling as XmlElement, transform);
-            Byte[] c40 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling.NextSibling as XmlElement, transform);
+            Byte[] signatureTimeStampBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode as XmlElement, transform);
+            Byte[] completeCertificateRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling as XmlElement, transform);
+            Byte[] completeRevocationRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling.NextSibling as XmlElement, transform);
 
             // The canonical bytes are joined as UTF-8 text in a fixed order: signature value, then
             // the three nodes. Verification must rebuild the same order.
-            String sigAndRefContent = System.Text.Encoding.UTF8.GetString(hashedSignature) + System.Text.Encoding.UTF8.GetString(c32) + System.Text.Encoding.UTF8.GetString(c26) + System.Text.Encoding.UTF8.GetString(c40);
+            String sigAndRefContent = System.Text.Encoding.UTF8.GetString(hashedSignature) + System.Text.Encoding.UTF8.GetString(signatureTimeStampBytes) + System.Text.Encoding.UTF8.GetString(completeCertificateRefsBytes) + System.Text.Encoding.UTF8.GetString(completeRevocationRefsBytes);
 
             Byte[] sigAndRefContentBytes = System.Text.Encoding.UTF8.GetBytes(sigAndRefContent);
 
             // Child index 3 is assumed to be the SigAndRefsTimeStamp element created above.
-            XmlElement unsignedProp = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
-            unsignedProp.LastChild.InnerText = (TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData));
+            XmlElement sigAndRefsTimeStampElement = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
+            sigAndRefsTimeStampElement.LastChild.InnerText = (TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData));
 
         }
 
@@ -525,7 +519,6 @@ namespace lib.privatra.office
                         OfficeSigner.AddSignableItems(relationship, partsToSign, relationshipsToSign);
                     }
 
-                    List<String> certHolderAndIDString = new List<string>();
                     // Iterate through the signatures and validate each one.
                     foreach (PackageDigitalSignature signature in signatureManager.Signatures)
                     {
@@ -562,11 +555,11 @@ namespace lib.privatra.office
                                 timestamp = xades.OfficeObject.SignatureProperties.SignatureProperty.SignatureTime.Value;
                                 if (xades.XadesObject != null)
                                 {
-                                    XadesObject two = xades.XadesObject;
+                                    XadesObject xadesObject = xades.XadesObject;
 
                                     //check for bes
 
-                                    String signedID = two.QualifyingProperties.SignedProperties.GetId();
+                                    String signedID = xadesObject.QualifyingProperties.SignedProperties.GetId();
                                     if (signedID == null)
                                         throw new Exception("BES id not found");
                                     bool besTargetFound = false;
@@ -588,31 +581,30 @@ namespace lib.privatra.office
                                     {
                                         throw new Exception("BES target not found");
                                     }
-                                    timestamp = two.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
+                                    timestamp = xadesObject.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
                                     formName = FormAttribute.Load(XmlForm.BES).ToString();
-                                    if (two.QualifyingProperties.UnsignedProperties != null)
+                                    if (xadesObject.QualifyingProperties.UnsignedProperties != null)
                                     {
-                                        String canonName = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.CanonicalizationMethod.Algorithm;
-                                        String timestampToken = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.EncapsulatedTimeStamp;
+                                        String canonName = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.CanonicalizationMethod.Algorithm;
+                                        String timestampToken = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.EncapsulatedTimeStamp;
                                         Transform transform = XmlUtils.GetTransform(canonName);
 
                                         DateTime verifyT = XmlProfile.VerifyT(signedEle, transform, timestampToken);
-                                        Boolean pass = true;
 
                                         timestamp = verifyT.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                         formName = FormAttribute.Load(XmlForm.T).ToString();
                                         // A T signature has no SigAndRefsTimeStamp: it stays at T.
-                                        if (two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
+                                        if (xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
                                         {
-                                        String x1 = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
-                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, x1);
+                                        String sigAndRefsToken = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
+                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, sigAndRefsToken);
                                         List<byte[]> certs = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                                        foreach (String p in xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
                                         {
                                             certs.Add(Utils.ParseBase64String(p));
                                         }
                                         List<byte[]> crl = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
+                                        foreach (String p in xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
                                         {
                                             crl.Add(Utils.ParseBase64String(p));
                                         }
