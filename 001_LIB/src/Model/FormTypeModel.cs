@@ -37,7 +37,7 @@ namespace LIB.Model
             }
             else
             {
-                string jsonString = JsonConvert.SerializeObject(new paramBody<params2<string>>(new params2<string>(vString._getValueToString(_oUnitModel.C_TAX_CODE))));
+                string jsonString = JsonConvert.SerializeObject(new paramBody<taxCodeParam<string>>(new taxCodeParam<string>(vString._getValueToString(_oUnitModel.C_TAX_CODE))));
                 _data = vAPI._putDataIVAN(_oSetting, _oSetting._oServerConfigVan, "POST", "layDanhSachMauHoaDon", jsonString, _isLogin);
             }
 

@@ -3,11 +3,11 @@ namespace LIB.Library
     /// <summary>
     /// The tax code the VAN API's template list is asked for.
     /// </summary>
-    public class params2<T>
+    public class taxCodeParam<T>
     {
         public T tax_code { get; set; }
 
-        public params2(T value)
+        public taxCodeParam(T value)
         {
             tax_code = value;
         }
