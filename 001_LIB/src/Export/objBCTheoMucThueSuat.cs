@@ -35,7 +35,7 @@ namespace LIB.Export
             // Deleted and replaced invoices are left out before their goods lines are totalled.
             _lstInvoice = (from p in _lstInvoice
                            where vString._getValueToString(p.C_PROCESS_INVOICE_STATUS) != "HD_XOA" && vString._getValueToString(p.C_PROCESS_INVOICE_STATUS) != "HD_BI_THAY_THE"
-                           select p).ToList<InvoiceModel>();
+                           select p).ToList();
             string connectionType = _objSettings._oConnectionType.ConnectionType;
             // Any other connection type leaves the list empty.
             if (connectionType == "MySqlServer")
@@ -48,10 +48,10 @@ namespace LIB.Export
                             Vat = NumberUtils._attemptConvertDecimal(goods.C_VAT),
                             TongTien = goods.C_TOTAL_PAYMENT,
                             GhiChu = ""
-                        }).ToList<objBCTheoMucThueSuat>();
+                        }).ToList();
                 list = (from p in list
                         orderby p.Vat
-                        select p).ToList<objBCTheoMucThueSuat>();
+                        select p).ToList();
                 // Grouping keeps the order in which each rate first appears, so sorting beforehand
                 // makes the groups come out by ascending rate, with a null rate first. Only Vat
                 // and TongTien are set here: GhiChu ends up null and SoHoaDonXuatRa stays 0.
@@ -59,9 +59,9 @@ namespace LIB.Export
                         group l by l.Vat into cl
                         select new objBCTheoMucThueSuat
                         {
-                            Vat = cl.First<objBCTheoMucThueSuat>().Vat,
-                            TongTien = cl.Sum<objBCTheoMucThueSuat>((objBCTheoMucThueSuat c) => c.TongTien)
-                        }).ToList<objBCTheoMucThueSuat>();
+                            Vat = cl.First().Vat,
+                            TongTien = cl.Sum(c => c.TongTien)
+                        }).ToList();
             }
             else if (connectionType == "SqlServer")
             {
@@ -73,33 +73,32 @@ namespace LIB.Export
                             Vat = NumberUtils._attemptConvertDecimal(goods.C_VAT),
                             TongTien = goods.C_TOTAL_PAYMENT,
                             GhiChu = ""
-                        }).ToList<objBCTheoMucThueSuat>();
+                        }).ToList();
                 list = (from p in list
                         orderby p.Vat
-                        select p).ToList<objBCTheoMucThueSuat>();
+                        select p).ToList();
                 list = (from l in list
                         group l by l.Vat into cl
                         select new objBCTheoMucThueSuat
                         {
-                            Vat = cl.First<objBCTheoMucThueSuat>().Vat,
-                            TongTien = cl.Sum<objBCTheoMucThueSuat>((objBCTheoMucThueSuat c) => c.TongTien)
-                        }).ToList<objBCTheoMucThueSuat>();
+                            Vat = cl.First().Vat,
+                            TongTien = cl.Sum(c => c.TongTien)
+                        }).ToList();
             }
             if (list.Count > 0)
             {
                 int _index = 0;
                 (from item in list
-                 select item).ToList<objBCTheoMucThueSuat>().ForEach(delegate (objBCTheoMucThueSuat p)
+                 select item).ToList().ForEach(delegate (objBCTheoMucThueSuat p)
                  {
                      _index = _index + 1;
                      // Numbering starts at 1 and follows the sorted order.
                      p.STT = _index.ToString();
-                     decimal? vat = p.Vat;
-                     if (vat.HasValue)
+                     if (p.Vat.HasValue)
                      {
                          // A rate of -1 marks goods that are not taxable. A null rate leaves
                          // ThueSuat null.
-                         if (vat.GetValueOrDefault() == -1M) p.ThueSuat = "Không chịu thuế";
+                         if (p.Vat == -1M) p.ThueSuat = "Không chịu thuế";
                          else p.ThueSuat = NumberUtils._attemptConvertDecimal(p.Vat).ToString("G29") + " %";
                      }
                  });
