@@ -541,8 +541,7 @@ namespace LIB.Export
                             // STT restarts for each VAT rate group, so the numbering runs per
                             // rate, not across the whole ledger.
                             int STT = 0;
-                            List<objExportDataDramevia> lstExportDataDramevia_LapLai_666 = (from p in lstExportDataCDK where p.TyLeVAT == item.TyLeVAT select p).ToList();
-                            List<objExportDataDramevia> lstExportDataDramevia_LapLai = (from p in (lstExportDataDramevia_LapLai_666) select p).ToList();
+                            List<objExportDataDramevia> lstExportDataDramevia_LapLai = (from p in lstExportDataCDK where p.TyLeVAT == item.TyLeVAT select p).ToList();
                             // Invoices are keyed by number and release together, so the same
                             // number under two releases stays two invoices.
                             List<objExportDataDramevia> lstExportDataDramevia_KhongLapLai2 = (from p in ((from p in (lstExportDataDramevia_LapLai) select p).GroupBy(p => new { p.SoHoaDon, p.FK_FORM_RELEASE }).Select(g => g.First()))
