@@ -273,7 +273,7 @@ namespace LIB.Library
                 }
                 catch (Exception ex) { Publib._showError(ex); }
                 int soLe = Publib._formatTypeMoney(vString._getValueToString(goods.C_MONEY_FORMAT), "SO_LUONG", this._objSettings, goods.C_MONEY_TYPE);
-                int number = Publib._formatTypeMoney(vString._getValueToString(goods.C_MONEY_FORMAT), "DON_GIA", this._objSettings, goods.C_MONEY_TYPE);
+                int soLeDonGia = Publib._formatTypeMoney(vString._getValueToString(goods.C_MONEY_FORMAT), "DON_GIA", this._objSettings, goods.C_MONEY_TYPE);
                 int soLeMoney = Publib._formatTypeMoney(vString._getValueToString(goods.C_MONEY_FORMAT), "THANH_TIEN", this._objSettings, goods.C_MONEY_TYPE);
                 int soLeVat = Publib._formatTypeMoney(vString._getValueToString(goods.C_MONEY_FORMAT), "TIEN_THUE", this._objSettings, goods.C_MONEY_TYPE);
                 int soLeTotal = Publib._formatTypeMoney(vString._getValueToString(goods.C_MONEY_FORMAT), "TONG_TIEN", this._objSettings, goods.C_MONEY_TYPE);
@@ -363,10 +363,10 @@ namespace LIB.Library
                     }
                     if (e.Column.FieldName == "Invoice_number_display" || e.Column.FieldName == "Status_receive_invoice")
                     {
-                        List<InvoiceBuyModel> objProductList = (List<InvoiceBuyModel>)_bandedGridView.DataSource;
+                        List<InvoiceBuyModel> lstInvoiceBuy = (List<InvoiceBuyModel>)_bandedGridView.DataSource;
                         InvoiceBuyModel item = new InvoiceBuyModel();
-                        if (objProductList != null && objProductList.Count > 0)
-                            item = objProductList[_bandedGridView.GetDataSourceRowIndex(e.RowHandle)];
+                        if (lstInvoiceBuy != null && lstInvoiceBuy.Count > 0)
+                            item = lstInvoiceBuy[_bandedGridView.GetDataSourceRowIndex(e.RowHandle)];
                         if (e.Column.FieldName == "Invoice_number_display")
                             e.Appearance.ForeColor = Color.FromArgb(32, 81, 165);
                         if (e.Column.FieldName == "Status_receive_invoice")
