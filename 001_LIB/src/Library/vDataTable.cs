@@ -372,7 +372,7 @@ namespace LIB.Library
                         if (iRowStarts == 0)
                             iRowStarts = vExcell._getIndexRowByText(sPath, 0, "(1)") + 1;
                         else
-                            iRowStarts = iRowStarts + 1; // thêm bração
+                            iRowStarts = iRowStarts + 1; // thêm 1 dòng
                     }
                     else
                     {
@@ -865,7 +865,7 @@ namespace LIB.Library
                         if (_intRowStart == 0)
                             _intRowStart = 4; // ép cứng dòng bắt đầu lấy
                         else
-                            _intRowStart = _intRowStart + 1; // thêm bração
+                            _intRowStart = _intRowStart + 1; // thêm 1 dòng
                     }
                     else
                     {
