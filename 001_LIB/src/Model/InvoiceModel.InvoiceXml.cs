@@ -550,19 +550,15 @@ namespace LIB.Model
                         xdelivery.AppendChild(xdeliveryOrderContent);
                 }
 
-                // Every invoice reads its lines from this same list. Nothing here filters the
-                // lines by invoice.
-                List<GoodsRelateInvoiceModel> _lstsanpham = _lstSanpham;
-
                 var xitems = doc.CreateElement("items", ns);
                 xitems.Prefix = prefix;
                 invoiceData.AppendChild(xitems);//Bắt buộc phải luôn luôn có nút node này
 
                 // This is a new list but holds the same objects as _lstSanpham. The C_ORDER
                 // renumbering below therefore changes the caller's items and every later read of
-                // _lstsanpham, including the tax grouping. Because _lstSanpham is shared, the same
+                // _lstSanpham, including the tax grouping. Because _lstSanpham is shared, the same
                 // lines are written under every invoice in _lst.
-                List<GoodsRelateInvoiceModel> _itemSPs = _lstsanpham.Select(_item => _item).ToList();
+                List<GoodsRelateInvoiceModel> _itemSPs = _lstSanpham.Select(_item => _item).ToList();
 
                 // The counter is declared inside the invoice loop, so numbering restarts at 1 for
                 // each invoice. Outside estate mode, every non-null C_ORDER is renumbered 1..n in
@@ -776,9 +772,9 @@ namespace LIB.Model
                     // which is written as rate -1. The sums below select lines by comparing C_VAT
                     // with the representative's value, so grouping and summing must keep using the
                     // same key.
-                    List<GoodsRelateInvoiceModel> _itemSPs1 = _lstsanpham.GroupBy(p => p.C_VAT).Select(g => g.First()).ToList();
+                    List<GoodsRelateInvoiceModel> _itemSPsByVat = _lstSanpham.GroupBy(p => p.C_VAT).Select(g => g.First()).ToList();
 
-                    foreach (var itemSP in _itemSPs1)
+                    foreach (var itemSP in _itemSPsByVat)
                     {
                         var xinvoiceTaxBreakdown = doc.CreateElement("invoiceTaxBreakdown", ns);
                         xinvoiceTaxBreakdown.Prefix = prefix;
@@ -814,10 +810,10 @@ namespace LIB.Model
                         var xvatTaxableAmount = doc.CreateElement("vatTaxableAmount", ns);
                         xvatTaxableAmount.Prefix = prefix;
                         if (_currentCulture.Name == "vi-VN")
-                            xvatTaxableAmount.InnerText = ConvertObject._convertDecimalToStringN("", NumberUtils._attemptConvertDecimal(_lstsanpham.Where(p => p.C_VAT == itemSP.C_VAT)
+                            xvatTaxableAmount.InnerText = ConvertObject._convertDecimalToStringN("", NumberUtils._attemptConvertDecimal(_lstSanpham.Where(p => p.C_VAT == itemSP.C_VAT)
                             .Sum(p => p.C_MONEY)), _C_STRUCTURE_DECIMAL_THANH_TIEN).Replace(",", "");
                         else
-                            xvatTaxableAmount.InnerText = ConvertObject._convertDecimalDisplayInvoice("", NumberUtils._attemptConvertDecimal(_lstsanpham.Where(p => p.C_VAT == itemSP.C_VAT)
+                            xvatTaxableAmount.InnerText = ConvertObject._convertDecimalDisplayInvoice("", NumberUtils._attemptConvertDecimal(_lstSanpham.Where(p => p.C_VAT == itemSP.C_VAT)
                             .Sum(p => p.C_MONEY)), _C_STRUCTURE_DECIMAL_THANH_TIEN).Replace(",", "");
                         if (vString._getValueToString(xvatTaxableAmount.InnerText).Length > 0)
                             xinvoiceTaxBreakdown.AppendChild(xvatTaxableAmount);
@@ -828,10 +824,10 @@ namespace LIB.Model
                         var xvatTaxAmount = doc.CreateElement("vatTaxAmount", ns);
                         xvatTaxAmount.Prefix = prefix;
                         if (_currentCulture.Name == "vi-VN")
-                            xvatTaxAmount.InnerText = ConvertObject._convertDecimalToStringN("", NumberUtils._attemptConvertDecimal(_lstsanpham.Where(p => p.C_VAT == itemSP.C_VAT)
+                            xvatTaxAmount.InnerText = ConvertObject._convertDecimalToStringN("", NumberUtils._attemptConvertDecimal(_lstSanpham.Where(p => p.C_VAT == itemSP.C_VAT)
                             .Sum(p => p.C_TOTAL_VAT)), _C_STRUCTURE_DECIMAL_TIEN_THUE).Replace(",", "");
                         else
-                            xvatTaxAmount.InnerText = ConvertObject._convertDecimalDisplayInvoice("", NumberUtils._attemptConvertDecimal(_lstsanpham.Where(p => p.C_VAT == itemSP.C_VAT)
+                            xvatTaxAmount.InnerText = ConvertObject._convertDecimalDisplayInvoice("", NumberUtils._attemptConvertDecimal(_lstSanpham.Where(p => p.C_VAT == itemSP.C_VAT)
                             .Sum(p => p.C_TOTAL_VAT)), _C_STRUCTURE_DECIMAL_TIEN_THUE).Replace(",", "");
                         if (vString._getValueToString(xvatTaxAmount.InnerText).Length > 0)
                             xinvoiceTaxBreakdown.AppendChild(xvatTaxAmount);
