@@ -64,7 +64,6 @@ namespace LIB.Model
                         var jarr = (JArray)outputTH["data"]["templates"];
                         for (int i = 0; i < jarr.Count; i++)
                         {
-                            FormTypeOutput.formtype ft;
                             FormTypeOutput.formtype ft1 = new FormTypeOutput.formtype();
                             ft1.id = vString._getValueToString(outputTH["data"]["templates"][i]["id"]);
                             ft1.invoice_form = vString._getValueToString(outputTH["data"]["templates"][i]["invoice_form"]);
@@ -90,8 +89,7 @@ namespace LIB.Model
                             ft1.is_decree_new = NumberUtils._attemptConvertBool(outputTH["data"]["templates"][i]["is_decree_new"]);
                             ft1.type_circulars = vString._getValueToString(outputTH["data"]["templates"][i]["type_circulars"]);
 
-                            ft = ft1;
-                            o_FormTypes.Add(ft);
+                            o_FormTypes.Add(ft1);
                         }
                     }
                 }

@@ -63,14 +63,14 @@ namespace LIB.Model
                                 taxcode = Library.vString._getValueToString(_objUnitModel.C_TAX_CODE)
                             });
                             //Tạo 1 objSettings gọi đến máy chủ kí xml
-                            Library.objSettings _objSettings02 = (Library.objSettings)_objSettings.Clone();
+                            Library.objSettings _objSettingsSign = (Library.objSettings)_objSettings.Clone();
                             // Url and credentials are overridden on a separately cloned config,
                             // not on _objSettings._oServerConfigHoaDon.
-                            _objSettings02._oServerConfigHoaDon = (Library.objServerConfig)_objSettings._oServerConfigHoaDon.Clone();
-                            _objSettings02._oServerConfigHoaDon.Url = _objSettings._oSystemPara.AddressPortE;
-                            _objSettings02._oServerConfigHoaDon.UserName = Admin.Config.UserNameAuthorizationApi;
-                            _objSettings02._oServerConfigHoaDon.Pass = Admin.Config.PassAuthorizationApi;
-                            string _result_sign = Library.vAPI._putData(_objSettings02, "POST", "sign", param_sign, false);
+                            _objSettingsSign._oServerConfigHoaDon = (Library.objServerConfig)_objSettings._oServerConfigHoaDon.Clone();
+                            _objSettingsSign._oServerConfigHoaDon.Url = _objSettings._oSystemPara.AddressPortE;
+                            _objSettingsSign._oServerConfigHoaDon.UserName = Admin.Config.UserNameAuthorizationApi;
+                            _objSettingsSign._oServerConfigHoaDon.Pass = Admin.Config.PassAuthorizationApi;
+                            string _result_sign = Library.vAPI._putData(_objSettingsSign, "POST", "sign", param_sign, false);
                             Library.vAPI.OutputData.dataOut _obj_sign = JsonConvert.DeserializeObject<Library.vAPI.OutputData.dataOut>(_result_sign);
                             // Only status "success" counts. Its message is used as the final
                             // result without further encoding.

@@ -218,9 +218,9 @@ namespace LIB.Model
             string _myData = vAPI._putDataIVAN(_objSettings, _objSettings._oServerConfigVan, "GET", "layThongTinTaiKhoan", "", true);
             if (vString._getValueToString(_myData) != "")
             {
-                ApiRegisterIvan _resultApiRegister4 = JsonConvert.DeserializeObject<ApiRegisterIvan>(_myData);
-                if (_resultApiRegister4.status == "success" && _resultApiRegister4.data != null)
-                    _obj = _convert(_obj, _resultApiRegister4.data.customer);
+                ApiRegisterIvan _resultApiRegister = JsonConvert.DeserializeObject<ApiRegisterIvan>(_myData);
+                if (_resultApiRegister.status == "success" && _resultApiRegister.data != null)
+                    _obj = _convert(_obj, _resultApiRegister.data.customer);
             }
             return _obj;
         }
