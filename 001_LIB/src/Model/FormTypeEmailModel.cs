@@ -127,15 +127,14 @@ namespace LIB.Model
         /// <summary>
         /// Hàm lấy mẫu email theo ID
         /// </summary>
-        public static FormTypeEmailModel _getFormTypeEmailById(objSettings _objSettings, string invoiceId)
+        public static FormTypeEmailModel _getFormTypeEmailById(objSettings _objSettings, string _id)
         {
             FormTypeEmailModel objForm = new FormTypeEmailModel();
             switch (_objSettings._oConnectionType.ConnectionType)
             {
                 case "MySqlServer":
                     mysql_ihoadonEntities _mysqlServerContext = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                    // The invoiceId argument is matched against PK_ID.
-                    var form = _mysqlServerContext.mysql_t_ihd_form_type_email.Where(p => p.PK_ID == invoiceId).FirstOrDefault();
+                    var form = _mysqlServerContext.mysql_t_ihd_form_type_email.Where(p => p.PK_ID == _id).FirstOrDefault();
                     if (form != null)
                     {
                         objForm = CloneObject._copyPropertiesTo(form, objForm);
@@ -144,7 +143,7 @@ namespace LIB.Model
                     break;
                 case "SqlServer":
                     mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                    var formType = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID == invoiceId).FirstOrDefault();
+                    var formType = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID == _id).FirstOrDefault();
                     if (formType != null)
                     {
                         objForm = CloneObject._copyPropertiesTo(formType, objForm);
@@ -393,8 +392,8 @@ namespace LIB.Model
                         mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType);
                         // A blank PK_ID is replaced by a fresh GUID, so no row is excluded and a
                         // new record is checked against every existing code.
-                        string PK_GROUP_GOODS = vString._getValueToString(_obj.PK_ID).Length > 0 ? vString._getValueToString(_obj.PK_ID)/*lấy nếu là Sửa*/ : System.Guid.NewGuid().ToString()/*Tạo mới nếu là Thêm*/;
-                        var _item2 = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID != PK_GROUP_GOODS && p.C_CODE == _obj.C_CODE).FirstOrDefault();
+                        string _pkId = vString._getValueToString(_obj.PK_ID).Length > 0 ? vString._getValueToString(_obj.PK_ID)/*lấy nếu là Sửa*/ : System.Guid.NewGuid().ToString()/*Tạo mới nếu là Thêm*/;
+                        var _item2 = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID != _pkId && p.C_CODE == _obj.C_CODE).FirstOrDefault();
                         if (_item2 != null) _isExist = true;
                         break;
 

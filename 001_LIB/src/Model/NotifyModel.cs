@@ -292,7 +292,7 @@ namespace LIB.Model
                 // fresh GUID so that it matches no row.
                 var checkObj = new
                 {
-                    PK_GOODS = (vString._getValueToString(_obj.PK_NOTIFY).Length > 0) ? vString._getValueToString(_obj.PK_NOTIFY) : Guid.NewGuid().ToString()
+                    PK_NOTIFY = (vString._getValueToString(_obj.PK_NOTIFY).Length > 0) ? vString._getValueToString(_obj.PK_NOTIFY) : Guid.NewGuid().ToString()
                 };
 
                 switch (_objSettings._oConnectionType.ConnectionType)
@@ -304,7 +304,7 @@ namespace LIB.Model
                         break;
                     case "SqlServer":
                         mssql_ihoadonEntities ctx01 = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        mssql_t_telterex_notify oMs = ctx01.mssql_t_telterex_notify.Where(p => p.PK_NOTIFY == checkObj.PK_GOODS).FirstOrDefault();
+                        mssql_t_telterex_notify oMs = ctx01.mssql_t_telterex_notify.Where(p => p.PK_NOTIFY == checkObj.PK_NOTIFY).FirstOrDefault();
                         if (oMs != null) blnResult = true;
                         break;
                 }
