@@ -110,8 +110,8 @@ namespace LIB.Model
                     case "SqlServer":
                         using (mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            var lst2 = _mssqlServerContext.mssql_t_ihd_form_type_email.ToList();
-                            lResult = ConvertIEnumerate(lst2);
+                            var lst = _mssqlServerContext.mssql_t_ihd_form_type_email.ToList();
+                            lResult = ConvertIEnumerate(lst);
                         }
                         break;
                 }
@@ -195,10 +195,10 @@ namespace LIB.Model
 
                         using (mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            mssql_t_ihd_form_type_email _form2 = CloneObject._copyPropertiesTo(_obj, new mssql_t_ihd_form_type_email());
+                            mssql_t_ihd_form_type_email _form = CloneObject._copyPropertiesTo(_obj, new mssql_t_ihd_form_type_email());
                             // The copy is built on every call but is only added for a new record. An
                             // edit copies onto the tracked row instead.
-                            if (!_isEdit) _mssqlServerContext.mssql_t_ihd_form_type_email.Add(_form2);
+                            if (!_isEdit) _mssqlServerContext.mssql_t_ihd_form_type_email.Add(_form);
                             else
                             {
                                 var _item = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID == _obj.PK_ID).FirstOrDefault();
@@ -244,8 +244,8 @@ namespace LIB.Model
                     case "SqlServer":
 
                         mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        var _item2 = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID == _obj.PK_ID).FirstOrDefault();
-                        if (_item2 != null) _mssqlServerContext.mssql_t_ihd_form_type_email.Remove(_item2);
+                        var _item_mssql = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID == _obj.PK_ID).FirstOrDefault();
+                        if (_item_mssql != null) _mssqlServerContext.mssql_t_ihd_form_type_email.Remove(_item_mssql);
                         _mssqlServerContext.SaveChanges();
                         _isDelete = true;
 
@@ -393,8 +393,8 @@ namespace LIB.Model
                         // A blank PK_ID is replaced by a fresh GUID, so no row is excluded and a
                         // new record is checked against every existing code.
                         string _pkId = vString._getValueToString(_obj.PK_ID).Length > 0 ? vString._getValueToString(_obj.PK_ID)/*lấy nếu là Sửa*/ : System.Guid.NewGuid().ToString()/*Tạo mới nếu là Thêm*/;
-                        var _item2 = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID != _pkId && p.C_CODE == _obj.C_CODE).FirstOrDefault();
-                        if (_item2 != null) _isExist = true;
+                        var _item_mssql = _mssqlServerContext.mssql_t_ihd_form_type_email.Where(p => p.PK_ID != _pkId && p.C_CODE == _obj.C_CODE).FirstOrDefault();
+                        if (_item_mssql != null) _isExist = true;
                         break;
 
                 }
@@ -420,22 +420,22 @@ namespace LIB.Model
                 {
                     case "MySqlServer":
                         mysql_ihoadonEntities _mysqlServerContext = new mysql_ihoadonEntities(_objSettings._oConnectionType);
-                        var lst = _mysqlServerContext.mysql_t_ihd_form_type_email.OrderByDescending(p => p.C_ORDER).FirstOrDefault();
-                        if (lst != null)
+                        var _top_mysql = _mysqlServerContext.mysql_t_ihd_form_type_email.OrderByDescending(p => p.C_ORDER).FirstOrDefault();
+                        if (_top_mysql != null)
                         {
                             // The next order is the highest C_ORDER plus one, so a highest value
                             // of 7 gives 8. An empty table or a null top value starts at 1.
-                            order = lst.C_ORDER == null ? 1 : NumberUtils._attemptConvertInt(lst.C_ORDER) + 1;
+                            order = _top_mysql.C_ORDER == null ? 1 : NumberUtils._attemptConvertInt(_top_mysql.C_ORDER) + 1;
                         }
                         else
                             order = 1;
                         break;
                     case "SqlServer":
                         mssql_ihoadonEntities _mssqlServerContext = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        var lst2 = _mssqlServerContext.mssql_t_ihd_form_type_email.OrderByDescending(p => p.C_ORDER).FirstOrDefault();
-                        if (lst2 != null)
+                        var _top_mssql = _mssqlServerContext.mssql_t_ihd_form_type_email.OrderByDescending(p => p.C_ORDER).FirstOrDefault();
+                        if (_top_mssql != null)
                         {
-                            order = lst2.C_ORDER == null ? 1 : NumberUtils._attemptConvertInt(lst2.C_ORDER) + 1;
+                            order = _top_mssql.C_ORDER == null ? 1 : NumberUtils._attemptConvertInt(_top_mssql.C_ORDER) + 1;
                         }
                         else
                             order = 1;

@@ -236,11 +236,11 @@ namespace LIB.Model
                     {
 
                         // khai báo các tham số trường dữ liệu
-                        Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
+                        Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
 
-                        if (_items2 != null)
+                        if (_items != null)
                         {
-                            _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items2, _cloneSub);
+                            _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items, _cloneSub);
                             return _cloneSub;
                         }
                     }
@@ -432,17 +432,17 @@ namespace LIB.Model
 
                         using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = new Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs();
-                            _items2 = LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
+                            Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items = new Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs();
+                            _items = LIB.Library.CloneObject._copyPropertiesTo(_obj, _items);
 
                             if (_isUpdate)
                             {
-                                _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
-                                if (_items2 != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
+                                _items = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
+                                if (_items != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items);
                             }
                             else
                             {
-                                _mssql.mssql_t_ihd_synchronous_invoice_logs.Add(_items2);
+                                _mssql.mssql_t_ihd_synchronous_invoice_logs.Add(_items);
                             }
 
                             if (_mssql.SaveChanges() >= 0) _result = true;
@@ -490,10 +490,10 @@ namespace LIB.Model
 
                         using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _p2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
-                            if (_p2.Count > 0)
+                            List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _p = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
+                            if (_p.Count > 0)
                             {
-                                foreach (var x in _p2)
+                                foreach (var x in _p)
                                 {
                                     _mssql.mssql_t_ihd_synchronous_invoice_logs.Remove(x);
                                 }

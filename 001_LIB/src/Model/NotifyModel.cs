@@ -85,8 +85,8 @@ namespace LIB.Model
                         lstResult = ConvertIEnumerate(listMY);
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities ctx01 = new mssql_ihoadonEntities(_oSettings._oConnectionType);
-                        List<mssql_t_telterex_notify> listMS = ctx01.mssql_t_telterex_notify.OrderBy(p => p.C_NOTIFY_DATE).ToList();
+                        mssql_ihoadonEntities ctxMs = new mssql_ihoadonEntities(_oSettings._oConnectionType);
+                        List<mssql_t_telterex_notify> listMS = ctxMs.mssql_t_telterex_notify.OrderBy(p => p.C_NOTIFY_DATE).ToList();
                         lstResult = ConvertIEnumerate(listMS);
                         break;
                 }
@@ -219,22 +219,22 @@ namespace LIB.Model
                         if (ctx.SaveChanges() >= 0) blnResult = true;
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities ctx01 = new mssql_ihoadonEntities(_objSettings._oConnectionType);
+                        mssql_ihoadonEntities ctxMs = new mssql_ihoadonEntities(_objSettings._oConnectionType);
                         // The copy is made before the branch but is only added on insert. An edit
                         // copies onto the row already tracked by the context.
                         mssql_t_telterex_notify oMs = CloneObject._copyPropertiesTo(_obj, new mssql_t_telterex_notify());
                         if (_isEdit == false)
                         {
-                            ctx01.mssql_t_telterex_notify.Add(oMs);
+                            ctxMs.mssql_t_telterex_notify.Add(oMs);
                         }
                         else
                         {
-                            mssql_t_telterex_notify oDataUpdate = ctx01.mssql_t_telterex_notify
+                            mssql_t_telterex_notify oDataUpdate = ctxMs.mssql_t_telterex_notify
                                                                 .Where(p => p.PK_NOTIFY == _obj.PK_NOTIFY)
                                                                 .FirstOrDefault();
                             if (oDataUpdate != null) CloneObject._copyPropertiesTo(_obj, oDataUpdate);
                         }
-                        if (ctx01.SaveChanges() >= 0) blnResult = true;
+                        if (ctxMs.SaveChanges() >= 0) blnResult = true;
                         break;
                 }
 
@@ -265,12 +265,12 @@ namespace LIB.Model
                         blnResult = true;
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities ctx01 = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        mssql_t_telterex_notify oMs = ctx01.mssql_t_telterex_notify
+                        mssql_ihoadonEntities ctxMs = new mssql_ihoadonEntities(_objSettings._oConnectionType);
+                        mssql_t_telterex_notify oMs = ctxMs.mssql_t_telterex_notify
                                                     .Where(p => p.PK_NOTIFY == _obj.PK_NOTIFY)
                                                     .FirstOrDefault();
-                        if (oMs != null) ctx01.mssql_t_telterex_notify.Remove(oMs);
-                        ctx01.SaveChanges();
+                        if (oMs != null) ctxMs.mssql_t_telterex_notify.Remove(oMs);
+                        ctxMs.SaveChanges();
                         blnResult = true;
                         break;
                 }
@@ -303,8 +303,8 @@ namespace LIB.Model
                         if (oMy != null) blnResult = true;
                         break;
                     case "SqlServer":
-                        mssql_ihoadonEntities ctx01 = new mssql_ihoadonEntities(_objSettings._oConnectionType);
-                        mssql_t_telterex_notify oMs = ctx01.mssql_t_telterex_notify.Where(p => p.PK_NOTIFY == checkObj.PK_NOTIFY).FirstOrDefault();
+                        mssql_ihoadonEntities ctxMs = new mssql_ihoadonEntities(_objSettings._oConnectionType);
+                        mssql_t_telterex_notify oMs = ctxMs.mssql_t_telterex_notify.Where(p => p.PK_NOTIFY == checkObj.PK_NOTIFY).FirstOrDefault();
                         if (oMs != null) blnResult = true;
                         break;
                 }
