@@ -32,8 +32,7 @@ namespace LIB.Model
                 // formatted from its string form by FormReleaseModel._formatNumberInvoice.
                 if (LIB.Library.NumberUtils._attemptConvertInt(this.C_INVOICE_NUMBER) > 0)
                 {
-                    var _s = FormReleaseModel._formatNumberInvoice(this.C_INVOICE_NUMBER.ToString());
-                    return _s;
+                    return FormReleaseModel._formatNumberInvoice(this.C_INVOICE_NUMBER.ToString());
                 }
                 else return "";
             }

@@ -21,8 +21,7 @@ namespace LIB.Model
                 if (C_CREATE_DATE != null)
                 {
                     // Day first, then month and year, with a 24-hour clock.
-                    var _s = C_CREATE_DATE.ToString("dd/MM/yyyy HH:mm:ss");
-                    return _s;
+                    return C_CREATE_DATE.ToString("dd/MM/yyyy HH:mm:ss");
                 }
                 else return "";
             }
@@ -37,8 +36,7 @@ namespace LIB.Model
                 // seconds; for example, 12 gives "Thời gian: 12s".
                 if (C_TIME_SYNCHRONOUS != null)
                 {
-                    var _s2 = "Thời gian: " + LIB.Library.NumberUtils._attemptConvertInt(C_TIME_SYNCHRONOUS) + "s";
-                    return _s2;
+                    return "Thời gian: " + LIB.Library.NumberUtils._attemptConvertInt(C_TIME_SYNCHRONOUS) + "s";
                 }
                 else return "Thời gian: 0s";
             }
