@@ -341,20 +341,20 @@ namespace LIB.Model
             try
             {
                 int _result = 0;
-                string _tableSign = "";
-                string _tableSign2 = "";
+                string _tableInvoice = "";
+                string _tableSyn = "";
                 string _tableLog = "";
 
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        _tableSign = "mysql_t_ihd_invoice";
-                        _tableSign2 = "mysql_t_ihd_syn_invoice";
+                        _tableInvoice = "mysql_t_ihd_invoice";
+                        _tableSyn = "mysql_t_ihd_syn_invoice";
                         _tableLog = "mysql_t_ihd_synchronous_invoice_logs";
                         break;
                     case "SqlServer":
-                        _tableSign = "mssql_t_ihd_invoice";
-                        _tableSign2 = "mssql_t_ihd_syn_invoice";
+                        _tableInvoice = "mssql_t_ihd_invoice";
+                        _tableSyn = "mssql_t_ihd_syn_invoice";
                         _tableLog = "mssql_t_ihd_synchronous_invoice_logs";
                         break;
 
@@ -371,8 +371,8 @@ namespace LIB.Model
                 strQry += " FROM " + _tableLog + " AS X";
                 strQry += " WHERE FK_SYNCHRONOUS_INVOICE IN (";
                 strQry += " SELECT B.PK_SYNCHRONOUS";
-                strQry += " FROM " + _tableSign2 + "  B";
-                strQry += " INNER  join  " + _tableSign + "  A";
+                strQry += " FROM " + _tableSyn + "  B";
+                strQry += " INNER  join  " + _tableInvoice + "  A";
                 strQry += " On B.FK_INVOICE = '" + _invoiceKey + "'";
                 strQry += " GROUP BY B.PK_SYNCHRONOUS )";
                 strQry += " AND C_CREATE_DATE IN (";
