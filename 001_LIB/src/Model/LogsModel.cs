@@ -240,17 +240,17 @@ namespace LIB.Model
 
         /// <summary>
         /// Compares properties by name, so the two objects may have different runtime types. Only
-        /// writable properties of _obj1 that exist on _obj2 are checked. Each difference adds
+        /// writable properties of _objOld that exist on _objNew are checked. Each difference adds
         /// "old=&gt;new;" with no property name. For example, "A" changed to "B" gives "A=&gt;B;".
         /// Any exception, such as a null argument, yields "".
         /// </summary>
-        public static String _getContentChange<T>(T _obj1, T _obj2)
+        public static String _getContentChange<T>(T _objOld, T _objNew)
         {
             try
             {
                 string result = "";
-                var originalprops = _obj1.GetType().GetProperties();
-                var newProps = _obj2.GetType().GetProperties();
+                var originalprops = _objOld.GetType().GetProperties();
+                var newProps = _objNew.GetType().GetProperties();
                 foreach (var prop in originalprops)
                 {
                     if (prop.CanWrite)
@@ -258,8 +258,8 @@ namespace LIB.Model
                         var property = newProps.Where(p => p.Name == prop.Name).FirstOrDefault();
                         if (property != null)
                         {
-                            String gt1 = vString._getValueToString(prop.GetValue(_obj1, null));
-                            String gt2 = vString._getValueToString(property.GetValue(_obj2, null));
+                            String gt1 = vString._getValueToString(prop.GetValue(_objOld, null));
+                            String gt2 = vString._getValueToString(property.GetValue(_objNew, null));
                             if (gt1 != gt2) result += gt1 + "=>" + gt2 + ";";
                         }
                     }
