@@ -310,27 +310,27 @@ namespace LIB.Model
             List<T> _result = new List<T>();
             XmlDocument xmlFileToRead = new XmlDocument();
             xmlFileToRead.Load(Publib.PathXMLDataList + _tableName + ".xml");
-            List<objGennerateSelectBox> _ListLanggues = Xml._createListObject<objGennerateSelectBox>(xmlFileToRead.InnerXml, new objGennerateSelectBox(), Xml._pathRootXml);
+            List<objGennerateSelectBox> _lstColumns = Xml._createListObject<objGennerateSelectBox>(xmlFileToRead.InnerXml, new objGennerateSelectBox(), Xml._pathRootXml);
             string _select = "";
             _select = "select ";
             int count = 0;
-            foreach (objGennerateSelectBox _obj_ListLanggues in _ListLanggues)
+            foreach (objGennerateSelectBox _objColumn in _lstColumns)
             {
                 count++;
                 // Entries with an empty column name are skipped. The comma is left out only after
                 // the last entry, so the last entry must carry a column name.
-                _select += _obj_ListLanggues.C_NAME == "" ? "" : ((count == _ListLanggues.Count) ? (_obj_ListLanggues.C_NAME + " as " + _obj_ListLanggues.C_CODE) : (_obj_ListLanggues.C_NAME + " as " + _obj_ListLanggues.C_CODE + ","));
+                _select += _objColumn.C_NAME == "" ? "" : ((count == _lstColumns.Count) ? (_objColumn.C_NAME + " as " + _objColumn.C_CODE) : (_objColumn.C_NAME + " as " + _objColumn.C_CODE + ","));
             }
             _select += " from " + _tableName;
             if (_arrMasterId != "")
             {
-                objGennerateSelectBox _objIdInvoice = _ListLanggues.Where(p => p.C_CODE == "id_invoice").FirstOrDefault();
+                objGennerateSelectBox _objIdInvoice = _lstColumns.Where(p => p.C_CODE == "id_invoice").FirstOrDefault();
                 if (_objIdInvoice != null)
                     _select += " where " + _objIdInvoice.C_NAME + " in (" + _arrMasterId + ")";
             }
             else
             {
-                objGennerateSelectBox _objNumberInvoice = _ListLanggues.Where(p => p.C_CODE == "invoice_number").FirstOrDefault();
+                objGennerateSelectBox _objNumberInvoice = _lstColumns.Where(p => p.C_CODE == "invoice_number").FirstOrDefault();
                 if (_objNumberInvoice != null)
                     _select += " where " + _objNumberInvoice.C_NAME + " = 0 or " + _objNumberInvoice.C_NAME + " = '' or " + _objNumberInvoice.C_NAME + " is null";
             }
@@ -352,33 +352,33 @@ namespace LIB.Model
                 _result = false;
                 XmlDocument xmlFileToRead = new XmlDocument();
                 xmlFileToRead.Load(Publib.PathXMLDataList + _tableName + ".xml");
-                List<objGennerateSelectBox> _ListLanggues = Xml._createListObject<objGennerateSelectBox>(xmlFileToRead.InnerXml, new objGennerateSelectBox(), Xml._pathRootXml);
+                List<objGennerateSelectBox> _lstColumns = Xml._createListObject<objGennerateSelectBox>(xmlFileToRead.InnerXml, new objGennerateSelectBox(), Xml._pathRootXml);
 
                 string _strquer = "update " + _tableName;
-                objGennerateSelectBox _objSYMBOL_REF = _ListLanggues.Where(p => p.C_CODE == "symbol_ref").FirstOrDefault();
+                objGennerateSelectBox _objSYMBOL_REF = _lstColumns.Where(p => p.C_CODE == "symbol_ref").FirstOrDefault();
                 if (_objSYMBOL_REF != null)
                     _strquer += " set " + _objSYMBOL_REF.C_NAME + "='" + (vString._getValueToString(_obj.C_SYMBOL).Replace("'", "''")) + "'";
-                objGennerateSelectBox _objINVOICE_NUMBER_REF = _ListLanggues.Where(p => p.C_CODE == "invoice_number_ref").FirstOrDefault();
+                objGennerateSelectBox _objINVOICE_NUMBER_REF = _lstColumns.Where(p => p.C_CODE == "invoice_number_ref").FirstOrDefault();
                 if (_objINVOICE_NUMBER_REF != null)
                     _strquer += ", " + _objINVOICE_NUMBER_REF.C_NAME + "='" + (_obj.C_INVOICE_NUMBER) + "'";
-                objGennerateSelectBox _objORIGINAL_INVOICE_ID_REF = _ListLanggues.Where(p => p.C_CODE == "original_invoice_id_ref").FirstOrDefault();
+                objGennerateSelectBox _objORIGINAL_INVOICE_ID_REF = _lstColumns.Where(p => p.C_CODE == "original_invoice_id_ref").FirstOrDefault();
                 if (_objORIGINAL_INVOICE_ID_REF != null)
                     _strquer += ", " + _objORIGINAL_INVOICE_ID_REF.C_NAME + "='" + (vString._getValueToString(_obj.FK_ORIGINAL_INVOICE_ID).Replace("'", "''")) + "'";
-                objGennerateSelectBox _objORDER_CODE_REF = _ListLanggues.Where(p => p.C_CODE == "number_form_ref").FirstOrDefault();
+                objGennerateSelectBox _objORDER_CODE_REF = _lstColumns.Where(p => p.C_CODE == "number_form_ref").FirstOrDefault();
                 if (_objORDER_CODE_REF != null)
                     _strquer += ", " + _objORDER_CODE_REF.C_NAME + "='" + (vString._getValueToString(_obj.C_NUMBER_FORM).Replace("'", "''")) + "'";
-                objGennerateSelectBox _objINVOICE_DATE_REF = _ListLanggues.Where(p => p.C_CODE == "invoice_date_ref").FirstOrDefault();
+                objGennerateSelectBox _objINVOICE_DATE_REF = _lstColumns.Where(p => p.C_CODE == "invoice_date_ref").FirstOrDefault();
                 // The invoice date is written for the invoice, sign and update date columns alike.
                 // Its text form comes from DateTime's default formatting in the current culture.
                 if (_objINVOICE_DATE_REF != null)
                     _strquer += ", " + _objINVOICE_DATE_REF.C_NAME + "='" + (_obj.C_INVOICE_DATE) + "'";
-                objGennerateSelectBox _objSIGN_DATE_REF = _ListLanggues.Where(p => p.C_CODE == "sign_date_ref").FirstOrDefault();
+                objGennerateSelectBox _objSIGN_DATE_REF = _lstColumns.Where(p => p.C_CODE == "sign_date_ref").FirstOrDefault();
                 if (_objSIGN_DATE_REF != null)
                     _strquer += ", " + _objSIGN_DATE_REF.C_NAME + "='" + (_obj.C_INVOICE_DATE) + "'";
-                objGennerateSelectBox _objUPDATE_DATE_REF = _ListLanggues.Where(p => p.C_CODE == "update_date_ref").FirstOrDefault();
+                objGennerateSelectBox _objUPDATE_DATE_REF = _lstColumns.Where(p => p.C_CODE == "update_date_ref").FirstOrDefault();
                 if (_objUPDATE_DATE_REF != null)
                     _strquer += ", " + _objUPDATE_DATE_REF.C_NAME + "='" + (_obj.C_INVOICE_DATE) + "'";
-                objGennerateSelectBox _objIdInvoice = _ListLanggues.Where(p => p.C_CODE == "id_invoice").FirstOrDefault();
+                objGennerateSelectBox _objIdInvoice = _lstColumns.Where(p => p.C_CODE == "id_invoice").FirstOrDefault();
                 // Without an id_invoice entry the statement has no WHERE clause and applies to
                 // every row of the table.
                 if (_objIdInvoice != null)
