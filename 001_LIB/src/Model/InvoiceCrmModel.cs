@@ -403,9 +403,9 @@ namespace LIB.Model
         {
             // VAT rates in percent (5 and 10) and the percent divisor (100). These are used both
             // to pick lines by rate and in the tax arithmetic.
-            int _chietKhauGiamTruTru = 5;
-            int _chietKhauSoLamTron = 100;
-            int _chietKhauThueGTGT10 = 10;
+            int _thueSuat5 = 5;
+            int _phanTram = 100;
+            int _thueSuat10 = 10;
 
             try
             {
@@ -713,29 +713,29 @@ namespace LIB.Model
                                         // The discount is the sum of each line's money times its
                                         // discount percentage, rounded to the same places as the
                                         // lines' discounts.
-                                        _data.C_TOTAL_DISCOUNT = NumberUtils.Round(objDataHD.order.Sum(p => p.money * (p.discount_percentage ?? 0) / _chietKhauSoLamTron), _tienThue);
+                                        _data.C_TOTAL_DISCOUNT = NumberUtils.Round(objDataHD.order.Sum(p => p.money * (p.discount_percentage ?? 0) / _phanTram), _tienThue);
                                         // 5% tax is computed on the summed money of 5% lines less
                                         // their discounts, then divided by 100 and rounded.
                                         // Example: undiscounted lines of 200,000 and 100,000 give
                                         // 300,000 × 5 / 100 = 15,000.
-                                        decimal? _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _chietKhauGiamTruTru).Sum(p => p.money * (_chietKhauSoLamTron - (p.discount_percentage ?? 0)) / _chietKhauSoLamTron) * _chietKhauGiamTruTru;
-                                        decimal _tienThueGTGT5Decimal = NumberUtils._attemptConvertDecimal(_tienThueGTGT / _chietKhauSoLamTron);
+                                        decimal? _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _thueSuat5).Sum(p => p.money * (_phanTram - (p.discount_percentage ?? 0)) / _phanTram) * _thueSuat5;
+                                        decimal _tienThueGTGT5Decimal = NumberUtils._attemptConvertDecimal(_tienThueGTGT / _phanTram);
                                         decimal _tienThueGTGT5 = NumberUtils._attemptConvertDecimal(ConvertObject._convertDecimalToStringN(_oUnitModel.SpecificCulture, _tienThueGTGT5Decimal, vChargeMoney._lamTronTien));
                                         _data.C_TOTAL_VAT5 = _tienThueGTGT5;
-                                        _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _chietKhauThueGTGT10).Sum(p => p.money * (_chietKhauSoLamTron - (p.discount_percentage ?? 0)) / _chietKhauSoLamTron) * _chietKhauThueGTGT10;
-                                        decimal _tienThueGTGT10Decimal = NumberUtils._attemptConvertDecimal(_tienThueGTGT / _chietKhauSoLamTron);
+                                        _tienThueGTGT = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) == _thueSuat10).Sum(p => p.money * (_phanTram - (p.discount_percentage ?? 0)) / _phanTram) * _thueSuat10;
+                                        decimal _tienThueGTGT10Decimal = NumberUtils._attemptConvertDecimal(_tienThueGTGT / _phanTram);
                                         decimal _tienThueGTGT10 = NumberUtils._attemptConvertDecimal(ConvertObject._convertDecimalToStringN(_oUnitModel.SpecificCulture, _tienThueGTGT10Decimal, vChargeMoney._lamTronTien));
                                         _data.C_TOTAL_VAT10 = _tienThueGTGT10;
                                         // Lines whose rate is neither -1, 0, 5 nor 10 are grouped
                                         // together. They are all taxed at the rate of the first
                                         // such line. Example: two 8% lines of 100,000 and 50,000
                                         // give 150,000 × 8 / 100 = 12,000.
-                                        orders _chietkhau = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) != -1 && NumberUtils._attemptConvertInt(p.vat_percentage) != 0 && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauGiamTruTru && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauThueGTGT10).FirstOrDefault();
+                                        orders _orderThueGTGTX = objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) != -1 && NumberUtils._attemptConvertInt(p.vat_percentage) != 0 && NumberUtils._attemptConvertInt(p.vat_percentage) != _thueSuat5 && NumberUtils._attemptConvertInt(p.vat_percentage) != _thueSuat10).FirstOrDefault();
                                         decimal _thueGTGTXDecimal = 0;
-                                        if (_chietkhau != null)
+                                        if (_orderThueGTGTX != null)
                                         {
-                                            decimal _tienThueGTGTX = NumberUtils._attemptConvertDecimal(objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) != -1 && NumberUtils._attemptConvertInt(p.vat_percentage) != 0 && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauGiamTruTru && NumberUtils._attemptConvertInt(p.vat_percentage) != _chietKhauThueGTGT10).Sum(p => p.money * (_chietKhauSoLamTron - (p.discount_percentage ?? 0)) / _chietKhauSoLamTron) * NumberUtils._attemptConvertDecimal(_chietkhau.vat_percentage));
-                                            decimal _tienThueGTGTXDecimal = NumberUtils._attemptConvertDecimal(_tienThueGTGTX / _chietKhauSoLamTron);
+                                            decimal _tienThueGTGTX = NumberUtils._attemptConvertDecimal(objDataHD.order.Where(p => NumberUtils._attemptConvertInt(p.vat_percentage) != -1 && NumberUtils._attemptConvertInt(p.vat_percentage) != 0 && NumberUtils._attemptConvertInt(p.vat_percentage) != _thueSuat5 && NumberUtils._attemptConvertInt(p.vat_percentage) != _thueSuat10).Sum(p => p.money * (_phanTram - (p.discount_percentage ?? 0)) / _phanTram) * NumberUtils._attemptConvertDecimal(_orderThueGTGTX.vat_percentage));
+                                            decimal _tienThueGTGTXDecimal = NumberUtils._attemptConvertDecimal(_tienThueGTGTX / _phanTram);
                                             _thueGTGTXDecimal = NumberUtils._attemptConvertDecimal(ConvertObject._convertDecimalToStringN(_oUnitModel.SpecificCulture, _tienThueGTGTXDecimal, vChargeMoney._lamTronTien));
                                         }
                                         // Payment is the rounded total plus all tax groups minus
@@ -924,9 +924,9 @@ namespace LIB.Model
                                             // The header's 10% and 5% totals are the sums of line
                                             // tax amounts at those rates. Other rates are not
                                             // added to either.
-                                            if (_objSanPham.C_VAT == _chietKhauThueGTGT10)
+                                            if (_objSanPham.C_VAT == _thueSuat10)
                                                 _data.C_TOTAL_VAT10 = NumberUtils._attemptConvertDecimal(_data.C_TOTAL_VAT10) + _objSanPham.C_TOTAL_VAT;
-                                            else if (_objSanPham.C_VAT == _chietKhauGiamTruTru)
+                                            else if (_objSanPham.C_VAT == _thueSuat5)
                                                 _data.C_TOTAL_VAT5 = NumberUtils._attemptConvertDecimal(_data.C_TOTAL_VAT5) + _objSanPham.C_TOTAL_VAT;
                                             _objSanPham.C_TOTAL_PAYMENT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(order.total_payment), _tongTien);
                                         }
@@ -947,7 +947,7 @@ namespace LIB.Model
                                                 if (NumberUtils._attemptConvertBool(objDataHD.invoice.is_crm_auto_value))
                                                     _objSanPham.C_TOTAL_DISCOUNT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(order.money_discount), _tienThue);
                                                 else
-                                                    _objSanPham.C_TOTAL_DISCOUNT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(_objSanPham.C_MONEY * _objSanPham.C_DISCOUNT) / _chietKhauSoLamTron, _tienThue);
+                                                    _objSanPham.C_TOTAL_DISCOUNT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(_objSanPham.C_MONEY * _objSanPham.C_DISCOUNT) / _phanTram, _tienThue);
                                             }
 
                                             _objSanPham.C_VAT = order.vat_percentage;
@@ -958,7 +958,7 @@ namespace LIB.Model
                                                 if (NumberUtils._attemptConvertBool(objDataHD.invoice.is_crm_auto_value))
                                                     _objSanPham.C_TOTAL_VAT = NumberUtils.Round(NumberUtils._attemptConvertDecimal(order.money_vat), _tienThue);
                                                 else
-                                                    _objSanPham.C_TOTAL_VAT = NumberUtils.Round(NumberUtils._attemptConvertDecimal((_objSanPham.C_MONEY - (_objSanPham.C_TOTAL_DISCOUNT ?? 0)) * _objSanPham.C_VAT) / _chietKhauSoLamTron, _tienThue);
+                                                    _objSanPham.C_TOTAL_VAT = NumberUtils.Round(NumberUtils._attemptConvertDecimal((_objSanPham.C_MONEY - (_objSanPham.C_TOTAL_DISCOUNT ?? 0)) * _objSanPham.C_VAT) / _phanTram, _tienThue);
                                             }
                                             else
                                                 _objSanPham.C_TOTAL_VAT = null;
