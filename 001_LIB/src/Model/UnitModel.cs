@@ -338,8 +338,8 @@ namespace LIB.Model
                         {
                             // A row counts as existing only when both PK_UNIT and C_TAX_CODE match.
                             // The same key under a different tax code reports false.
-                            mysql_t_ihd_unit _checkExistVaitro_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
-                            if (_checkExistVaitro_mysql != null) _result = true;
+                            mysql_t_ihd_unit _unit_mysql = _context_mysql.mysql_t_ihd_unit.Where(p => p.PK_UNIT == _obj.PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
+                            if (_unit_mysql != null) _result = true;
                         }
                         break;
 
@@ -350,8 +350,8 @@ namespace LIB.Model
                             // matches no row and reports false instead of matching on an empty
                             // PK_UNIT.
                             PK_UNIT = vString._getValueToString(_obj.PK_UNIT).Length > 0 ? _obj.PK_UNIT : Guid.NewGuid().ToString();
-                            mssql_t_ihd_unit _checkExistVaitro_msssql = _context_msssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
-                            if (_checkExistVaitro_msssql != null) _result = true;
+                            mssql_t_ihd_unit _unit_mssql = _context_msssql.mssql_t_ihd_unit.Where(p => p.PK_UNIT == PK_UNIT && p.C_TAX_CODE == _obj.C_TAX_CODE).FirstOrDefault();
+                            if (_unit_mssql != null) _result = true;
                         }
                         break;
                 }
