@@ -21,8 +21,7 @@ namespace LIB.Model
                 if (C_CREATE_DATE != null)
                 {
                     // Day first, then month and year, with a 24-hour clock.
-                    var _s = C_CREATE_DATE.ToString("dd/MM/yyyy HH:mm:ss");
-                    return _s;
+                    return C_CREATE_DATE.ToString("dd/MM/yyyy HH:mm:ss");
                 }
                 else return "";
             }
@@ -37,8 +36,7 @@ namespace LIB.Model
                 // seconds; for example, 12 gives "Thời gian: 12s".
                 if (C_TIME_SYNCHRONOUS != null)
                 {
-                    var _s2 = "Thời gian: " + LIB.Library.NumberUtils._attemptConvertInt(C_TIME_SYNCHRONOUS) + "s";
-                    return _s2;
+                    return "Thời gian: " + LIB.Library.NumberUtils._attemptConvertInt(C_TIME_SYNCHRONOUS) + "s";
                 }
                 else return "Thời gian: 0s";
             }
@@ -236,11 +234,11 @@ namespace LIB.Model
                     {
 
                         // khai báo các tham số trường dữ liệu
-                        Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
+                        Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == invoiceSyncId).FirstOrDefault();
 
-                        if (_items2 != null)
+                        if (_items != null)
                         {
-                            _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items2, _cloneSub);
+                            _cloneSub = LIB.Library.CloneObject._copyPropertiesTo(_items, _cloneSub);
                             return _cloneSub;
                         }
                     }
@@ -343,20 +341,20 @@ namespace LIB.Model
             try
             {
                 int _result = 0;
-                string _tableSign = "";
-                string _tableSign2 = "";
+                string _tableInvoice = "";
+                string _tableSyn = "";
                 string _tableLog = "";
 
                 switch (_objSettings._oConnectionType.ConnectionType)
                 {
                     case "MySqlServer":
-                        _tableSign = "mysql_t_ihd_invoice";
-                        _tableSign2 = "mysql_t_ihd_syn_invoice";
+                        _tableInvoice = "mysql_t_ihd_invoice";
+                        _tableSyn = "mysql_t_ihd_syn_invoice";
                         _tableLog = "mysql_t_ihd_synchronous_invoice_logs";
                         break;
                     case "SqlServer":
-                        _tableSign = "mssql_t_ihd_invoice";
-                        _tableSign2 = "mssql_t_ihd_syn_invoice";
+                        _tableInvoice = "mssql_t_ihd_invoice";
+                        _tableSyn = "mssql_t_ihd_syn_invoice";
                         _tableLog = "mssql_t_ihd_synchronous_invoice_logs";
                         break;
 
@@ -373,8 +371,8 @@ namespace LIB.Model
                 strQry += " FROM " + _tableLog + " AS X";
                 strQry += " WHERE FK_SYNCHRONOUS_INVOICE IN (";
                 strQry += " SELECT B.PK_SYNCHRONOUS";
-                strQry += " FROM " + _tableSign2 + "  B";
-                strQry += " INNER  join  " + _tableSign + "  A";
+                strQry += " FROM " + _tableSyn + "  B";
+                strQry += " INNER  join  " + _tableInvoice + "  A";
                 strQry += " On B.FK_INVOICE = '" + _invoiceKey + "'";
                 strQry += " GROUP BY B.PK_SYNCHRONOUS )";
                 strQry += " AND C_CREATE_DATE IN (";
@@ -432,17 +430,17 @@ namespace LIB.Model
 
                         using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items2 = new Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs();
-                            _items2 = LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
+                            Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs _items = new Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs();
+                            _items = LIB.Library.CloneObject._copyPropertiesTo(_obj, _items);
 
                             if (_isUpdate)
                             {
-                                _items2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
-                                if (_items2 != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items2);
+                                _items = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).FirstOrDefault();
+                                if (_items != null) LIB.Library.CloneObject._copyPropertiesTo(_obj, _items);
                             }
                             else
                             {
-                                _mssql.mssql_t_ihd_synchronous_invoice_logs.Add(_items2);
+                                _mssql.mssql_t_ihd_synchronous_invoice_logs.Add(_items);
                             }
 
                             if (_mssql.SaveChanges() >= 0) _result = true;
@@ -490,10 +488,10 @@ namespace LIB.Model
 
                         using (Database.SqlServer.mssql_ihoadonEntities _mssql = new Database.SqlServer.mssql_ihoadonEntities(_objSettings._oConnectionType))
                         {
-                            List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _p2 = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
-                            if (_p2.Count > 0)
+                            List<Database.SqlServer.mssql_t_ihd_synchronous_invoice_logs> _p = _mssql.mssql_t_ihd_synchronous_invoice_logs.Where(p => p.PK_SYNCHRONOUS_LOGS == _obj.PK_SYNCHRONOUS_LOGS).ToList();
+                            if (_p.Count > 0)
                             {
-                                foreach (var x in _p2)
+                                foreach (var x in _p)
                                 {
                                     _mssql.mssql_t_ihd_synchronous_invoice_logs.Remove(x);
                                 }
