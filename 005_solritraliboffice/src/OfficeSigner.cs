@@ -342,11 +342,11 @@ namespace solritra.lib.office
         private void EnrichT(XmlElement sigElement, AlgorithmAttr algorithmAttr, String[] tsaData)
         {
             // The timestamp covers the exclusive-C14N SignatureValue, the second child.
-            Byte[] hashedSignature = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
+            Byte[] signatureValue = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
             UnsignedProperties unsignedProperties = new UnsignedProperties();
             TimeStamp sigTimestamp = new TimeStamp();
             sigTimestamp.CanonicalizationMethod.Algorithm = "http://www.w3.org/2001/10/xml-exc-c14n#";
-            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(hashedSignature, algorithmAttr, tsaData);
+            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(signatureValue, algorithmAttr, tsaData);
             unsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp = sigTimestamp;
             // Appended to the QualifyingProperties, the first child of the last Object.
             sigElement.LastChild.FirstChild.AppendChild(unsignedProperties.GetXml(sigElement));
@@ -354,24 +354,24 @@ namespace solritra.lib.office
 
         private void EnrichXL(XmlElement sigElement, Transform transform, AlgorithmAttr algorithmAttr, String[] tsaData, List<byte[]> certificates)
         {
-            Byte[] hashedSignature = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
+            Byte[] signatureValue = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
 
             UnsignedProperties unsignedProperties = new UnsignedProperties();
             TimeStamp sigTimestamp = new TimeStamp();
             sigTimestamp.CanonicalizationMethod.Algorithm = "http://www.w3.org/2001/10/xml-exc-c14n#";
-            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(hashedSignature, algorithmAttr, tsaData);
+            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(signatureValue, algorithmAttr, tsaData);
             unsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp = sigTimestamp;
 
             CertificateValues certVals = new CertificateValues();
-            CompleteCertificateRefs signC = new CompleteCertificateRefs();
-            signC.CertRefs = new CertRefs();
+            CompleteCertificateRefs certificateRefs = new CompleteCertificateRefs();
+            certificateRefs.CertRefs = new CertRefs();
             List<Org.BouncyCastle.X509.X509Certificate> certList = new List<Org.BouncyCastle.X509.X509Certificate>();
             // Every certificate is referenced and embedded, in list order.
             foreach (byte[] raw in certificates)
             {
                 Org.BouncyCastle.X509.X509Certificate certificate = new X509CertificateParser().ReadCertificate(raw);
                 certList.Add(certificate);
-                signC.CertRefs.Cert.Add(new X509(certificate, algorithmAttr));
+                certificateRefs.CertRefs.Cert.Add(new X509(certificate, algorithmAttr));
                 certVals.EncapsulatedX509Certificate.Add(Convert.ToBase64String(raw));
             }
             List<X509Crl> revocationData = Utils.GetCrlFormCerts(certList);
@@ -385,7 +385,7 @@ namespace solritra.lib.office
                 revocationVal.CRLValues.EncapsulatedCRLValue.Add(Convert.ToBase64String(crl.GetEncoded()));
             }
 
-            unsignedProperties.UnsignedSignatureProperties.CompleteCertificateRefs = signC;
+            unsignedProperties.UnsignedSignatureProperties.CompleteCertificateRefs = certificateRefs;
             unsignedProperties.UnsignedSignatureProperties.CompleteRevocationRefs = revocationRef;
             unsignedProperties.UnsignedSignatureProperties.CertificateValues = certVals;
             unsignedProperties.UnsignedSignatureProperties.RevocationValues = revocationVal;
@@ -398,17 +398,17 @@ namespace solritra.lib.office
 
             // The signature timestamp and, after it, the two complete-reference elements, in the
             // order UnsignedProperties writes them.
-            XmlNode sigAndRefsTimestampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
-            Byte[] c32 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode as XmlElement, transform);
-            Byte[] c26 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling as XmlElement, transform);
-            Byte[] c40 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling.NextSibling as XmlElement, transform);
+            XmlNode sigTimestampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
+            Byte[] sigTimestampBytes = SignedXmlImp.GetCanonicalizedOctetStream(sigTimestampNode as XmlElement, transform);
+            Byte[] certRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(sigTimestampNode.NextSibling as XmlElement, transform);
+            Byte[] revocationRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(sigTimestampNode.NextSibling.NextSibling as XmlElement, transform);
             // Joined as UTF-8 text: signature value, then the three nodes, as VerifyXL rebuilds it.
-            String sigAndRefContent = Encoding.UTF8.GetString(hashedSignature) + Encoding.UTF8.GetString(c32) + Encoding.UTF8.GetString(c26) + Encoding.UTF8.GetString(c40);
+            String sigAndRefContent = Encoding.UTF8.GetString(signatureValue) + Encoding.UTF8.GetString(sigTimestampBytes) + Encoding.UTF8.GetString(certRefsBytes) + Encoding.UTF8.GetString(revocationRefsBytes);
             Byte[] sigAndRefContentBytes = Encoding.UTF8.GetBytes(sigAndRefContent);
 
             // Child 3 is the SigAndRefsTimeStamp.
-            XmlElement unsignedProp = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
-            unsignedProp.LastChild.InnerText = TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData);
+            XmlElement sigAndRefsTimestamp = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
+            sigAndRefsTimestamp.LastChild.InnerText = TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData);
         }
 
         internal class OfficeVerifier
