@@ -328,12 +328,12 @@ namespace solritra.lib.office
         }
 
         private DataObject CreateXadesEPES(string time, 
-            string manifestHashAlgorithm, string digest,
-            string certificateSN, string certificateSerialNumber)
+            string digestAlgorithm, string digest,
+            string issuerName, string certificateSerialNumber)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(String.Format(Resources.XadesEPES,
-                time, manifestHashAlgorithm, digest, certificateSN, certificateSerialNumber));
+                time, digestAlgorithm, digest, issuerName, certificateSerialNumber));
             DataObject xadesObject = new DataObject();
             xadesObject.LoadXml(doc.DocumentElement);
             return xadesObject;
