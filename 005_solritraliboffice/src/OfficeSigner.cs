@@ -104,7 +104,6 @@ namespace solritra.lib.office
             sigMgr.CertificateOption = CertificateEmbeddingOption.InSignaturePart;
             sigMgr.HashAlgorithm = profile.AlgorithmAttr.xmlDigestMethod;
 
-            String withAlgorithm = profile.AlgorithmAttr.xmlDigestMethod;
             try
             {
                 // TimeMillis holds ticks, taken as local time and turned into UTC.
@@ -128,7 +127,7 @@ namespace solritra.lib.office
                     case "T":
                     case "X-L":
                         DataObject xadesObject = CreateXadesEPES(signDate.ToString(OfficeSigner.timeFormat),
-                            withAlgorithm, certHash, certificate.Issuer, certSN);
+                            profile.AlgorithmAttr.xmlDigestMethod, certHash, certificate.Issuer, certSN);
                         dataObject = new DataObject[] { officeObject, xadesObject };
                         break;
                 }
@@ -193,8 +192,8 @@ namespace solritra.lib.office
                 rootEle = xades.GetXml();
                 // The hash the caller signs: of the canonical SignedInfo.
                 Byte[] data = SignedXmlImp.GetCanonicalizedOctetStream(rootEle.FirstChild as XmlElement, new XmlDsigC14NTransform());
-                Byte[] cipher = md.ComputeHash(data);
-                return new String[] { rootEle.OuterXml, Utils.ToBase64String(cipher) };
+                Byte[] hash = md.ComputeHash(data);
+                return new String[] { rootEle.OuterXml, Utils.ToBase64String(hash) };
             }
             catch (Exception)
             {
