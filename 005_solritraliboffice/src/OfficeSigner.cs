@@ -456,8 +456,8 @@ namespace solritra.lib.office
                             timestamp = xades.OfficeObject.SignatureProperties.SignatureProperty.SignatureTime.Value;
                             if (xades.XadesObject != null)
                             {
-                                XadesObject two = xades.XadesObject;
-                                String signedID = two.QualifyingProperties.SignedProperties.GetId();
+                                XadesObject xadesObject = xades.XadesObject;
+                                String signedID = xadesObject.QualifyingProperties.SignedProperties.GetId();
                                 if (signedID == null)
                                     throw new Exception("BES id not found");
                                 bool besTargetFound = false;
@@ -469,27 +469,27 @@ namespace solritra.lib.office
                                 }
                                 if (!besTargetFound)
                                     throw new Exception("BES target not found");
-                                timestamp = two.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
+                                timestamp = xadesObject.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
                                 formName = FormAttribute.Load(XmlForm.BES).ToString();
-                                if (two.QualifyingProperties.UnsignedProperties != null)
+                                if (xadesObject.QualifyingProperties.UnsignedProperties != null)
                                 {
-                                    String canonName = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.CanonicalizationMethod.Algorithm;
-                                    String timestampToken = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.EncapsulatedTimeStamp;
+                                    String canonName = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.CanonicalizationMethod.Algorithm;
+                                    String timestampToken = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.EncapsulatedTimeStamp;
                                     Transform transform = XmlUtils.GetTransform(canonName);
 
                                     DateTime verifyT = XmlProfile.VerifyT(signedEle, transform, timestampToken);
                                     timestamp = verifyT.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                     formName = FormAttribute.Load(XmlForm.T).ToString();
                                     // A T signature has no SigAndRefsTimeStamp: it stays at T.
-                                    if (two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
+                                    if (xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
                                     {
-                                        String x1 = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
-                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, x1);
+                                        String sigAndRefsToken = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
+                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, sigAndRefsToken);
                                         List<byte[]> certs = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                                        foreach (String p in xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
                                             certs.Add(Utils.ParseBase64String(p));
                                         List<byte[]> crl = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
+                                        foreach (String p in xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
                                             crl.Add(Utils.ParseBase64String(p));
                                         if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
                                         {
