@@ -25,8 +25,8 @@ namespace solritra.lib.office
         public Package package;
         public bool error;
 
-        const String xmlSignaturePath = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
-        const String originPath = "application/vnd.openxmlformats-package.digital-signature-origin";
+        const String xmlSignatureContentType = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
+        const String originContentType = "application/vnd.openxmlformats-package.digital-signature-origin";
         const String signatureRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/signature";
         const String originRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/origin";
         const String RT_OfficeDocument = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument";
@@ -244,7 +244,7 @@ namespace solritra.lib.office
                 }
                 catch (Exception)
                 {
-                    sigPart = package.CreatePart(sigPartUri, xmlSignaturePath);
+                    sigPart = package.CreatePart(sigPartUri, xmlSignatureContentType);
                 }
 
                 try
@@ -291,7 +291,7 @@ namespace solritra.lib.office
                 }
                 catch (Exception)
                 {
-                    originPart = package.CreatePart(originPartUri, originPath);
+                    originPart = package.CreatePart(originPartUri, originContentType);
                 }
                 // Every package-level origin relationship is removed before one is added back, so
                 // the package keeps exactly one, pointing at origin.sigs.
