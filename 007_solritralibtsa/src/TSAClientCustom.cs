@@ -52,7 +52,7 @@ namespace solritra.lib.tsa
                 // The imprint goes to uppercase hex and back to bytes before it is used. A hex
                 // string of odd length loses its last digit, and a non-hex character makes
                 // byte.Parse throw.
-                byte[] newKey = hexDecode(Publib._getValueToString(sImprint));
+                byte[] hash = hexDecode(Publib._getValueToString(sImprint));
 
                 var generator = new TimeStampRequestGenerator();
                 // Asks the authority to include its certificate, so the embedded token carries
@@ -68,7 +68,7 @@ namespace solritra.lib.tsa
                 var request = generator.Generate
                 (
                     DigestAlgorithms.GetAllowedDigest(digestAlgorithm),
-                    newKey,
+                    hash,
                     nonce
                 );
 
