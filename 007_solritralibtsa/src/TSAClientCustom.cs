@@ -80,8 +80,7 @@ namespace solritra.lib.tsa
                 // key, not from the sign request.
                 objConfig objCfg = ConfigService.Instance.ResolveConfig("");
 
-                string link_api = objCfg.tsa_link_api;
-                objApi.Url = link_api;
+                objApi.Url = objCfg.tsa_link_api;
 
                 objApi.is_log = Publib._attemptConvertBool(objCfg.is_log);
                 objApi.jwt_token = Publib._getValueToString(accesstoken);
