@@ -328,11 +328,11 @@ namespace solritra.lib.office
 
         private DataObject CreateXadesEPES(string time, 
             string digestAlgorithm, string digest,
-            string issuerName, string certificateSerialNumber)
+            string certificateIssuer, string certificateSerialNumber)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(String.Format(Resources.XadesEPES,
-                time, digestAlgorithm, digest, issuerName, certificateSerialNumber));
+                time, digestAlgorithm, digest, certificateIssuer, certificateSerialNumber));
             DataObject xadesObject = new DataObject();
             xadesObject.LoadXml(doc.DocumentElement);
             return xadesObject;
@@ -397,17 +397,17 @@ namespace solritra.lib.office
 
             // The signature timestamp and, after it, the two complete-reference elements, in the
             // order UnsignedProperties writes them.
-            XmlNode sigTimestampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
-            Byte[] sigTimestampBytes = SignedXmlImp.GetCanonicalizedOctetStream(sigTimestampNode as XmlElement, transform);
-            Byte[] certRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(sigTimestampNode.NextSibling as XmlElement, transform);
-            Byte[] revocationRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(sigTimestampNode.NextSibling.NextSibling as XmlElement, transform);
+            XmlNode signatureTimeStampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
+            Byte[] signatureTimeStampBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode as XmlElement, transform);
+            Byte[] completeCertificateRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling as XmlElement, transform);
+            Byte[] completeRevocationRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling.NextSibling as XmlElement, transform);
             // Joined as UTF-8 text: signature value, then the three nodes, as VerifyXL rebuilds it.
-            String sigAndRefContent = Encoding.UTF8.GetString(signatureValue) + Encoding.UTF8.GetString(sigTimestampBytes) + Encoding.UTF8.GetString(certRefsBytes) + Encoding.UTF8.GetString(revocationRefsBytes);
+            String sigAndRefContent = Encoding.UTF8.GetString(signatureValue) + Encoding.UTF8.GetString(signatureTimeStampBytes) + Encoding.UTF8.GetString(completeCertificateRefsBytes) + Encoding.UTF8.GetString(completeRevocationRefsBytes);
             Byte[] sigAndRefContentBytes = Encoding.UTF8.GetBytes(sigAndRefContent);
 
             // Child 3 is the SigAndRefsTimeStamp.
-            XmlElement sigAndRefsTimestamp = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
-            sigAndRefsTimestamp.LastChild.InnerText = TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData);
+            XmlElement sigAndRefsTimeStampElement = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
+            sigAndRefsTimeStampElement.LastChild.InnerText = TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData);
         }
 
         internal class OfficeVerifier
