@@ -25,8 +25,8 @@ namespace solritra.lib.office
         public Package package;
         public bool error;
 
-        const String xmlSignaturePath = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
-        const String originPath = "application/vnd.openxmlformats-package.digital-signature-origin";
+        const String xmlSignatureContentType = "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml";
+        const String originContentType = "application/vnd.openxmlformats-package.digital-signature-origin";
         const String signatureRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/signature";
         const String originRelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/origin";
         const String RT_OfficeDocument = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument";
@@ -104,7 +104,6 @@ namespace solritra.lib.office
             sigMgr.CertificateOption = CertificateEmbeddingOption.InSignaturePart;
             sigMgr.HashAlgorithm = profile.AlgorithmAttr.xmlDigestMethod;
 
-            String withAlgorithm = profile.AlgorithmAttr.xmlDigestMethod;
             try
             {
                 // TimeMillis holds ticks, taken as local time and turned into UTC.
@@ -128,7 +127,7 @@ namespace solritra.lib.office
                     case "T":
                     case "X-L":
                         DataObject xadesObject = CreateXadesEPES(signDate.ToString(OfficeSigner.timeFormat),
-                            withAlgorithm, certHash, certificate.Issuer, certSN);
+                            profile.AlgorithmAttr.xmlDigestMethod, certHash, certificate.Issuer, certSN);
                         dataObject = new DataObject[] { officeObject, xadesObject };
                         break;
                 }
@@ -193,8 +192,8 @@ namespace solritra.lib.office
                 rootEle = xades.GetXml();
                 // The hash the caller signs: of the canonical SignedInfo.
                 Byte[] data = SignedXmlImp.GetCanonicalizedOctetStream(rootEle.FirstChild as XmlElement, new XmlDsigC14NTransform());
-                Byte[] cipher = md.ComputeHash(data);
-                return new String[] { rootEle.OuterXml, Utils.ToBase64String(cipher) };
+                Byte[] hash = md.ComputeHash(data);
+                return new String[] { rootEle.OuterXml, Utils.ToBase64String(hash) };
             }
             catch (Exception)
             {
@@ -245,7 +244,7 @@ namespace solritra.lib.office
                 }
                 catch (Exception)
                 {
-                    sigPart = package.CreatePart(sigPartUri, xmlSignaturePath);
+                    sigPart = package.CreatePart(sigPartUri, xmlSignatureContentType);
                 }
 
                 try
@@ -292,7 +291,7 @@ namespace solritra.lib.office
                 }
                 catch (Exception)
                 {
-                    originPart = package.CreatePart(originPartUri, originPath);
+                    originPart = package.CreatePart(originPartUri, originContentType);
                 }
                 // Every package-level origin relationship is removed before one is added back, so
                 // the package keeps exactly one, pointing at origin.sigs.
@@ -328,12 +327,12 @@ namespace solritra.lib.office
         }
 
         private DataObject CreateXadesEPES(string time, 
-            string manifestHashAlgorithm, string digest,
-            string certificateSN, string certificateSerialNumber)
+            string digestAlgorithm, string digest,
+            string certificateIssuer, string certificateSerialNumber)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(String.Format(Resources.XadesEPES,
-                time, manifestHashAlgorithm, digest, certificateSN, certificateSerialNumber));
+                time, digestAlgorithm, digest, certificateIssuer, certificateSerialNumber));
             DataObject xadesObject = new DataObject();
             xadesObject.LoadXml(doc.DocumentElement);
             return xadesObject;
@@ -342,11 +341,11 @@ namespace solritra.lib.office
         private void EnrichT(XmlElement sigElement, AlgorithmAttr algorithmAttr, String[] tsaData)
         {
             // The timestamp covers the exclusive-C14N SignatureValue, the second child.
-            Byte[] hashedSignature = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
+            Byte[] signatureValue = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
             UnsignedProperties unsignedProperties = new UnsignedProperties();
             TimeStamp sigTimestamp = new TimeStamp();
             sigTimestamp.CanonicalizationMethod.Algorithm = "http://www.w3.org/2001/10/xml-exc-c14n#";
-            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(hashedSignature, algorithmAttr, tsaData);
+            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(signatureValue, algorithmAttr, tsaData);
             unsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp = sigTimestamp;
             // Appended to the QualifyingProperties, the first child of the last Object.
             sigElement.LastChild.FirstChild.AppendChild(unsignedProperties.GetXml(sigElement));
@@ -354,24 +353,24 @@ namespace solritra.lib.office
 
         private void EnrichXL(XmlElement sigElement, Transform transform, AlgorithmAttr algorithmAttr, String[] tsaData, List<byte[]> certificates)
         {
-            Byte[] hashedSignature = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
+            Byte[] signatureValue = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
 
             UnsignedProperties unsignedProperties = new UnsignedProperties();
             TimeStamp sigTimestamp = new TimeStamp();
             sigTimestamp.CanonicalizationMethod.Algorithm = "http://www.w3.org/2001/10/xml-exc-c14n#";
-            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(hashedSignature, algorithmAttr, tsaData);
+            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(signatureValue, algorithmAttr, tsaData);
             unsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp = sigTimestamp;
 
             CertificateValues certVals = new CertificateValues();
-            CompleteCertificateRefs signC = new CompleteCertificateRefs();
-            signC.CertRefs = new CertRefs();
+            CompleteCertificateRefs certificateRefs = new CompleteCertificateRefs();
+            certificateRefs.CertRefs = new CertRefs();
             List<Org.BouncyCastle.X509.X509Certificate> certList = new List<Org.BouncyCastle.X509.X509Certificate>();
             // Every certificate is referenced and embedded, in list order.
             foreach (byte[] raw in certificates)
             {
                 Org.BouncyCastle.X509.X509Certificate certificate = new X509CertificateParser().ReadCertificate(raw);
                 certList.Add(certificate);
-                signC.CertRefs.Cert.Add(new X509(certificate, algorithmAttr));
+                certificateRefs.CertRefs.Cert.Add(new X509(certificate, algorithmAttr));
                 certVals.EncapsulatedX509Certificate.Add(Convert.ToBase64String(raw));
             }
             List<X509Crl> revocationData = Utils.GetCrlFormCerts(certList);
@@ -385,7 +384,7 @@ namespace solritra.lib.office
                 revocationVal.CRLValues.EncapsulatedCRLValue.Add(Convert.ToBase64String(crl.GetEncoded()));
             }
 
-            unsignedProperties.UnsignedSignatureProperties.CompleteCertificateRefs = signC;
+            unsignedProperties.UnsignedSignatureProperties.CompleteCertificateRefs = certificateRefs;
             unsignedProperties.UnsignedSignatureProperties.CompleteRevocationRefs = revocationRef;
             unsignedProperties.UnsignedSignatureProperties.CertificateValues = certVals;
             unsignedProperties.UnsignedSignatureProperties.RevocationValues = revocationVal;
@@ -398,17 +397,17 @@ namespace solritra.lib.office
 
             // The signature timestamp and, after it, the two complete-reference elements, in the
             // order UnsignedProperties writes them.
-            XmlNode sigAndRefsTimestampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
-            Byte[] c32 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode as XmlElement, transform);
-            Byte[] c26 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling as XmlElement, transform);
-            Byte[] c40 = SignedXmlImp.GetCanonicalizedOctetStream(sigAndRefsTimestampNode.NextSibling.NextSibling as XmlElement, transform);
+            XmlNode signatureTimeStampNode = sigElement.LastChild.FirstChild.LastChild.FirstChild.FirstChild;
+            Byte[] signatureTimeStampBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode as XmlElement, transform);
+            Byte[] completeCertificateRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling as XmlElement, transform);
+            Byte[] completeRevocationRefsBytes = SignedXmlImp.GetCanonicalizedOctetStream(signatureTimeStampNode.NextSibling.NextSibling as XmlElement, transform);
             // Joined as UTF-8 text: signature value, then the three nodes, as VerifyXL rebuilds it.
-            String sigAndRefContent = Encoding.UTF8.GetString(hashedSignature) + Encoding.UTF8.GetString(c32) + Encoding.UTF8.GetString(c26) + Encoding.UTF8.GetString(c40);
+            String sigAndRefContent = Encoding.UTF8.GetString(signatureValue) + Encoding.UTF8.GetString(signatureTimeStampBytes) + Encoding.UTF8.GetString(completeCertificateRefsBytes) + Encoding.UTF8.GetString(completeRevocationRefsBytes);
             Byte[] sigAndRefContentBytes = Encoding.UTF8.GetBytes(sigAndRefContent);
 
             // Child 3 is the SigAndRefsTimeStamp.
-            XmlElement unsignedProp = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
-            unsignedProp.LastChild.InnerText = TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData);
+            XmlElement sigAndRefsTimeStampElement = (XmlElement)sigElement.LastChild.FirstChild.LastChild.FirstChild.ChildNodes[3];
+            sigAndRefsTimeStampElement.LastChild.InnerText = TSA.GetTimeToken(sigAndRefContentBytes, algorithmAttr, tsaData);
         }
 
         internal class OfficeVerifier
@@ -457,8 +456,8 @@ namespace solritra.lib.office
                             timestamp = xades.OfficeObject.SignatureProperties.SignatureProperty.SignatureTime.Value;
                             if (xades.XadesObject != null)
                             {
-                                XadesObject two = xades.XadesObject;
-                                String signedID = two.QualifyingProperties.SignedProperties.GetId();
+                                XadesObject xadesObject = xades.XadesObject;
+                                String signedID = xadesObject.QualifyingProperties.SignedProperties.GetId();
                                 if (signedID == null)
                                     throw new Exception("BES id not found");
                                 bool besTargetFound = false;
@@ -470,27 +469,27 @@ namespace solritra.lib.office
                                 }
                                 if (!besTargetFound)
                                     throw new Exception("BES target not found");
-                                timestamp = two.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
+                                timestamp = xadesObject.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
                                 formName = FormAttribute.Load(XmlForm.BES).ToString();
-                                if (two.QualifyingProperties.UnsignedProperties != null)
+                                if (xadesObject.QualifyingProperties.UnsignedProperties != null)
                                 {
-                                    String canonName = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.CanonicalizationMethod.Algorithm;
-                                    String timestampToken = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.EncapsulatedTimeStamp;
+                                    String canonName = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.CanonicalizationMethod.Algorithm;
+                                    String timestampToken = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp.EncapsulatedTimeStamp;
                                     Transform transform = XmlUtils.GetTransform(canonName);
 
                                     DateTime verifyT = XmlProfile.VerifyT(signedEle, transform, timestampToken);
                                     timestamp = verifyT.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
                                     formName = FormAttribute.Load(XmlForm.T).ToString();
                                     // A T signature has no SigAndRefsTimeStamp: it stays at T.
-                                    if (two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
+                                    if (xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp != null)
                                     {
-                                        String x1 = two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
-                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, x1);
+                                        String sigAndRefsToken = xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.SigAndRefsTimeStamp.EncapsulatedTimeStamp;
+                                        DateTime verifyXl = XmlProfile.VerifyXL(signedEle, transform, sigAndRefsToken);
                                         List<byte[]> certs = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
+                                        foreach (String p in xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificate)
                                             certs.Add(Utils.ParseBase64String(p));
                                         List<byte[]> crl = new List<byte[]>();
-                                        foreach (String p in two.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
+                                        foreach (String p in xadesObject.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.RevocationValues.CRLValues.EncapsulatedCRLValue)
                                             crl.Add(Utils.ParseBase64String(p));
                                         if (Utils.CheckCertificateRevocation(signerCert.RawData, verifyXl, certs, crl))
                                         {

@@ -52,7 +52,7 @@ namespace solritra.lib.tsa
                 // The imprint goes to uppercase hex and back to bytes before it is used. A hex
                 // string of odd length loses its last digit, and a non-hex character makes
                 // byte.Parse throw.
-                byte[] newKey = hexDecode(Publib._getValueToString(sImprint));
+                byte[] hash = hexDecode(Publib._getValueToString(sImprint));
 
                 var generator = new TimeStampRequestGenerator();
                 // Asks the authority to include its certificate, so the embedded token carries
@@ -68,7 +68,7 @@ namespace solritra.lib.tsa
                 var request = generator.Generate
                 (
                     DigestAlgorithms.GetAllowedDigest(digestAlgorithm),
-                    newKey,
+                    hash,
                     nonce
                 );
 
@@ -80,8 +80,7 @@ namespace solritra.lib.tsa
                 // key, not from the sign request.
                 objConfig objCfg = ConfigService.Instance.ResolveConfig("");
 
-                string link_api = objCfg.tsa_link_api;
-                objApi.Url = link_api;
+                objApi.Url = objCfg.tsa_link_api;
 
                 objApi.is_log = Publib._attemptConvertBool(objCfg.is_log);
                 objApi.jwt_token = Publib._getValueToString(accesstoken);
