@@ -387,12 +387,12 @@ namespace lib.privatra.office
             return officeObject;
         }
 
-        private DataObject CreateXadesEPES(String time, String manifestHashAlgorithm,
+        private DataObject CreateXadesEPES(String time, String digestAlgorithm,
             String digest, String certificateIssuer, String certificateSerialNumber)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(String.Format(Resources.XadesEPES,
-                time, manifestHashAlgorithm, digest, certificateIssuer, certificateSerialNumber));
+                time, digestAlgorithm, digest, certificateIssuer, certificateSerialNumber));
             DataObject xadesObject = new DataObject();
             xadesObject.LoadXml(doc.DocumentElement);
             return xadesObject;
@@ -405,11 +405,11 @@ namespace lib.privatra.office
         {
             // The timestamp covers the exclusive-C14N form of SignatureValue, which is the second
             // child of the signature element.
-            Byte[] hashedSignature = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
+            Byte[] signatureValue = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
             UnsignedProperties unsignedProperties = new UnsignedProperties();
             TimeStamp sigTimestamp = new TimeStamp();
             sigTimestamp.CanonicalizationMethod.Algorithm = ("http://www.w3.org/2001/10/xml-exc-c14n#");
-            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(hashedSignature, algorithmAttr, tsaData);
+            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(signatureValue, algorithmAttr, tsaData);
             unsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp = sigTimestamp;
             XmlElement unsingedNode = unsignedProperties.GetXml(sigElement);
             // The unsigned properties are appended under the first child of the last child of the
@@ -423,19 +423,19 @@ namespace lib.privatra.office
         {
             // This is the same SignatureValue input as for the T form. It is reused below as the
             // first part of the SigAndRefs timestamp input.
-            Byte[] hashedSignature = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
+            Byte[] signatureValue = SignedXmlImp.GetCanonicalizedOctetStream(sigElement.FirstChild.NextSibling as XmlElement, new XmlDsigExcC14NTransform());
 
             /* [XAdES4j] Build the time stamp in advance */
             UnsignedProperties unsignedProperties = new UnsignedProperties();
             TimeStamp sigTimestamp = new TimeStamp();
             sigTimestamp.CanonicalizationMethod.Algorithm = ("http://www.w3.org/2001/10/xml-exc-c14n#");
-            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(hashedSignature, algorithmAttr, tsaData);
+            sigTimestamp.EncapsulatedTimeStamp = TSA.GetTimeToken(signatureValue, algorithmAttr, tsaData);
             unsignedProperties.UnsignedSignatureProperties.SignatureTimeStamp = sigTimestamp;
 
             /* Get certificate values */
             CertificateValues certVals = new CertificateValues();
-            CompleteCertificateRefs signC = new CompleteCertificateRefs();
-            signC.CertRefs = new CertRefs();
+            CompleteCertificateRefs certificateRefs = new CompleteCertificateRefs();
+            certificateRefs.CertRefs = new CertRefs();
 
             List<Org.BouncyCastle.X509.X509Certificate> certList = new List<Org.BouncyCastle.X509.X509Certificate>();
 
@@ -445,7 +445,7 @@ namespace lib.privatra.office
             {
                 Org.BouncyCastle.X509.X509Certificate certificate = new X509CertificateParser().ReadCertificate(raw);
                 certList.Add(certificate);
-                signC.CertRefs.Cert.Add(new X509(certificate, algorithmAttr));
+                certificateRefs.CertRefs.Cert.Add(new X509(certificate, algorithmAttr));
                 certVals.EncapsulatedX509Certificate.Add(Convert.ToBase64String(raw));
             }
             List<X509Crl> revocationData = Utils.GetCrlFormCerts(certList);
@@ -459,7 +459,7 @@ namespace lib.privatra.office
                 revocationVal.CRLValues.EncapsulatedCRLValue.Add(Convert.ToBase64String(crl.GetEncoded()));
             }
 
-            unsignedProperties.UnsignedSignatureProperties.CompleteCertificateRefs = (signC);
+            unsignedProperties.UnsignedSignatureProperties.CompleteCertificateRefs = (certificateRefs);
             unsignedProperties.UnsignedSignatureProperties.CompleteRevocationRefs = (revocationRef);
             unsignedProperties.UnsignedSignatureProperties.CertificateValues = (certVals);
             unsignedProperties.UnsignedSignatureProperties.RevocationValues = (revocationVal);
@@ -483,7 +483,7 @@ namespace lib.privatra.office
 
             // The canonical bytes are joined as UTF-8 text in a fixed order: signature value, then
             // the three nodes. Verification must rebuild the same order.
-            String sigAndRefContent = System.Text.Encoding.UTF8.GetString(hashedSignature) + System.Text.Encoding.UTF8.GetString(signatureTimeStampBytes) + System.Text.Encoding.UTF8.GetString(completeCertificateRefsBytes) + System.Text.Encoding.UTF8.GetString(completeRevocationRefsBytes);
+            String sigAndRefContent = System.Text.Encoding.UTF8.GetString(signatureValue) + System.Text.Encoding.UTF8.GetString(signatureTimeStampBytes) + System.Text.Encoding.UTF8.GetString(completeCertificateRefsBytes) + System.Text.Encoding.UTF8.GetString(completeRevocationRefsBytes);
 
             Byte[] sigAndRefContentBytes = System.Text.Encoding.UTF8.GetBytes(sigAndRefContent);
 
