@@ -53,25 +53,25 @@ namespace solritra.lib.xml
 
         public override XmlElement GetIdElement(XmlDocument doc, string id)
         {
-            XmlElement idSigningTime = null;
+            XmlElement element = null;
             try
             {
-                idSigningTime = base.GetIdElement(doc, id);
-                if (idSigningTime == null && doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]").Count == 1)
-                    idSigningTime = (XmlElement)doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]").Item(0);
+                element = base.GetIdElement(doc, id);
+                if (element == null && doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]").Count == 1)
+                    element = (XmlElement)doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]").Item(0);
             }
             catch (CryptographicException)
             {
-                if (idSigningTime == null || id == "TimeStamp")
+                if (element == null || id == "TimeStamp")
                 {
-                    XmlNodeList value3 = doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]");
-                    if (value3.Count == 1)
+                    XmlNodeList nodes = doc.SelectNodes("//*[@Id=" + ToXPathLiteral(id) + "]");
+                    if (nodes.Count == 1)
                     {
-                        idSigningTime = value3[value3.Count - 1] as XmlElement;
+                        element = nodes[nodes.Count - 1] as XmlElement;
                     }
                 }
             }
-            return idSigningTime;
+            return element;
         }
 
         internal static bool IsRedundantNamespace(XmlElement element, string prefix, string value)
