@@ -81,10 +81,10 @@ namespace solritra.lib.xml
                 throw new ArgumentNullException("element");
             }
             
-            for (XmlNode node1 = element.ParentNode; node1 != null; node1 = node1.ParentNode)
+            for (XmlNode node = element.ParentNode; node != null; node = node.ParentNode)
             {
-                XmlElement element1 = node1 as XmlElement;
-                if ((element1 != null) && HasNamespace(element1, prefix, value))
+                XmlElement ancestor = node as XmlElement;
+                if ((ancestor != null) && HasNamespace(ancestor, prefix, value))
                 {
                     return true;
                 }
@@ -125,22 +125,22 @@ namespace solritra.lib.xml
             bool validateFirstXmlns = true;
             while (node != null)
             {
-                XmlElement elem2 = node as XmlElement;
-                if (elem2 == null)
+                XmlElement current = node as XmlElement;
+                if (current == null)
                 {
                     node = node.ParentNode;
                     continue;
                 }
-                if (IsCommittedNamespace(elem2, elem2.Prefix, elem2.NamespaceURI) && IsRedundantNamespace(elem2, elem2.Prefix, elem2.NamespaceURI))
+                if (IsCommittedNamespace(current, current.Prefix, current.NamespaceURI) && IsRedundantNamespace(current, current.Prefix, current.NamespaceURI))
                 {
-                    string key = (elem2.Prefix.Length > 0 ? "xmlns:" + elem2.Prefix : "xmlns");
+                    string key = (current.Prefix.Length > 0 ? "xmlns:" + current.Prefix : "xmlns");
                     XmlAttribute newAttr = elem.OwnerDocument.CreateAttribute(key);
-                    newAttr.Value = elem2.NamespaceURI;
+                    newAttr.Value = current.NamespaceURI;
                     namespaces.Add(newAttr);
                 }
-                if (elem2.HasAttributes)
+                if (current.HasAttributes)
                 {
-                    foreach (XmlAttribute attr in elem2.Attributes)
+                    foreach (XmlAttribute attr in current.Attributes)
                     {
                         if ((validateFirstXmlns) && (attr.LocalName == "xmlns"))
                         {
@@ -161,7 +161,7 @@ namespace solritra.lib.xml
                                 namespaces.Add(attr);
                                 continue;
                             }
-                            if (((attr.NamespaceURI.Length != 0) && IsCommittedNamespace(elem2, attr.Prefix, attr.NamespaceURI)) && IsRedundantNamespace(elem2, attr.Prefix, attr.NamespaceURI))
+                            if (((attr.NamespaceURI.Length != 0) && IsCommittedNamespace(current, attr.Prefix, attr.NamespaceURI)) && IsRedundantNamespace(current, attr.Prefix, attr.NamespaceURI))
                             {
                                 string name = (attr.Prefix.Length > 0 ? "xmlns:" + attr.Prefix : "xmlns");
                                 XmlAttribute newAttr3 = elem.OwnerDocument.CreateAttribute(name);
