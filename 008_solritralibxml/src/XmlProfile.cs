@@ -424,33 +424,27 @@ namespace solritra.lib.xml
                 X509Certificate2 signingCert = new X509Certificate2(certificates[0]);
                 if (name == OptionXmlForm.HoaDon)
                 {
-                    Transform XSLTtransform1 = new XmlDsigC14NTransform();
-                    SignXadesForm_HoaDon(refUri, signingCerts, signingNode, XSLTtransform1);
+                    SignXadesForm_HoaDon(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
                 else if (name == OptionXmlForm.BaoHiem)
                 {
-                    Transform XSLTtransform = new XmlDsigC14NTransform();
-                    SignXadesForm_BaoHiem(refUri, signingCerts, signingNode, XSLTtransform);
+                    SignXadesForm_BaoHiem(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
                 else if (name == OptionXmlForm.BaoHiemGiamDinh)
                 {
-                    Transform XSLTtransform2 = new XmlDsigC14NTransform();
-                    SignXadesForm_BaoHiemGiamDinh(refUri, signingCerts, signingNode, XSLTtransform2);
+                    SignXadesForm_BaoHiemGiamDinh(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
                 else if (name == OptionXmlForm.NganHang)
                 {
-                    Transform XSLTtransform2 = new XmlDsigExcC14NTransform();
-                    SignDsigForm_NganHang(refUri, signingCerts, signingNode, XSLTtransform2);
+                    SignDsigForm_NganHang(refUri, signingCerts, signingNode, new XmlDsigExcC14NTransform());
                 }
                 else if (name.Equals("DSIG"))
                 {
-                    Transform XSLTtransform3 = new XmlDsigExcC14NTransform();
-                    SignDsigForm(refUri, signingCerts, signingNode, XSLTtransform3);
+                    SignDsigForm(refUri, signingCerts, signingNode, new XmlDsigExcC14NTransform());
                 }
                 else
                 {
-                    Transform XSLTtransform = new XmlDsigC14NTransform();
-                    SignXadesForm(refUri, signingCerts, signingNode, XSLTtransform);
+                    SignXadesForm(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
 
                 memoryStream.Close();
