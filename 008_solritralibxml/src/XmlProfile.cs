@@ -279,10 +279,10 @@ namespace solritra.lib.xml
                 transform = new XmlDsigC14NTransform();
             }
             
-            Transform XSLTtransform = transform;
+            Transform timeStampTransform = transform;
             if (name == OptionXmlForm.HoaDon || name == OptionXmlForm.BaoHiem || name == OptionXmlForm.BaoHiemGiamDinh)
             {
-                XSLTtransform = new XmlDsigC14NTransform();
+                timeStampTransform = new XmlDsigC14NTransform();
             }
 
             List<byte[]> result = new List<byte[]>();
@@ -296,10 +296,10 @@ namespace solritra.lib.xml
 
                 if (tsa)
                 {
-                    XmlElement newSignature = EnrichT(sigElement, XSLTtransform);
+                    XmlElement newSignature = EnrichT(sigElement, timeStampTransform);
                     if (revocation)
                     {
-                        EnrichXL(newSignature, XSLTtransform);
+                        EnrichXL(newSignature, timeStampTransform);
                     }
                 }
 
