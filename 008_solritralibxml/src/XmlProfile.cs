@@ -389,7 +389,7 @@ namespace solritra.lib.xml
                 }
                 else
                 {
-                    signingNode = doc.DocumentElement as XmlElement;
+                    signingNode = doc.DocumentElement;
                     if (signingNode.HasAttribute("Id"))
                     {
                         DefautElement.idType = "Id";
