@@ -36,7 +36,7 @@ namespace solritra.lib.xml
             hashAlgoMap.Add("http://www.w3.org/2001/04/xmldsig-more#rsa-sha256", "SHA-256withRSA");
         }
 
-        internal static bool Validate(XmlElement sigElement, Signature signature, System.Security.Cryptography.RSAParameters rsa, int item)
+        internal static bool Validate(XmlElement sigElement, Signature signature, System.Security.Cryptography.RSAParameters rsa, int signatureIndex)
         {
             try
             {
@@ -44,15 +44,15 @@ namespace solritra.lib.xml
                 string SignatureMethod = signature.SignedInfo.SignatureMethod.Algorithm;
                 int order = 1;
                 XmlElement signedInfoElement = sigElement.GetElementsByTagName("SignedInfo", "http://www.w3.org/2000/09/xmldsig#").Item(0) as XmlElement;
-                foreach (var item1 in signature.SignedInfo.Reference)
+                foreach (var sigReference in signature.SignedInfo.Reference)
                 {
                     SignedXmlImp signedXml = null;
-                    if (item1.URI == "" || (item1.Transforms != null && item1.Transforms.Any(t => t.Algorithm == "http://www.w3.org/2000/09/xmldsig#enveloped-signature")))
+                    if (sigReference.URI == "" || (sigReference.Transforms != null && sigReference.Transforms.Any(t => t.Algorithm == "http://www.w3.org/2000/09/xmldsig#enveloped-signature")))
                     {
                         XmlDocument xmlDocument = new XmlDocument { PreserveWhitespace = true };
                         xmlDocument.LoadXml(sigElement.OwnerDocument.OuterXml);
 
-                        XmlElement xmlSig = xmlDocument.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#").Item(item) as XmlElement;
+                        XmlElement xmlSig = xmlDocument.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#").Item(signatureIndex) as XmlElement;
                         xmlSig.ParentNode.RemoveChild(xmlSig);
 
                         signedXml = new SignedXmlImp(xmlDocument);
@@ -64,22 +64,22 @@ namespace solritra.lib.xml
                         signedXml = new SignedXmlImp(xmlDocument);
                     }
                     var reference = new System.Security.Cryptography.Xml.Reference();
-                    reference.DigestMethod = item1.DigestMethod.Algorithm;
-                    reference.Uri = item1.URI;
+                    reference.DigestMethod = sigReference.DigestMethod.Algorithm;
+                    reference.Uri = sigReference.URI;
 
                     // A transform's parameters (XPath, XSLT, InclusiveNamespaces) are the child elements of its Transform element.
                     XmlNodeList transformElements = (signedInfoElement.GetElementsByTagName("Reference", "http://www.w3.org/2000/09/xmldsig#").Item(order - 1) as XmlElement).GetElementsByTagName("Transform", "http://www.w3.org/2000/09/xmldsig#");
                     int index = 0;
-                    foreach (var item2 in item1.Transforms)
+                    foreach (var sigTransform in sigReference.Transforms)
                     {
-                        Transform transform = GetTransform(item2.Algorithm);
+                        Transform transform = GetTransform(sigTransform.Algorithm);
                         transform.LoadInnerXml(transformElements.Item(index++).SelectNodes("*"));
                         reference.AddTransform(transform);
                     }
                     signedXml.AddReference(reference);
                     signedXml.BuildDigestedReferences();
 
-                    if (Convert.ToBase64String((signedXml.SignedInfo.References[0] as System.Security.Cryptography.Xml.Reference).DigestValue) != item1.DigestValue)
+                    if (Convert.ToBase64String((signedXml.SignedInfo.References[0] as System.Security.Cryptography.Xml.Reference).DigestValue) != sigReference.DigestValue)
                     {
                         throw new Exception("Invalid Reference " + order);
                     }
