@@ -154,7 +154,7 @@ namespace solritra.lib.xml.library
                 List<objFile> lstFileAppend = new List<objFile>();
                 for (int i = 0; i < fileIds.Count; i++)
                 {
-                    string file_id = "";
+                    string signedFile = "";
                     var id = fileIds[i];
                     string pathFileHash = Publib.PathFileDataFiles + signRequest.user_name + "\\";
                     // FirstOrDefault takes the first entry with this id, so duplicate ids in
@@ -202,9 +202,9 @@ namespace solritra.lib.xml.library
                                 // The signed output goes to a uniquely named file in the user
                                 // folder. It is read back as content, and then the file is
                                 // deleted.
-                                file_id = pathFileHash + Guid.NewGuid() + "_signed" + ".xml";
-                                File.WriteAllBytes(file_id, lstData[0]);
-                                string content_file = Utils._getContentFile(file_id);
+                                signedFile = pathFileHash + Guid.NewGuid() + "_signed" + ".xml";
+                                File.WriteAllBytes(signedFile, lstData[0]);
+                                string content_file = Utils._getContentFile(signedFile);
                                 objFile objFileAdd = new objFile();
                                 objFileAdd.file_id = file_id_convert;
                                 objFileAdd.file_name = file_name;
@@ -221,7 +221,7 @@ namespace solritra.lib.xml.library
                                 catch { }
                                 try
                                 {
-                                    File.Delete(file_id);
+                                    File.Delete(signedFile);
                                 }
                                 catch { }
 
