@@ -827,8 +827,7 @@ namespace solritra.lib.xml
                         }
 
                         bool verify = false;
-                        var lstsReference = xadesSignature.SignedInfo.Reference;
-                        foreach (var reference in lstsReference)
+                        foreach (var reference in xadesSignature.SignedInfo.Reference)
                         {
                             if (reference.URI != null && verifyId.Equals(reference.URI.Replace("#", "")))
                             {

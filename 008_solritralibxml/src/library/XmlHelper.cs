@@ -191,8 +191,7 @@ namespace solritra.lib.xml.library
                                 // The profile is rebuilt from the saved template, id attribute
                                 // name and XAdES id, not from the original signing options.
                                 XmlProfile objXml = new XmlProfile(Algorithm.SHA256, new objInformation());
-                                byte[] contentContent = Encoding.UTF8.GetBytes(contenttemp); // convert theo kiểu byte
-                                objXml.tempDataList.Add(contentContent);
+                                objXml.tempDataList.Add(Encoding.UTF8.GetBytes(contenttemp)); // convert theo kiểu byte
                                 objXml.idType.Add(idType);
                                 objXml.xadesId = xadesId;
                                 objXml.name = objFile.option_xml_form;

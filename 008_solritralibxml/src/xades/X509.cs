@@ -36,8 +36,7 @@ namespace solritra.lib.xml.xades
             DigestAlgAndValue.DigestValue = Convert.ToBase64String(hashAlgorithm.ComputeHash(x509Crl.GetEncoded()));
             CRLIdentifier = new Indenfify();
             X500DistinguishedName distinguishedName = new X500DistinguishedName(x509Crl.IssuerDN + "");
-            string result = distinguishedName.Name;
-            CRLIdentifier.Issuer = result;
+            CRLIdentifier.Issuer = distinguishedName.Name;
             var time = TimeZone.CurrentTimeZone.ToLocalTime(x509Crl.ThisUpdate);
             CRLIdentifier.IssueTime = time.ToString(timeFormat);
             var number = GetCrlNumber(x509Crl);
