@@ -279,10 +279,10 @@ namespace solritra.lib.xml
                 transform = new XmlDsigC14NTransform();
             }
             
-            Transform XSLTtransform = transform;
+            Transform timeStampTransform = transform;
             if (name == OptionXmlForm.HoaDon || name == OptionXmlForm.BaoHiem || name == OptionXmlForm.BaoHiemGiamDinh)
             {
-                XSLTtransform = new XmlDsigC14NTransform();
+                timeStampTransform = new XmlDsigC14NTransform();
             }
 
             List<byte[]> result = new List<byte[]>();
@@ -296,10 +296,10 @@ namespace solritra.lib.xml
 
                 if (tsa)
                 {
-                    XmlElement newSignature = EnrichT(sigElement, XSLTtransform);
+                    XmlElement newSignature = EnrichT(sigElement, timeStampTransform);
                     if (revocation)
                     {
-                        EnrichXL(newSignature, XSLTtransform);
+                        EnrichXL(newSignature, timeStampTransform);
                     }
                 }
 
@@ -389,7 +389,7 @@ namespace solritra.lib.xml
                 }
                 else
                 {
-                    signingNode = doc.DocumentElement as XmlElement;
+                    signingNode = doc.DocumentElement;
                     if (signingNode.HasAttribute("Id"))
                     {
                         DefautElement.idType = "Id";
@@ -424,33 +424,27 @@ namespace solritra.lib.xml
                 X509Certificate2 signingCert = new X509Certificate2(certificates[0]);
                 if (name == OptionXmlForm.HoaDon)
                 {
-                    Transform XSLTtransform1 = new XmlDsigC14NTransform();
-                    SignXadesForm_HoaDon(refUri, signingCerts, signingNode, XSLTtransform1);
+                    SignXadesForm_HoaDon(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
                 else if (name == OptionXmlForm.BaoHiem)
                 {
-                    Transform XSLTtransform = new XmlDsigC14NTransform();
-                    SignXadesForm_BaoHiem(refUri, signingCerts, signingNode, XSLTtransform);
+                    SignXadesForm_BaoHiem(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
                 else if (name == OptionXmlForm.BaoHiemGiamDinh)
                 {
-                    Transform XSLTtransform2 = new XmlDsigC14NTransform();
-                    SignXadesForm_BaoHiemGiamDinh(refUri, signingCerts, signingNode, XSLTtransform2);
+                    SignXadesForm_BaoHiemGiamDinh(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
                 else if (name == OptionXmlForm.NganHang)
                 {
-                    Transform XSLTtransform2 = new XmlDsigExcC14NTransform();
-                    SignDsigForm_NganHang(refUri, signingCerts, signingNode, XSLTtransform2);
+                    SignDsigForm_NganHang(refUri, signingCerts, signingNode, new XmlDsigExcC14NTransform());
                 }
                 else if (name.Equals("DSIG"))
                 {
-                    Transform XSLTtransform3 = new XmlDsigExcC14NTransform();
-                    SignDsigForm(refUri, signingCerts, signingNode, XSLTtransform3);
+                    SignDsigForm(refUri, signingCerts, signingNode, new XmlDsigExcC14NTransform());
                 }
                 else
                 {
-                    Transform XSLTtransform = new XmlDsigC14NTransform();
-                    SignXadesForm(refUri, signingCerts, signingNode, XSLTtransform);
+                    SignXadesForm(refUri, signingCerts, signingNode, new XmlDsigC14NTransform());
                 }
 
                 memoryStream.Close();
@@ -833,8 +827,7 @@ namespace solritra.lib.xml
                         }
 
                         bool verify = false;
-                        var lstsReference = xadesSignature.SignedInfo.Reference;
-                        foreach (var reference in lstsReference)
+                        foreach (var reference in xadesSignature.SignedInfo.Reference)
                         {
                             if (reference.URI != null && verifyId.Equals(reference.URI.Replace("#", "")))
                             {

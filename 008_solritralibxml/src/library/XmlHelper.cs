@@ -154,7 +154,7 @@ namespace solritra.lib.xml.library
                 List<objFile> lstFileAppend = new List<objFile>();
                 for (int i = 0; i < fileIds.Count; i++)
                 {
-                    string file_id = "";
+                    string signedFile = "";
                     var id = fileIds[i];
                     string pathFileHash = Publib.PathFileDataFiles + signRequest.user_name + "\\";
                     // FirstOrDefault takes the first entry with this id, so duplicate ids in
@@ -191,8 +191,7 @@ namespace solritra.lib.xml.library
                                 // The profile is rebuilt from the saved template, id attribute
                                 // name and XAdES id, not from the original signing options.
                                 XmlProfile objXml = new XmlProfile(Algorithm.SHA256, new objInformation());
-                                byte[] contentContent = Encoding.UTF8.GetBytes(contenttemp); // convert theo kiểu byte
-                                objXml.tempDataList.Add(contentContent);
+                                objXml.tempDataList.Add(Encoding.UTF8.GetBytes(contenttemp)); // convert theo kiểu byte
                                 objXml.idType.Add(idType);
                                 objXml.xadesId = xadesId;
                                 objXml.name = objFile.option_xml_form;
@@ -202,9 +201,9 @@ namespace solritra.lib.xml.library
                                 // The signed output goes to a uniquely named file in the user
                                 // folder. It is read back as content, and then the file is
                                 // deleted.
-                                file_id = pathFileHash + Guid.NewGuid() + "_signed" + ".xml";
-                                File.WriteAllBytes(file_id, lstData[0]);
-                                string content_file = Utils._getContentFile(file_id);
+                                signedFile = pathFileHash + Guid.NewGuid() + "_signed" + ".xml";
+                                File.WriteAllBytes(signedFile, lstData[0]);
+                                string content_file = Utils._getContentFile(signedFile);
                                 objFile objFileAdd = new objFile();
                                 objFileAdd.file_id = file_id_convert;
                                 objFileAdd.file_name = file_name;
@@ -221,7 +220,7 @@ namespace solritra.lib.xml.library
                                 catch { }
                                 try
                                 {
-                                    File.Delete(file_id);
+                                    File.Delete(signedFile);
                                 }
                                 catch { }
 
